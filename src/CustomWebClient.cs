@@ -568,7 +568,7 @@ namespace ValriTia
 				// FileShare.ReadWrite lets the file be read while another process holds it open
 				// for writing. fs.Length is read once, so a file that changes size during the
 				// upload no longer matches ContentLength.
-				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
 					// 送信を見越してContent-Lenghthをあらかじめセット
 					wr.ContentLength = InputPostData_Byte.Length + Last_InputPostData_Byte.Length + fs.Length;
@@ -1380,7 +1380,7 @@ namespace ValriTia
 			// Streamを作成し、HttpWebRequestのデータを送信する前にヘッダ部分を送信
 			if (File.Exists(prmFilePath))
 			{
-				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
 					// 送信を見越してContent-Lenghthをあらかじめセット
 					wr.ContentLength = InputPostData_Byte.Length + Last_InputPostData_Byte.Length + fs.Length;
@@ -1519,7 +1519,7 @@ namespace ValriTia
 			// Streamを作成し、HttpWebRequestのデータを送信する前にヘッダ部分を送信
 			if (File.Exists(prmFilePath))
 			{
-				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
 					// 送信を見越してContent-Lenghthをあらかじめセット
 					wr.ContentLength = InputPostData_Byte.Length + Last_InputPostData_Byte.Length + fs.Length;
@@ -1657,7 +1657,7 @@ namespace ValriTia
 			// Streamを作成し、HttpWebRequestのデータを送信する前にヘッダ部分を送信
 			if (File.Exists(prmFilePath))
 			{
-				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
 					// 送信を見越してContent-Lenghthをあらかじめセット
 					wr.ContentLength = InputPostData_Byte.Length + Last_InputPostData_Byte.Length + fs.Length;
@@ -1799,7 +1799,7 @@ namespace ValriTia
 			// Streamを作成し、HttpWebRequestのデータを送信する前にヘッダ部分を送信
 			if (File.Exists(prmFilePath))
 			{
-				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
 					// 送信を見越してContent-Lenghthをあらかじめセット
 					wr.ContentLength = InputPostData_Byte.Length + Last_InputPostData_Byte.Length + fs.Length;
@@ -1934,7 +1934,7 @@ namespace ValriTia
 			// Streamを作成し、HttpWebRequestのデータを送信する前にヘッダ部分を送信
 			if (File.Exists(prmFilePath))
 			{
-				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
 					// 送信を見越してContent-Lenghthをあらかじめセット
 					wr.ContentLength = InputPostData_Byte.Length + Last_InputPostData_Byte.Length + fs.Length;
@@ -2085,7 +2085,7 @@ namespace ValriTia
 			{
 				// Only file 1 exists: the order is prefix, file 1, middle, suffix, and file 2 gets
 				// an empty body.
-				using (FileStream fs = new FileStream(prmFilePath1, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath1, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
 					// 送信を見越してContent-Lenghthをあらかじめセット
 					wr.ContentLength = InputPostData_Byte.Length + Last_InputPostData_Byte.Length + fs.Length + Last_InputPostData_Byte_Middle.Length;
@@ -2121,7 +2121,7 @@ namespace ValriTia
 			{
 				// Only file 2 exists: prefix and middle are written back to back, so file 1's part
 				// is empty.
-				using (FileStream fs = new FileStream(prmFilePath2, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath2, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
 					// 送信を見越してContent-Lenghthをあらかじめセット
 					wr.ContentLength = InputPostData_Byte.Length + Last_InputPostData_Byte_Middle.Length + fs.Length + Last_InputPostData_Byte.Length;
@@ -2158,9 +2158,9 @@ namespace ValriTia
 			}
 			else if (File.Exists(prmFilePath1) && File.Exists(prmFilePath2))
 			{
-				using (FileStream fs = new FileStream(prmFilePath1, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath1, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
-					using (FileStream fs2 = new FileStream(prmFilePath2, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+					using (FileStream fs2 = new FileStream(prmFilePath2, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 					{
 						// 送信を見越してContent-Lenghthをあらかじめセット
 						wr.ContentLength = InputPostData_Byte.Length
@@ -2358,7 +2358,7 @@ namespace ValriTia
 			// Streamを作成し、HttpWebRequestのデータを送信する前にヘッダ部分を送信
 			if (File.Exists(prmFilePath1) && !File.Exists(prmFilePath2))
 			{
-				using (FileStream fs = new FileStream(prmFilePath1, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath1, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
 					// 送信を見越してContent-Lenghthをあらかじめセット
 					wr.ContentLength = InputPostData_Byte.Length + Last_InputPostData_Byte.Length + fs.Length + Last_InputPostData_Byte_Middle.Length;
@@ -2392,7 +2392,7 @@ namespace ValriTia
 			}
 			else if (!File.Exists(prmFilePath1) && File.Exists(prmFilePath2))
 			{
-				using (FileStream fs = new FileStream(prmFilePath2, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath2, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
 					// 送信を見越してContent-Lenghthをあらかじめセット
 					wr.ContentLength = InputPostData_Byte.Length + Last_InputPostData_Byte_Middle.Length + fs.Length + Last_InputPostData_Byte.Length;
@@ -2429,9 +2429,9 @@ namespace ValriTia
 			}
 			else if (File.Exists(prmFilePath1) && File.Exists(prmFilePath2))
 			{
-				using (FileStream fs = new FileStream(prmFilePath1, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath1, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
-					using (FileStream fs2 = new FileStream(prmFilePath2, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+					using (FileStream fs2 = new FileStream(prmFilePath2, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 					{
 						// 送信を見越してContent-Lenghthをあらかじめセット
 						wr.ContentLength = InputPostData_Byte.Length
@@ -2591,7 +2591,7 @@ namespace ValriTia
 			// Streamを作成し、HttpWebRequestのデータを送信する前にヘッダ部分を送信
 			if (File.Exists(prmFilePath))
 			{
-				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
 					// 送信を見越してContent-Lenghthをあらかじめセット
 					wr.ContentLength = InputPostData_Byte.Length + Last_InputPostData_Byte.Length + fs.Length;
@@ -2755,7 +2755,7 @@ namespace ValriTia
 			// Streamを作成し、HttpWebRequestのデータを送信する前にヘッダ部分を送信
 			if (File.Exists(prmFilePath))
 			{
-				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
 					// 送信を見越してContent-Lenghthをあらかじめセット
 					wr.ContentLength = InputPostData_Byte.Length + Last_InputPostData_Byte.Length + fs.Length;
@@ -2906,7 +2906,7 @@ namespace ValriTia
 			// Streamを作成し、HttpWebRequestのデータを送信する前にヘッダ部分を送信
 			if (File.Exists(prmFilePath))
 			{
-				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
 					// 送信を見越してContent-Lenghthをあらかじめセット
 					wr.ContentLength = InputPostData_Byte.Length + Last_InputPostData_Byte.Length + fs.Length;
@@ -3069,7 +3069,7 @@ namespace ValriTia
 			// Streamを作成し、HttpWebRequestのデータを送信する前にヘッダ部分を送信
 			if (File.Exists(prmFilePath))
 			{
-				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
 					// 送信を見越してContent-Lenghthをあらかじめセット
 					wr.ContentLength = InputPostData_Byte.Length + Last_InputPostData_Byte.Length + fs.Length;
@@ -3228,7 +3228,7 @@ namespace ValriTia
 			// Streamを作成し、HttpWebRequestのデータを送信する前にヘッダ部分を送信
 			if (File.Exists(prmFilePath))
 			{
-				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
 					// 送信を見越してContent-Lenghthをあらかじめセット
 					wr.ContentLength = InputPostData_Byte.Length + Last_InputPostData_Byte.Length + fs.Length;
@@ -3403,7 +3403,7 @@ namespace ValriTia
 			// Streamを作成し、HttpWebRequestのデータを送信する前にヘッダ部分を送信
 			if (File.Exists(prmFilePath))
 			{
-				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
 					// 送信を見越してContent-Lenghthをあらかじめセット
 					wr.ContentLength = InputPostData_Byte.Length + Last_InputPostData_Byte.Length + fs.Length;
@@ -3594,13 +3594,13 @@ namespace ValriTia
 			// Streamを作成し、HttpWebRequestのデータを送信する前にヘッダ部分を送信
 			if (File.Exists(prmFilePath1) && File.Exists(prmFilePath2) && File.Exists(prmFilePath3) && File.Exists(prmFilePath4))
 			{
-				using (FileStream fs = new FileStream(prmFilePath1, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath1, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
-					using (FileStream fs2 = new FileStream(prmFilePath2, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+					using (FileStream fs2 = new FileStream(prmFilePath2, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 					{
-						using (FileStream fs3 = new FileStream(prmFilePath3, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+						using (FileStream fs3 = new FileStream(prmFilePath3, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 						{
-							using (FileStream fs4 = new FileStream(prmFilePath4, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+							using (FileStream fs4 = new FileStream(prmFilePath4, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 							{
 								// 送信を見越してContent-Lenghthをあらかじめセット
 								wr.ContentLength = InputPostData_Byte.Length
@@ -3863,15 +3863,15 @@ namespace ValriTia
 			// Streamを作成し、HttpWebRequestのデータを送信する前にヘッダ部分を送信
 			if (File.Exists(prmFilePath1) && File.Exists(prmFilePath2) && File.Exists(prmFilePath3) && File.Exists(prmFilePath4) && File.Exists(prmFilePath5))
 			{
-				using (FileStream fs = new FileStream(prmFilePath1, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath1, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
-					using (FileStream fs2 = new FileStream(prmFilePath2, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+					using (FileStream fs2 = new FileStream(prmFilePath2, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 					{
-						using (FileStream fs3 = new FileStream(prmFilePath3, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+						using (FileStream fs3 = new FileStream(prmFilePath3, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 						{
-							using (FileStream fs4 = new FileStream(prmFilePath4, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+							using (FileStream fs4 = new FileStream(prmFilePath4, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 							{
-								using (FileStream fs5 = new FileStream(prmFilePath5, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+								using (FileStream fs5 = new FileStream(prmFilePath5, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 								{
 									// 送信を見越してContent-Lenghthをあらかじめセット
 									wr.ContentLength = InputPostData_Byte.Length
@@ -4132,7 +4132,7 @@ namespace ValriTia
 			{
 				// Only file 1 exists: neither middle block is sent, so the parts for files 2 and 3
 				// are absent.
-				using (FileStream fs = new FileStream(prmFilePath1, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath1, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
 					// 送信を見越してContent-Lenghthをあらかじめセット
 					wr.ContentLength = InputPostData_Byte.Length + Last_InputPostData_Byte.Length + fs.Length;
@@ -4169,7 +4169,7 @@ namespace ValriTia
 			{
 				// Only file 2 exists: the first middle block follows the prefix at once, leaving
 				// file 1's part empty, and file 3's part is omitted.
-				using (FileStream fs = new FileStream(prmFilePath2, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath2, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
 					// 送信を見越してContent-Lenghthをあらかじめセット
 					wr.ContentLength = InputPostData_Byte.Length + Last_InputPostData_Byte_Middle.Length + Last_InputPostData_Byte.Length + fs.Length;
@@ -4206,7 +4206,7 @@ namespace ValriTia
 			}
 			if (!File.Exists(prmFilePath1) && !File.Exists(prmFilePath2) && File.Exists(prmFilePath3))
 			{
-				using (FileStream fs = new FileStream(prmFilePath3, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath3, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
 					// 送信を見越してContent-Lenghthをあらかじめセット
 					wr.ContentLength = InputPostData_Byte.Length + Last_InputPostData_Byte_Middle.Length + Last_InputPostData_Byte_Middle_2.Length + Last_InputPostData_Byte.Length + fs.Length;
@@ -4246,9 +4246,9 @@ namespace ValriTia
 			}
 			if (File.Exists(prmFilePath1) && File.Exists(prmFilePath2) && !File.Exists(prmFilePath3))
 			{
-				using (FileStream fs = new FileStream(prmFilePath1, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath1, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
-					using (FileStream fs2 = new FileStream(prmFilePath2, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+					using (FileStream fs2 = new FileStream(prmFilePath2, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 					{
 						// 送信を見越してContent-Lenghthをあらかじめセット
 						wr.ContentLength = InputPostData_Byte.Length
@@ -4309,11 +4309,11 @@ namespace ValriTia
 
 			if (File.Exists(prmFilePath1) && !File.Exists(prmFilePath2) && File.Exists(prmFilePath3))
 			{
-				using (FileStream fs = new FileStream(prmFilePath1, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath1, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
 					// Files 1 and 3 exist: only the second middle block is written, so file 2's
 					// part is left out and file 3's headers follow file 1.
-					using (FileStream fs2 = new FileStream(prmFilePath3, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+					using (FileStream fs2 = new FileStream(prmFilePath3, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 					{
 						// 送信を見越してContent-Lenghthをあらかじめセット
 						wr.ContentLength = InputPostData_Byte.Length
@@ -4372,9 +4372,9 @@ namespace ValriTia
 
 			if (!File.Exists(prmFilePath1) && File.Exists(prmFilePath2) && File.Exists(prmFilePath3))
 			{
-				using (FileStream fs = new FileStream(prmFilePath2, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath2, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
-					using (FileStream fs2 = new FileStream(prmFilePath3, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+					using (FileStream fs2 = new FileStream(prmFilePath3, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 					{
 						// 送信を見越してContent-Lenghthをあらかじめセット
 						wr.ContentLength = InputPostData_Byte.Length
@@ -4437,11 +4437,11 @@ namespace ValriTia
 			}
 			if (File.Exists(prmFilePath1) && File.Exists(prmFilePath2) && File.Exists(prmFilePath3))
 			{
-				using (FileStream fs = new FileStream(prmFilePath1, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+				using (FileStream fs = new FileStream(prmFilePath1, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 				{
-					using (FileStream fs2 = new FileStream(prmFilePath2, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+					using (FileStream fs2 = new FileStream(prmFilePath2, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 					{
-						using (FileStream fs3 = new FileStream(prmFilePath3, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+						using (FileStream fs3 = new FileStream(prmFilePath3, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 						{
 							// 送信を見越してContent-Lenghthをあらかじめセット
 							wr.ContentLength = InputPostData_Byte.Length
@@ -4724,7 +4724,7 @@ namespace ValriTia
 						// バイナリとして送信
 						if(parents.GroupName == "image" && childs.HasFilePath())
 						{
-							using (FileStream fs = new FileStream(childs.FilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+							using (FileStream fs = new FileStream(childs.FilePath, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 							{
 								buf = new byte[4096];
 								readSize = 0;
@@ -4934,7 +4934,7 @@ namespace ValriTia
 						// バイナリとして送信
 						if (parents.GroupName == "image" && childs.HasFilePath())
 						{
-							using (FileStream fs = new FileStream(childs.FilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+							using (FileStream fs = new FileStream(childs.FilePath, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 							{
 								buf = new byte[4096];
 								readSize = 0;
@@ -5430,7 +5430,7 @@ namespace ValriTia
 						// バイナリとして送信
 						if (parents.GroupName == "image" && childs.HasFilePath())
 						{
-							using (FileStream fs = new FileStream(childs.FilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+							using (FileStream fs = new FileStream(childs.FilePath, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
 							{
 								buf = new byte[4096];
 								readSize = 0;

@@ -62,7 +62,7 @@ namespace ValriTia
                     // The file is reopened on every read of Length. FileShare.ReadWrite lets it be
                     // opened while another process holds it for writing.
                     using (FileStream fs = new FileStream(filePath,
-                        FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                        FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite))
                     {
                         length = fs.Length;
                     }

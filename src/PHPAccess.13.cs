@@ -39,7 +39,7 @@ namespace ValriTia
                         // The request is encrypted and sent as the single form field "json", which
                         // matches the urlencoded Content-Type set above. The reply is decrypted
                         // before it is parsed.
-                        response = wc.UploadString("https://cp.shop-sync.example/blapi/table:t_log/mode:select/", "json=" + EncryptJsonString(json));
+                        response = wc.UploadString(Url + "table:t_log/mode:select/", "json=" + EncryptJsonString(json));
                         response = DecryptJsonString(response);
                     }
                     catch (Exception ex)
@@ -186,7 +186,7 @@ namespace ValriTia
 
                     try
                     {
-                        response = wc.UploadString("https://cp.shop-sync.example/blapi/table:t_log/mode:select/", "json=" + EncryptJsonString(json));
+                        response = wc.UploadString(Url + "table:t_log/mode:select/", "json=" + EncryptJsonString(json));
                         response = DecryptJsonString(response);
                     }
                     catch (Exception ex)
@@ -314,7 +314,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        response = wc.UploadString("https://cp.shop-sync.example/blapi/table:t_log/mode:insert/", "json=" + EncryptJsonString(json));
+                        response = wc.UploadString(Url + "table:t_log/mode:insert/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception ex)
                     {
@@ -368,7 +368,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        response = wc.UploadString("https://cp.shop-sync.example/blapi/table:t_kuuseki/mode:select/", "json=" + EncryptJsonString(json));
+                        response = wc.UploadString(Url + "table:t_kuuseki/mode:select/", "json=" + EncryptJsonString(json));
                         response = DecryptJsonString(response);
                     }
                     catch (Exception ex)
@@ -497,7 +497,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        response = wc.UploadString("https://cp.shop-sync.example/blapi/table:t_kuuseki/mode:select/", "json=" + EncryptJsonString(json));
+                        response = wc.UploadString(Url + "table:t_kuuseki/mode:select/", "json=" + EncryptJsonString(json));
                         response = DecryptJsonString(response);
                     }
                     catch (Exception ex)
@@ -633,7 +633,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        response = wc.UploadString("https://cp.shop-sync.example/blapi/table:t_kuuseki/mode:insert/", "json=" + EncryptJsonString(json));
+                        response = wc.UploadString(Url + "table:t_kuuseki/mode:insert/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception ex)
                     {
@@ -680,7 +680,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        response = wc.UploadString("https://cp.shop-sync.example/blapi/table:t_kuuseki/mode:delete/", "json=" + EncryptJsonString(json));
+                        response = wc.UploadString(Url + "table:t_kuuseki/mode:delete/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception ex)
                     {
@@ -736,7 +736,7 @@ namespace ValriTia
                             // Every page sends an empty "json=" body, so nothing filters the rows;
                             // only the limit and page segments of the address change from page to
                             // page.
-                            response = wc.UploadString("https://cp.shop-sync.example/blapi/table:t_error/mode:find/limit:5000/page:" + j.ToString() + "/", "json=");
+                            response = wc.UploadString(Url + "table:t_error/mode:find/limit:5000/page:" + j.ToString() + "/", "json=");
                             // "1011" is compared before decryption because this reply arrives as
                             // plain text. Passing it to DecryptJsonString would not give the
                             // marker that the page loop checks for.
@@ -914,7 +914,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        response = wc.UploadString("https://cp.shop-sync.example/blapi/table:t_error/mode:select/", "json=" + EncryptJsonString(json));
+                        response = wc.UploadString(Url + "table:t_error/mode:select/", "json=" + EncryptJsonString(json));
                         response = DecryptJsonString(response);
                     }
                     catch (Exception ex)
@@ -1060,7 +1060,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        response = wc.UploadString("https://cp.shop-sync.example/blapi/table:t_error/mode:select/", "json=" + EncryptJsonString(json));
+                        response = wc.UploadString(Url + "table:t_error/mode:select/", "json=" + EncryptJsonString(json));
                         response = DecryptJsonString(response);
                     }
                     catch (Exception ex)

@@ -28,7 +28,7 @@ namespace ValriTia
                 json = "[{\"json\":{\"shop_id\":\"" + prmShopId.ToString() + "\"}}]";
                 using var webClient = GetWebClient();
                 webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
-                try { response = webClient.UploadString("https://cp.api-host.example/blapi/table:t_hotpepper_message/mode:delete/", "json=" + EncryptJsonString(json)); }
+                try { response = webClient.UploadString(Url + "table:t_hotpepper_message/mode:delete/", "json=" + EncryptJsonString(json)); }
                 catch (Exception ex) { response = ex.ToString(); continue; }
                 if (response == "0")
                 {
@@ -60,7 +60,7 @@ namespace ValriTia
 
                     try
                     {
-                        response = webClient.UploadString("https://cp.api-host.example/blapi/table:t_update_count/mode:find/limit:10000/page:" + pageIndex.ToString() + "/", "json=");
+                        response = webClient.UploadString(Url + "table:t_update_count/mode:find/limit:10000/page:" + pageIndex.ToString() + "/", "json=");
 
                         // "1011" is taken as "no more pages". The raw reply is compared before
                         // decryption because this code is not encrypted. The break ends the
@@ -179,7 +179,7 @@ namespace ValriTia
                 webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                 try
                 {
-                    response = webClient.UploadString("https://cp.api-host.example/blapi/table:t_update_count/mode:select/", "json=" + EncryptJsonString(json));
+                    response = webClient.UploadString(Url + "table:t_update_count/mode:select/", "json=" + EncryptJsonString(json));
 
                     // Any reply, including an error code, goes through decryption, and a decrypt
                     // failure is retried like a network error.
@@ -295,7 +295,7 @@ namespace ValriTia
                 json = "[{\"key\":{\"shop_id\":\"" + prmUpdateCount.ShopID.ToString() + "\",\"content_id\":\"" + prmUpdateCount.ContentID + "\"},\"json\":" + json + "}]";
                 using var webClient = GetWebClient();
                 webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
-                try { response = webClient.UploadString("https://cp.api-host.example/blapi/table:t_update_count/mode:update/", "json=" + EncryptJsonString(json)); }
+                try { response = webClient.UploadString(Url + "table:t_update_count/mode:update/", "json=" + EncryptJsonString(json)); }
                 catch (Exception ex) { response = ex.ToString(); continue; }
                 if (response == "0")
                 {
@@ -331,7 +331,7 @@ namespace ValriTia
                 json = "[{\"json\":" + json + "}]";
                 using var webClient = GetWebClient();
                 webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
-                try { response = webClient.UploadString("https://cp.api-host.example/blapi/table:t_update_count/mode:insert/", "json=" + EncryptJsonString(json)); }
+                try { response = webClient.UploadString(Url + "table:t_update_count/mode:insert/", "json=" + EncryptJsonString(json)); }
                 catch (Exception ex) { response = ex.ToString(); continue; }
                 if (response == "0")
                 {
@@ -360,7 +360,7 @@ namespace ValriTia
                 json = "[{\"json\":{\"shop_id\":\"" + prmShopId.ToString() + "\"}}]";
                 using var webClient = GetWebClient();
                 webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
-                try { response = webClient.UploadString("https://cp.api-host.example/blapi/table:t_update_count/mode:delete/", "json=" + EncryptJsonString(json)); }
+                try { response = webClient.UploadString(Url + "table:t_update_count/mode:delete/", "json=" + EncryptJsonString(json)); }
                 catch (Exception ex) { response = ex.ToString(); continue; }
                 if (response == "0")
                 {
@@ -395,7 +395,7 @@ namespace ValriTia
 
                     try
                     {
-                        response = webClient.UploadString("https://cp.api-host.example/blapi/table:t_timerank_schedule/mode:find/limit:1000/page:" + pageIndex.ToString() + "/", "json=");
+                        response = webClient.UploadString(Url + "table:t_timerank_schedule/mode:find/limit:1000/page:" + pageIndex.ToString() + "/", "json=");
 
                         if (response == "1011") { break; }
 
@@ -528,7 +528,7 @@ namespace ValriTia
                 webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                 try
                 {
-                    response = webClient.UploadString("https://cp.api-host.example/blapi/table:t_timerank_schedule/mode:select/", "json=" + EncryptJsonString(json));
+                    response = webClient.UploadString(Url + "table:t_timerank_schedule/mode:select/", "json=" + EncryptJsonString(json));
 
                     response = DecryptJsonString(response);
                 }
@@ -653,7 +653,7 @@ namespace ValriTia
                 json = "[{\"json\":" + json + "}]";
                 using var webClient = GetWebClient();
                 webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
-                try { response = webClient.UploadString("https://cp.api-host.example/blapi/table:t_timerank_schedule/mode:update/", "json=" + EncryptJsonString(json)); }
+                try { response = webClient.UploadString(Url + "table:t_timerank_schedule/mode:update/", "json=" + EncryptJsonString(json)); }
                 catch (Exception ex) { response = ex.ToString(); continue; }
                 if (response == "0")
                 {
@@ -685,7 +685,7 @@ namespace ValriTia
                 json = "[{\"json\":" + json + "}]";
                 using var webClient = GetWebClient();
                 webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
-                try { response = webClient.UploadString("https://cp.api-host.example/blapi/table:t_timerank_schedule/mode:insert/", "json=" + EncryptJsonString(json)); }
+                try { response = webClient.UploadString(Url + "table:t_timerank_schedule/mode:insert/", "json=" + EncryptJsonString(json)); }
                 catch (Exception ex) { response = ex.ToString(); continue; }
                 if (response == "0")
                 {
@@ -714,7 +714,7 @@ namespace ValriTia
                 json = "[{\"json\":{\"theme_id\":\"" + prmThemeId.ToString() + "\"}}]";
                 using var webClient = GetWebClient();
                 webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
-                try { response = webClient.UploadString("https://cp.api-host.example/blapi/table:t_timerank_schedule/mode:delete/", "json=" + EncryptJsonString(json)); }
+                try { response = webClient.UploadString(Url + "table:t_timerank_schedule/mode:delete/", "json=" + EncryptJsonString(json)); }
                 catch (Exception ex) { response = ex.ToString(); continue; }
                 if (response == "0")
                 {
@@ -753,7 +753,7 @@ namespace ValriTia
 
                     try
                     {
-                        response = webClient.UploadString("https://cp.api-host.example/blapi/table:t_timerank/mode:select/limit:10000/page:" + pageIndex.ToString() + "/", "json=" + EncryptJsonString(json));
+                        response = webClient.UploadString(Url + "table:t_timerank/mode:select/limit:10000/page:" + pageIndex.ToString() + "/", "json=" + EncryptJsonString(json));
 
                         if (response == "1011")
                         {

@@ -71,7 +71,7 @@ namespace ValriTia
                     {
                         // The call counts as a success only when the body is exactly "0". Any
                         // other reply is retried, up to five attempts in all.
-                        wkResult = wkWC.UploadString("https://cp.api-server.example/blapi/table:t_timerank/mode:insert/", "json=" + PhpAccess.EncryptJsonString(wkJson));
+                        wkResult = wkWC.UploadString(Url + "table:t_timerank/mode:insert/", "json=" + PhpAccess.EncryptJsonString(wkJson));
                     }
                     catch (Exception ex)
                     {
@@ -119,7 +119,7 @@ namespace ValriTia
                     wkWC.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        wkResult = wkWC.UploadString("https://cp.api-server.example/blapi/table:t_timerank/mode:delete/", "json=" + PhpAccess.EncryptJsonString(wkJson));
+                        wkResult = wkWC.UploadString(Url + "table:t_timerank/mode:delete/", "json=" + PhpAccess.EncryptJsonString(wkJson));
                     }
                     catch (Exception ex)
                     {
@@ -169,7 +169,7 @@ namespace ValriTia
                     try
                     {
                         // The shop-count select filters by both theme_id and theme_type.
-                        wkResult = wkWC.UploadString("https://cp.api-server.example/blapi/table:t_timerank_shopnum/mode:select/", "json=" + PhpAccess.EncryptJsonString(wkJson));
+                        wkResult = wkWC.UploadString(Url + "table:t_timerank_shopnum/mode:select/", "json=" + PhpAccess.EncryptJsonString(wkJson));
                         // Decryption sits inside the try block, so a decryption failure is retried
                         // the same way as a network error.
                         wkResult = DecryptJsonString(wkResult);
@@ -326,7 +326,7 @@ namespace ValriTia
                     wkWC.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        wkResult = wkWC.UploadString("https://cp.api-server.example/blapi/table:t_timerank_shopnum/mode:insert/", "json=" + PhpAccess.EncryptJsonString(wkJson));
+                        wkResult = wkWC.UploadString(Url + "table:t_timerank_shopnum/mode:insert/", "json=" + PhpAccess.EncryptJsonString(wkJson));
                     }
                     catch (Exception ex)
                     {
@@ -386,7 +386,7 @@ namespace ValriTia
                     wkWC.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        wkResult = wkWC.UploadString("https://cp.api-server.example/blapi/table:t_timerank_shopnum/mode:update/", "json=" + PhpAccess.EncryptJsonString(wkJson));
+                        wkResult = wkWC.UploadString(Url + "table:t_timerank_shopnum/mode:update/", "json=" + PhpAccess.EncryptJsonString(wkJson));
                     }
                     catch (Exception ex)
                     {
@@ -435,7 +435,7 @@ namespace ValriTia
                     wkWC.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        wkResult = wkWC.UploadString("https://cp.api-server.example/blapi/table:t_timerank_state/mode:select/", "json=" + PhpAccess.EncryptJsonString(wkJson));
+                        wkResult = wkWC.UploadString(Url + "table:t_timerank_state/mode:select/", "json=" + PhpAccess.EncryptJsonString(wkJson));
                         wkResult = DecryptJsonString(wkResult);
                     }
                     catch (Exception ex)
@@ -594,7 +594,7 @@ namespace ValriTia
                     wkWC.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        wkResult = wkWC.UploadString("https://cp.api-server.example/blapi/table:t_timerank_state/mode:select/", "json=" + PhpAccess.EncryptJsonString(wkJson));
+                        wkResult = wkWC.UploadString(Url + "table:t_timerank_state/mode:select/", "json=" + PhpAccess.EncryptJsonString(wkJson));
                         wkResult = DecryptJsonString(wkResult);
                     }
                     catch (Exception ex)
@@ -763,7 +763,7 @@ namespace ValriTia
                     wkWC.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        wkResult = wkWC.UploadString("https://cp.api-server.example/blapi/table:t_timerank_state/mode:update/", "json=" + PhpAccess.EncryptJsonString(wkJson));
+                        wkResult = wkWC.UploadString(Url + "table:t_timerank_state/mode:update/", "json=" + PhpAccess.EncryptJsonString(wkJson));
                     }
                     catch (Exception ex)
                     {
@@ -820,7 +820,7 @@ namespace ValriTia
                     wkWC.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        wkResult = wkWC.UploadString("https://cp.api-server.example/blapi/table:t_timerank_state/mode:insert/", "json=" + PhpAccess.EncryptJsonString(wkJson));
+                        wkResult = wkWC.UploadString(Url + "table:t_timerank_state/mode:insert/", "json=" + PhpAccess.EncryptJsonString(wkJson));
                     }
                     catch (Exception ex)
                     {
@@ -864,7 +864,7 @@ namespace ValriTia
                     wkWC.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        wkResult = wkWC.UploadString("https://cp.api-server.example/blapi/table:t_timerank_state/mode:delete/", "json=" + PhpAccess.EncryptJsonString(wkJson));
+                        wkResult = wkWC.UploadString(Url + "table:t_timerank_state/mode:delete/", "json=" + PhpAccess.EncryptJsonString(wkJson));
                     }
                     catch (Exception ex)
                     {
@@ -909,7 +909,7 @@ namespace ValriTia
                         {
                             // The body is just "json=" with no encrypted payload. This request
                             // sets no Content-Type header, unlike the other calls.
-                            wkResult = wkWC.UploadString("https://cp.api-server.example/blapi/table:t_pageview/mode:find/limit:10000/page:" + wkPage + "/", "json=");
+                            wkResult = wkWC.UploadString(Url + "table:t_pageview/mode:find/limit:10000/page:" + wkPage + "/", "json=");
                             // A reply of exactly "1011" is not decrypted. It ends the retry loop
                             // here and the page loop below, so no later page is fetched.
                             if (wkResult == "1011")
@@ -1066,7 +1066,7 @@ namespace ValriTia
                     wkWC.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        wkResult = wkWC.UploadString("https://cp.api-server.example/blapi/table:t_pageview/mode:select/", "json=" + PhpAccess.EncryptJsonString(wkJson));
+                        wkResult = wkWC.UploadString(Url + "table:t_pageview/mode:select/", "json=" + PhpAccess.EncryptJsonString(wkJson));
                         wkResult = DecryptJsonString(wkResult);
                     }
                     catch (Exception ex)

@@ -57,7 +57,7 @@ namespace ValriTia
                     {
                         // The payload is encrypted and posted as the form field "json". The
                         // Content-Type header set above matches that form encoding.
-                        tmpResponse = wc.UploadString("https://cp.api-host.example/blapi/table:t_pageview/mode:insert/", "json=" + EncryptJsonString(tmpJson));
+                        tmpResponse = wc.UploadString(Url + "table:t_pageview/mode:insert/", "json=" + EncryptJsonString(tmpJson));
                     }
                     catch (Exception ex)
                     {
@@ -117,7 +117,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        tmpResponse = wc.UploadString("https://cp.api-host.example/blapi/table:t_pageview/mode:update/", "json=" + EncryptJsonString(tmpJson));
+                        tmpResponse = wc.UploadString(Url + "table:t_pageview/mode:update/", "json=" + EncryptJsonString(tmpJson));
                     }
                     catch (Exception ex)
                     {
@@ -168,7 +168,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        tmpResponse = wc.UploadString("https://cp.api-host.example/blapi/table:t_pageview/mode:delete/", "json=" + EncryptJsonString(tmpJson));
+                        tmpResponse = wc.UploadString(Url + "table:t_pageview/mode:delete/", "json=" + EncryptJsonString(tmpJson));
                     }
                     catch (Exception ex)
                     {
@@ -218,7 +218,7 @@ namespace ValriTia
                     {
                         // The find call sends an empty "json" field, so no filter is applied and
                         // the whole table comes back.
-                        tmpResponse = wc.UploadString("https://cp.api-host.example/blapi/table:m_prefecture/mode:find/", "json=");
+                        tmpResponse = wc.UploadString(Url + "table:m_prefecture/mode:find/", "json=");
                         tmpResponse = DecryptJsonString(tmpResponse);
                     }
                     catch (Exception ex)
@@ -357,7 +357,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        tmpResponse = wc.UploadString("https://cp.api-host.example/blapi/table:m_prefecture/mode:insert/", "json=" + EncryptJsonString(tmpJson));
+                        tmpResponse = wc.UploadString(Url + "table:m_prefecture/mode:insert/", "json=" + EncryptJsonString(tmpJson));
                     }
                     catch (Exception ex)
                     {
@@ -412,7 +412,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        tmpResponse = wc.UploadString("https://cp.api-host.example/blapi/table:m_prefecture/mode:delete/", "json=" + EncryptJsonString(tmpJson));
+                        tmpResponse = wc.UploadString(Url + "table:m_prefecture/mode:delete/", "json=" + EncryptJsonString(tmpJson));
                     }
                     catch (Exception ex)
                     {
@@ -456,7 +456,7 @@ namespace ValriTia
                 {
                     try
                     {
-                        tmpResponse = wc.UploadString("https://cp.api-host.example/blapi/table:m_server/mode:find/", "json=");
+                        tmpResponse = wc.UploadString(Url + "table:m_server/mode:find/", "json=");
                         tmpResponse = DecryptJsonString(tmpResponse);
                     }
                     catch (Exception ex)
@@ -589,7 +589,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        tmpResponse = wc.UploadString("https://cp.api-host.example/blapi/table:m_server/mode:select/", "json=" + EncryptJsonString(tmpJson));
+                        tmpResponse = wc.UploadString(Url + "table:m_server/mode:select/", "json=" + EncryptJsonString(tmpJson));
                         // Unlike the find calls, this request body is encrypted too. The reply is
                         // decrypted within the same try, so a bad reply is handled like a network
                         // failure.
@@ -734,7 +734,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        tmpResponse = wc.UploadString("https://cp.api-host.example/blapi/table:m_server/mode:insert/", "json=" + EncryptJsonString(tmpJson));
+                        tmpResponse = wc.UploadString(Url + "table:m_server/mode:insert/", "json=" + EncryptJsonString(tmpJson));
                     }
                     catch (Exception ex)
                     {
@@ -789,7 +789,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        tmpResponse = wc.UploadString("https://cp.api-host.example/blapi/table:m_server/mode:update/", "json=" + EncryptJsonString(tmpJson));
+                        tmpResponse = wc.UploadString(Url + "table:m_server/mode:update/", "json=" + EncryptJsonString(tmpJson));
                     }
                     catch (Exception ex)
                     {
@@ -837,7 +837,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        tmpResponse = wc.UploadString("https://cp.api-host.example/blapi/table:m_server/mode:delete/", "json=" + EncryptJsonString(tmpJson));
+                        tmpResponse = wc.UploadString(Url + "table:m_server/mode:delete/", "json=" + EncryptJsonString(tmpJson));
                     }
                     catch (Exception ex)
                     {
@@ -985,7 +985,7 @@ namespace ValriTia
                 {
                     try
                     {
-                        tmpResponse = wc.UploadString("https://cp.api-host.example/blapi/table:m_youbi/mode:find/", "json=");
+                        tmpResponse = wc.UploadString(Url + "table:m_youbi/mode:find/", "json=");
                         tmpResponse = DecryptJsonString(tmpResponse);
                     }
                     catch (Exception ex)
@@ -1106,7 +1106,7 @@ namespace ValriTia
                     {
                         try
                         {
-                            tmpResponse = wc.UploadString("https://cp.api-host.example/blapi/table:t_log/mode:find/limit:5000/page:"+ page.ToString() +"/", "json=");
+                            tmpResponse = wc.UploadString(Url + "table:t_log/mode:find/limit:5000/page:"+ page.ToString() +"/", "json=");
                             // A "1011" reply is not decrypted. It is kept as raw text so the check
                             // below can stop the paging.
                             if (tmpResponse == "1011")

@@ -52,7 +52,7 @@ namespace ValriTia {
                     try {
                         // The encrypted payload is URL-encoded because it is sent as a form field
                         // named json.
-                        response = wc.UploadString("https://api.service.example/blapi/table:t_error/mode:select/", "json=" + EncryptJsonString(param_json));
+                        response = wc.UploadString(Url + "table:t_error/mode:select/", "json=" + EncryptJsonString(param_json));
                         response = DecryptJsonString(response);
                     } catch (Exception ex) {
                         // The exception text is kept so that, if every attempt fails, it is what
@@ -196,7 +196,7 @@ namespace ValriTia {
                 using (WebClient wc = GetWebClient()) {
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try {
-                        response = wc.UploadString("https://api.service.example/blapi/table:t_error/mode:insert/", "json=" + EncryptJsonString(param_json));
+                        response = wc.UploadString(Url + "table:t_error/mode:insert/", "json=" + EncryptJsonString(param_json));
                     } catch (Exception ex) {
                         response = ex.ToString();
                         continue;
@@ -252,7 +252,7 @@ namespace ValriTia {
                 using (WebClient wc = GetWebClient()) {
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try {
-                        response = wc.UploadString("https://api.service.example/blapi/table:t_error/mode:update/", "json=" + EncryptJsonString(param_json));
+                        response = wc.UploadString(Url + "table:t_error/mode:update/", "json=" + EncryptJsonString(param_json));
                     } catch (Exception ex) {
                         response = ex.ToString();
                         continue;
@@ -292,7 +292,7 @@ namespace ValriTia {
                 using (WebClient wc = GetWebClient()) {
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try {
-                        response = wc.UploadString("https://api.service.example/blapi/table:t_error/mode:delete/", "json=" + EncryptJsonString(param_json));
+                        response = wc.UploadString(Url + "table:t_error/mode:delete/", "json=" + EncryptJsonString(param_json));
                     } catch (Exception ex) {
                         response = ex.ToString();
                         continue;
@@ -333,7 +333,7 @@ namespace ValriTia {
                 using (WebClient wc = GetWebClient()) {
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try {
-                        response = wc.UploadString("https://api.service.example/blapi/table:t_error/mode:delete/", "json=" + EncryptJsonString(param_json));
+                        response = wc.UploadString(Url + "table:t_error/mode:delete/", "json=" + EncryptJsonString(param_json));
                     } catch (Exception ex) {
                         response = ex.ToString();
                         continue;
@@ -375,7 +375,7 @@ namespace ValriTia {
                     try {
                         // The request body is an empty json field; unlike the other calls, no
                         // Content-Type header is set.
-                        response = wc.UploadString("https://api.service.example/blapi/table:m_syoukai/mode:find/", "json=");
+                        response = wc.UploadString(Url + "table:m_syoukai/mode:find/", "json=");
                         response = DecryptJsonString(response);
                     } catch (Exception ex) {
                         response = ex.ToString();
@@ -421,7 +421,7 @@ namespace ValriTia {
                 using (WebClient wc = GetWebClient()) {
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try {
-                        response = wc.UploadString("https://api.service.example/blapi/table:m_syoukai/mode:select/", "json=" + EncryptJsonString(param_json));
+                        response = wc.UploadString(Url + "table:m_syoukai/mode:select/", "json=" + EncryptJsonString(param_json));
                         response = DecryptJsonString(response);
                     } catch (Exception ex) {
                         response = ex.ToString();
@@ -469,7 +469,7 @@ namespace ValriTia {
                 using (WebClient wc = GetWebClient()) {
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try {
-                        response = wc.UploadString("https://api.service.example/blapi/table:m_syoukai/mode:insert/", "json=" + EncryptJsonString(param_json));
+                        response = wc.UploadString(Url + "table:m_syoukai/mode:insert/", "json=" + EncryptJsonString(param_json));
                     } catch (Exception ex) {
                         response = ex.ToString();
                         continue;
@@ -505,7 +505,7 @@ namespace ValriTia {
                 using (WebClient wc = GetWebClient()) {
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try {
-                        response = wc.UploadString("https://api.service.example/blapi/table:m_syoukai/mode:update/", "json=" + EncryptJsonString(param_json));
+                        response = wc.UploadString(Url + "table:m_syoukai/mode:update/", "json=" + EncryptJsonString(param_json));
                     } catch (Exception ex) {
                         response = ex.ToString();
                         continue;
@@ -539,7 +539,7 @@ namespace ValriTia {
                 using (WebClient wc = GetWebClient()) {
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try {
-                        response = wc.UploadString("https://api.service.example/blapi/table:m_syoukai/mode:delete/", "json=" + EncryptJsonString(param_json));
+                        response = wc.UploadString(Url + "table:m_syoukai/mode:delete/", "json=" + EncryptJsonString(param_json));
                     } catch (Exception ex) {
                         response = ex.ToString();
                         continue;

@@ -28,7 +28,7 @@ namespace ValriTia
         /// </summary>
         private static string mSubDir = "blapi";          //APIを叩くディレクトリ名
 
-        private static string mDomain = "https://cp.shopapi.example/";
+        private static string mDomain = UrlRoot;
 
         /// <summary>
         /// Reads every shop record page by page: 1000 records per page, for at most 10 pages. A

@@ -50,7 +50,7 @@ namespace ValriTia
                         // The request is encrypted and the reply is decrypted. Both steps sit
                         // inside the try, so a failure in either one is treated like a network
                         // failure and the call is retried.
-                        result = web.UploadString("https://cp.panel.example/blapi/table:m_group/mode:select/", "json=" + EncryptJsonString(json));
+                        result = web.UploadString(Url + "table:m_group/mode:select/", "json=" + EncryptJsonString(json));
                         result = DecryptJsonString(result);
                     }
                     catch (Exception e)
@@ -206,7 +206,7 @@ namespace ValriTia
                     {
                         // The delete reply is compared as plain text and is never decrypted,
                         // unlike the select replies.
-                        result = web.UploadString("https://cp.panel.example/blapi/table:m_group/mode:delete/", "json=" + EncryptJsonString(json));
+                        result = web.UploadString(Url + "table:m_group/mode:delete/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception e)
                     {
@@ -264,7 +264,7 @@ namespace ValriTia
                             // This request sends an empty json field, with no encryption and no
                             // explicit content type.
                             result = web.UploadString(
-                                "https://cp.panel.example/blapi/table:m_theme/mode:find/" + "limit:5000/page:" + page.ToString() + "/",
+                                Url + "table:m_theme/mode:find/" + "limit:5000/page:" + page.ToString() + "/",
                                             "json=");
                             // "1011" is checked before decryption so that it can stop paging. It
                             // reaches the check below unchanged.
@@ -437,7 +437,7 @@ namespace ValriTia
                     web.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        result = web.UploadString("https://cp.panel.example/blapi/table:m_theme/mode:select/", "json=" + EncryptJsonString(json));
+                        result = web.UploadString(Url + "table:m_theme/mode:select/", "json=" + EncryptJsonString(json));
                         result = DecryptJsonString(result);
                     }
                     catch (Exception e)
@@ -598,7 +598,7 @@ namespace ValriTia
                     {
                         // Only the exact reply "0" counts as success. Any other text causes
                         // another attempt, and after the fifth attempt the last reply is logged.
-                        result = web.UploadString("https://cp.panel.example/blapi/table:m_theme/mode:update/", "json=" + EncryptJsonString(json));
+                        result = web.UploadString(Url + "table:m_theme/mode:update/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception e)
                     {
@@ -659,7 +659,7 @@ namespace ValriTia
                         // If an attempt reaches the server but its reply is lost, the retry sends
                         // the same insert again. The server's reply to that second insert decides
                         // success.
-                        result = web.UploadString("https://cp.panel.example/blapi/table:m_theme/mode:insert/", "json=" + EncryptJsonString(json));
+                        result = web.UploadString(Url + "table:m_theme/mode:insert/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception e)
                     {
@@ -705,7 +705,7 @@ namespace ValriTia
                     web.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        result = web.UploadString("https://cp.panel.example/blapi/table:m_theme/mode:delete/", "json=" + EncryptJsonString(json));
+                        result = web.UploadString(Url + "table:m_theme/mode:delete/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception e)
                     {
@@ -757,7 +757,7 @@ namespace ValriTia
                     web.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        result = web.UploadString("https://cp.panel.example/blapi/table:t_shop_theme/mode:select/", "json=" + EncryptJsonString(json));
+                        result = web.UploadString(Url + "table:t_shop_theme/mode:select/", "json=" + EncryptJsonString(json));
                         result = DecryptJsonString(result);
                     }
                     catch (Exception e)
@@ -916,7 +916,7 @@ namespace ValriTia
                     web.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        result = web.UploadString("https://cp.panel.example/blapi/table:t_shop_theme/mode:select/", "json=" + EncryptJsonString(json));
+                        result = web.UploadString(Url + "table:t_shop_theme/mode:select/", "json=" + EncryptJsonString(json));
                         result = DecryptJsonString(result);
                     }
                     catch (Exception e)
@@ -1064,7 +1064,7 @@ namespace ValriTia
                     web.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        result = web.UploadString("https://cp.panel.example/blapi/table:t_shop_theme/mode:select/", "json=" + EncryptJsonString(json));
+                        result = web.UploadString(Url + "table:t_shop_theme/mode:select/", "json=" + EncryptJsonString(json));
                         result = DecryptJsonString(result);
                     }
                     catch (Exception e)
@@ -1224,7 +1224,7 @@ namespace ValriTia
                     try
                     {
                         // Only the exact reply "0" ends the retries with success.
-                        result = web.UploadString("https://cp.panel.example/blapi/table:t_shop_theme/mode:update/", "json=" + EncryptJsonString(json));
+                        result = web.UploadString(Url + "table:t_shop_theme/mode:update/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception e)
                     {
@@ -1282,7 +1282,7 @@ namespace ValriTia
                     {
                         // A retry sends the same pair again. What the server does with a repeated
                         // pair decides the reply.
-                        result = web.UploadString("https://cp.panel.example/blapi/table:t_shop_theme/mode:insert/", "json=" + EncryptJsonString(json));
+                        result = web.UploadString(Url + "table:t_shop_theme/mode:insert/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception e)
                     {
@@ -1332,7 +1332,7 @@ namespace ValriTia
                     try
                     {
                         // The reply is compared as plain text and is not decrypted.
-                        result = web.UploadString("https://cp.panel.example/blapi/table:t_shop_theme/mode:delete/", "json=" + EncryptJsonString(json));
+                        result = web.UploadString(Url + "table:t_shop_theme/mode:delete/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception e)
                     {

@@ -39,7 +39,7 @@ namespace ValriTia
                             // The find request sends an empty "json=" body and no Content-Type
                             // header, unlike the select, insert, update and delete calls, which
                             // send an encrypted payload as form data.
-                            errMsg = client.UploadString("https://cp.service.example/blapi/table:t_timer/mode:find/limit:10000/page:" + i.ToString() + "/", "json=");
+                            errMsg = client.UploadString(Url + "table:t_timer/mode:find/limit:10000/page:" + i.ToString() + "/", "json=");
                             // The reply "1011" is checked before decryption because it comes back
                             // as plain text; the comment on the matching check in
                             // FindTimeRankTimer marks it as the fetch limit being reached, which
@@ -244,7 +244,7 @@ namespace ValriTia
                     client.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        errMsg = client.UploadString("https://cp.service.example/blapi/table:t_timer/mode:select/", "json=" + EncryptJsonString(json));
+                        errMsg = client.UploadString(Url + "table:t_timer/mode:select/", "json=" + EncryptJsonString(json));
                         errMsg = DecryptJsonString(errMsg);
                     }
                     catch (Exception ex)
@@ -406,7 +406,7 @@ namespace ValriTia
                     client.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        errMsg = client.UploadString("https://cp.service.example/blapi/table:t_timer/mode:select/", "json=" + EncryptJsonString(json));
+                        errMsg = client.UploadString(Url + "table:t_timer/mode:select/", "json=" + EncryptJsonString(json));
                         errMsg = DecryptJsonString(errMsg);
                     }
                     catch (Exception ex)
@@ -575,7 +575,7 @@ namespace ValriTia
                     try
                     {
                         // This reply is not decrypted; it is compared as plain text.
-                        errMsg = client.UploadString("https://cp.service.example/blapi/table:t_timer/mode:update/", "json=" + EncryptJsonString(json));
+                        errMsg = client.UploadString(Url + "table:t_timer/mode:update/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception ex)
                     {
@@ -623,7 +623,7 @@ namespace ValriTia
                     client.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        errMsg = client.UploadString("https://cp.service.example/blapi/table:t_timer/mode:insert/", "json=" + EncryptJsonString(json));
+                        errMsg = client.UploadString(Url + "table:t_timer/mode:insert/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception ex)
                     {
@@ -662,7 +662,7 @@ namespace ValriTia
                     client.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        errMsg = client.UploadString("https://cp.service.example/blapi/table:t_timer/mode:delete/", "json=" + EncryptJsonString(json));
+                        errMsg = client.UploadString(Url + "table:t_timer/mode:delete/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception ex)
                     {
@@ -709,7 +709,7 @@ namespace ValriTia
                     {
                         try
                         {
-                            errMsg = client.UploadString("https://cp.service.example/blapi/table:t_timerank_timer/mode:find/limit:10000/page:" + i.ToString() + "/", "json=");
+                            errMsg = client.UploadString(Url + "table:t_timerank_timer/mode:find/limit:10000/page:" + i.ToString() + "/", "json=");
                             if (errMsg == "1011")
                             {
                                 break;
@@ -884,7 +884,7 @@ namespace ValriTia
                     client.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        errMsg = client.UploadString("https://cp.service.example/blapi/table:t_timerank_timer/mode:select/", "json=" + EncryptJsonString(json));
+                        errMsg = client.UploadString(Url + "table:t_timerank_timer/mode:select/", "json=" + EncryptJsonString(json));
                         errMsg = DecryptJsonString(errMsg);
                     }
                     catch (Exception ex)
@@ -1042,7 +1042,7 @@ namespace ValriTia
                     client.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        errMsg = client.UploadString("https://cp.service.example/blapi/table:t_timerank_timer/mode:select/", "json=" + EncryptJsonString(json));
+                        errMsg = client.UploadString(Url + "table:t_timerank_timer/mode:select/", "json=" + EncryptJsonString(json));
                         errMsg = DecryptJsonString(errMsg);
                     }
                     catch (Exception ex)

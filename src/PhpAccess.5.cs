@@ -59,7 +59,7 @@ namespace ValriTia
                         // form field named json holding the encrypted request. The reply is
                         // decrypted inside the try block, so a decryption failure also leads to
                         // another attempt.
-                        resp = webClient.UploadString("https://cp.shop-timer.example/blapi/table:t_timerank_timer/mode:select/", "json=" + EncryptJsonString(json));
+                        resp = webClient.UploadString(Url + "table:t_timerank_timer/mode:select/", "json=" + EncryptJsonString(json));
                         // Decryption happens before the empty check below. An empty reply after
                         // decryption means nothing was returned, and the loop tries again.
                         resp = DecryptJsonString(resp);
@@ -306,7 +306,7 @@ namespace ValriTia
                     {
                         // The write reply is compared as it comes back and is never passed to
                         // DecryptJsonString.
-                        resp = webClient.UploadString("https://cp.shop-timer.example/blapi/table:t_timerank_timer/mode:update/", "json=" + EncryptJsonString(json));
+                        resp = webClient.UploadString(Url + "table:t_timerank_timer/mode:update/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception ex)
                     {
@@ -379,7 +379,7 @@ namespace ValriTia
                     // POST送信する文字列を作る
                     try
                     {
-                        resp = webClient.UploadString("https://cp.shop-timer.example/blapi/table:t_timerank_timer/mode:insert/", "json=" + EncryptJsonString(json));
+                        resp = webClient.UploadString(Url + "table:t_timerank_timer/mode:insert/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception ex)
                     {
@@ -441,7 +441,7 @@ namespace ValriTia
                         // Only shop_id is sent, so this request covers every theme timer of the
                         // shop. It uses the same endpoint as the per-theme delete, which differs
                         // only in adding theme_id.
-                        resp = webClient.UploadString("https://cp.shop-timer.example/blapi/table:t_timerank_timer/mode:delete/", "json=" + EncryptJsonString(json));
+                        resp = webClient.UploadString(Url + "table:t_timerank_timer/mode:delete/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception ex)
                     {
@@ -505,7 +505,7 @@ namespace ValriTia
                         // The same delete endpoint as the per-shop overload, but theme_id narrows
                         // it to one theme. This overload gives no success result to the caller,
                         // and a failure only appears in the log.
-                        resp = webClient.UploadString("https://cp.shop-timer.example/blapi/table:t_timerank_timer/mode:delete/", "json=" + EncryptJsonString(json));
+                        resp = webClient.UploadString(Url + "table:t_timerank_timer/mode:delete/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception ex)
                     {
@@ -597,7 +597,7 @@ namespace ValriTia
                     // POST送信する文字列を作る
                     try
                     {
-                        resp = webClient.UploadString("https://cp.shop-timer.example/blapi/table:t_timer_template/mode:select/", "json=" + EncryptJsonString(json));
+                        resp = webClient.UploadString(Url + "table:t_timer_template/mode:select/", "json=" + EncryptJsonString(json));
                         // The reply is decrypted inside the try block, so a decryption failure
                         // counts as a failed attempt and is retried.
                         resp = DecryptJsonString(resp);
@@ -1262,7 +1262,7 @@ namespace ValriTia
                     {
                         // This insert sends a key block (shop_id, content_id, youbi_id) next to
                         // the json body. InsertTimeRankTimer sends only json.
-                        resp = webClient.UploadString("https://cp.shop-timer.example/blapi/table:t_timer_template/mode:insert/", "json=" + EncryptJsonString(json));
+                        resp = webClient.UploadString(Url + "table:t_timer_template/mode:insert/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception ex)
                     {

@@ -34,7 +34,7 @@ namespace ValriTia {
         using (var wc = GetWebClient()) {
           wc.Headers.Add("Content-Type", @"application/x-www-form-urlencoded");
           try {
-            recv = wc.UploadString("https://cp.webapi.example/blapi/" + "table:t_timer_template/mode:update/", "json="+EncryptJsonString(json));
+            recv = wc.UploadString(Url + "table:t_timer_template/mode:update/", "json="+EncryptJsonString(json));
           } catch(Exception ex) {
             // The exception text is kept in recv so the failure log after the loop shows the last
             // error when all five attempts throw.
@@ -71,7 +71,7 @@ namespace ValriTia {
         using (var wc = GetWebClient()) {
           wc.Headers.Add("Content-Type", @"application/x-www-form-urlencoded");
           try {
-            recv = wc.UploadString("https://cp.webapi.example/blapi/" + "table:t_timer_template/mode:delete/", "json="+EncryptJsonString(json));
+            recv = wc.UploadString(Url + "table:t_timer_template/mode:delete/", "json="+EncryptJsonString(json));
           } catch(Exception ex) {
             recv = System.Convert.ToString(ex);
             continue;
@@ -100,7 +100,7 @@ namespace ValriTia {
           try {
             // The find request posts an empty, unencrypted "json=" with no explicit Content-Type
             // header. Only the reply is decrypted.
-            recv = wc.UploadString("https://cp.webapi.example/blapi/" + "table:v_timer/mode:find/", "json=");
+            recv = wc.UploadString(Url + "table:v_timer/mode:find/", "json=");
             recv = DecryptJsonString(recv);
           } catch(Exception ex) {
             recv = System.Convert.ToString(ex);
@@ -219,7 +219,7 @@ namespace ValriTia {
         using (var wc = GetWebClient()) {
           wc.Headers.Add("Content-Type", @"application/x-www-form-urlencoded");
           try {
-            recv = wc.UploadString("https://cp.webapi.example/blapi/" + "table:v_timer/mode:select/", "json="+EncryptJsonString(json));
+            recv = wc.UploadString(Url + "table:v_timer/mode:select/", "json="+EncryptJsonString(json));
             recv = DecryptJsonString(recv);          
           } catch(Exception ex) {
             recv = System.Convert.ToString(ex);
@@ -328,7 +328,7 @@ namespace ValriTia {
         for(int cnt=0; cnt<5; cnt++) {
           using (var wc = GetWebClient()) {
             try {
-              recv = wc.UploadString("https://cp.webapi.example/blapi/" + "table:t_topics/mode:find/limit:10000/page:" + page + "/", "json=");
+              recv = wc.UploadString(Url + "table:t_topics/mode:find/limit:10000/page:" + page + "/", "json=");
               // The raw "1011" reply leaves the retry loop without decrypting, so the page loop
               // below can still see that code and stop.
               if(recv == "1011") {
@@ -451,7 +451,7 @@ namespace ValriTia {
         using (var wc = GetWebClient()) {
           wc.Headers.Add("Content-Type", @"application/x-www-form-urlencoded");
           try {
-            recv = wc.UploadString("https://cp.webapi.example/blapi/" + "table:t_topics/mode:select/", "json="+EncryptJsonString(json));
+            recv = wc.UploadString(Url + "table:t_topics/mode:select/", "json="+EncryptJsonString(json));
             recv = DecryptJsonString(recv);
           } catch(Exception ex) {
             recv = System.Convert.ToString(ex);
@@ -551,7 +551,7 @@ namespace ValriTia {
         using (var wc = GetWebClient()) {
           wc.Headers.Add("Content-Type", @"application/x-www-form-urlencoded");
           try {
-            recv = wc.UploadString("https://cp.webapi.example/blapi/" + "table:t_topics/mode:select/", "json="+EncryptJsonString(json));
+            recv = wc.UploadString(Url + "table:t_topics/mode:select/", "json="+EncryptJsonString(json));
             recv = DecryptJsonString(recv);
           } catch(Exception ex) {
             recv = System.Convert.ToString(ex);
@@ -650,7 +650,7 @@ namespace ValriTia {
         using (var wc = GetWebClient()) {
           wc.Headers.Add("Content-Type", @"application/x-www-form-urlencoded");
           try {
-            recv = wc.UploadString("https://cp.webapi.example/blapi/" + "table:t_topics/mode:select_multi/", "json="+EncryptJsonString(json));
+            recv = wc.UploadString(Url + "table:t_topics/mode:select_multi/", "json="+EncryptJsonString(json));
             recv = DecryptJsonString(recv);
           } catch(Exception ex) {
             recv = System.Convert.ToString(ex);
@@ -695,7 +695,7 @@ namespace ValriTia {
         using (var wc = GetWebClient()) {
           wc.Headers.Add("Content-Type", @"application/x-www-form-urlencoded");
           try {
-            recv = wc.UploadString("https://cp.webapi.example/blapi/" + "table:t_topics/mode:insert/", "json="+EncryptJsonString(json));
+            recv = wc.UploadString(Url + "table:t_topics/mode:insert/", "json="+EncryptJsonString(json));
           } catch(Exception ex) {
             recv = System.Convert.ToString(ex);
             continue;
@@ -735,7 +735,7 @@ namespace ValriTia {
         using (var wc = GetWebClient()) {
           wc.Headers.Add("Content-Type", @"application/x-www-form-urlencoded");
           try {
-            recv = wc.UploadString("https://cp.webapi.example/blapi/" + "table:t_topics/mode:update/", "json="+EncryptJsonString(json));
+            recv = wc.UploadString(Url + "table:t_topics/mode:update/", "json="+EncryptJsonString(json));
           } catch(Exception ex) {
             recv = System.Convert.ToString(ex);
             continue;
@@ -765,7 +765,7 @@ namespace ValriTia {
         using (var wc = GetWebClient()) {
           wc.Headers.Add("Content-Type", @"application/x-www-form-urlencoded");
           try {
-            recv = wc.UploadString("https://cp.webapi.example/blapi/" + "table:t_topics/mode:delete/", "json="+EncryptJsonString(json));
+            recv = wc.UploadString(Url + "table:t_topics/mode:delete/", "json="+EncryptJsonString(json));
           } catch(Exception ex) {
             recv = System.Convert.ToString(ex);
             continue;

@@ -36,7 +36,7 @@ namespace ValriTia
                         {
                             // The find request sends an empty "json=" body, so nothing is
                             // encrypted on the way out. Only the response is decrypted.
-                            response = wc.UploadString("https://cp.service-api.example/blapi/table:t_tokusyu/mode:find/limit:5000/page:" + i + "/", "json=");
+                            response = wc.UploadString(Url + "table:t_tokusyu/mode:find/limit:5000/page:" + i + "/", "json=");
                             // "1011" is compared before decryption because the code arrives
                             // unencrypted. This break only leaves the retry loop; the same check
                             // after it ends the paging.
@@ -228,7 +228,7 @@ namespace ValriTia
                     {
                         // The body is form-encoded as json=<encrypted text>, which is why the
                         // Content-Type header is set to form-urlencoded.
-                        response = wc.UploadString("https://cp.service-api.example/blapi/table:t_tokusyu/mode:select/", "json=" + EncryptJsonString(json));
+                        response = wc.UploadString(Url + "table:t_tokusyu/mode:select/", "json=" + EncryptJsonString(json));
                         response = DecryptJsonString(response);
                     }
                     catch (Exception ex)
@@ -389,7 +389,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        response = wc.UploadString("https://cp.service-api.example/blapi/table:t_tokusyu/mode:select/", "json=" + EncryptJsonString(json));
+                        response = wc.UploadString(Url + "table:t_tokusyu/mode:select/", "json=" + EncryptJsonString(json));
                         response = DecryptJsonString(response);
                     }
                     catch (Exception ex)
@@ -563,7 +563,7 @@ namespace ValriTia
                     {
                         // The insert response is not decrypted. Success is recognised only by the
                         // exact raw text "0".
-                        response = wc.UploadString("https://cp.service-api.example/blapi/table:t_tokusyu/mode:insert/", "json=" + EncryptJsonString(json));
+                        response = wc.UploadString(Url + "table:t_tokusyu/mode:insert/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception ex)
                     {
@@ -605,7 +605,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        response = wc.UploadString("https://cp.service-api.example/blapi/table:t_tokusyu/mode:select_multi/", "json=" + EncryptJsonString(json));
+                        response = wc.UploadString(Url + "table:t_tokusyu/mode:select_multi/", "json=" + EncryptJsonString(json));
                         response = DecryptJsonString(response);
                     }
                     catch (Exception ex)
@@ -682,7 +682,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        response = wc.UploadString("https://cp.service-api.example/blapi/table:t_tokusyu/mode:update/", "json=" + EncryptJsonString(json));
+                        response = wc.UploadString(Url + "table:t_tokusyu/mode:update/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception ex)
                     {
@@ -724,7 +724,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        response = wc.UploadString("https://cp.service-api.example/blapi/table:t_tokusyu/mode:delete/", "json=" + EncryptJsonString(json));
+                        response = wc.UploadString(Url + "table:t_tokusyu/mode:delete/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception ex)
                     {
@@ -773,7 +773,7 @@ namespace ValriTia
                         {
                             // The same empty find body and unencrypted "1011" end code as in
                             // FindTokusyu.
-                            response = wc.UploadString("https://cp.service-api.example/blapi/table:t_saishin/mode:find/limit:5000/page:" + i + "/", "json=");
+                            response = wc.UploadString(Url + "table:t_saishin/mode:find/limit:5000/page:" + i + "/", "json=");
                             if (response == "1011") break;
                             response = DecryptJsonString(response);
                             break;

@@ -45,9 +45,9 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        setValue = wc.UploadString(url_crypt
-                            + "table:" + Common_TableName.t_saishin
-                            + "/mode:" + Common_Mode_crypt.select + "/",
+                        setValue = wc.UploadString(Url
+                            + "table:" + "t_saishin"
+                            + "/mode:" + "select" + "/",
                             "json=" + EncryptJsonString(sendJson));
                         setValue = DecryptJsonString(setValue);
                     }
@@ -232,9 +232,9 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        setValue = wc.UploadString(url_crypt
-                            + "table:" + Common_TableName.t_saishin
-                            + "/mode:" + Common_Mode_crypt.select + "/",
+                        setValue = wc.UploadString(Url
+                            + "table:" + "t_saishin"
+                            + "/mode:" + "select" + "/",
                             "json=" + EncryptJsonString(sendJson));
                         setValue = DecryptJsonString(setValue);
                     }
@@ -405,9 +405,9 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        setValue = wc.UploadString(url_crypt
-                            + "table:" + Common_TableName.t_saishin
-                            + "/mode:" + Common_Mode_crypt.select_multi + "/",
+                        setValue = wc.UploadString(Url
+                            + "table:" + "t_saishin"
+                            + "/mode:" + "select_multi" + "/",
                             "json=" + EncryptJsonString(sendJson));
                         setValue = DecryptJsonString(setValue);
                     }
@@ -435,7 +435,7 @@ namespace ValriTia
             }
             if (!isSuccess)
             {
-                Log.Output(Log.LogKindError, "取得失敗(" + Common_TableName.t_saishin + ")", "json:" + Environment.NewLine + sendJson + Environment.NewLine + "Response:" + Environment.NewLine + setValue, false);
+                Log.Output(Log.LogKindError, "取得失敗(" + "t_saishin" + ")", "json:" + Environment.NewLine + sendJson + Environment.NewLine + "Response:" + Environment.NewLine + setValue, false);
             }
             return returnValue;
         }
@@ -468,9 +468,9 @@ namespace ValriTia
                     {
                         // The insert, update and delete responses are not decrypted. Only the
                         // plain string "0" counts as success.
-                        setValue = wc.UploadString(url_crypt
-                            + "table:" + Common_TableName.t_saishin
-                            + "/mode:" + Common_Mode_crypt.insert + "/",
+                        setValue = wc.UploadString(Url
+                            + "table:" + "t_saishin"
+                            + "/mode:" + "insert" + "/",
                             "json=" + EncryptJsonString(sendJson));
                     }
                     catch (Exception e)
@@ -527,9 +527,9 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        setValue = wc.UploadString(url_crypt
-                            + "table:" + Common_TableName.t_saishin
-                            + "/mode:" + Common_Mode_crypt.update + "/",
+                        setValue = wc.UploadString(Url
+                            + "table:" + "t_saishin"
+                            + "/mode:" + "update" + "/",
                             "json=" + EncryptJsonString(sendJson));
                     }
                     catch (Exception e)
@@ -568,9 +568,9 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        setValue = wc.UploadString(url_crypt
-                            + "table:" + Common_TableName.t_saishin
-                            + "/mode:" + Common_Mode_crypt.delete + "/",
+                        setValue = wc.UploadString(Url
+                            + "table:" + "t_saishin"
+                            + "/mode:" + "delete" + "/",
                             "json=" + EncryptJsonString(sendJson));
                     }
                     catch (Exception e)
@@ -620,9 +620,9 @@ namespace ValriTia
                     {
                         try
                         {
-                            setValue = wc.UploadString(url_crypt
-                                + "table:" + Common_TableName.t_hitosara_oshiraseboard
-                                + "/mode:" + Common_Mode_crypt.find
+                            setValue = wc.UploadString(Url
+                                + "table:" + "t_hitosara_oshiraseboard"
+                                + "/mode:" + "find"
                                 + "/limit:" + 5000.ToString() + "/page:" + pageLoop.ToString() + "/", "json=");
                             // The page-over code is compared with the raw response before
                             // decryption, because that answer comes back unencrypted. The break
@@ -820,9 +820,9 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        setValue = wc.UploadString(url_crypt
-                            + "table:" + Common_TableName.t_hitosara_oshiraseboard
-                            + "/mode:" + Common_Mode_crypt.select + "/",
+                        setValue = wc.UploadString(Url
+                            + "table:" + "t_hitosara_oshiraseboard"
+                            + "/mode:" + "select" + "/",
                             "json=" + EncryptJsonString(sendJson));
                         setValue = DecryptJsonString(setValue);
                     }

@@ -45,7 +45,7 @@ namespace ValriTia
 				{
 					// The body is form-encoded as "json=" followed by the encrypted JSON. The
 					// reply is decrypted before it is parsed.
-					result = web.UploadString("https://api.example/blapi/table:t_hitosara_oshiraseboard/mode:select/", "json=" + PhpAccess.EncryptJsonString(json));
+					result = web.UploadString(Url + "table:t_hitosara_oshiraseboard/mode:select/", "json=" + PhpAccess.EncryptJsonString(json));
 
 					result = DecryptJsonString(result);
 
@@ -270,7 +270,7 @@ namespace ValriTia
 
 				try
 				{
-					result = web.UploadString("https://api.example/blapi/table:t_hitosara_oshiraseboard/mode:select_multi/", "json=" + PhpAccess.EncryptJsonString(json));
+					result = web.UploadString(Url + "table:t_hitosara_oshiraseboard/mode:select_multi/", "json=" + PhpAccess.EncryptJsonString(json));
 
 					result = DecryptJsonString(result);
 				}
@@ -349,7 +349,7 @@ namespace ValriTia
 
 				try
 				{
-					result = web.UploadString("https://api.example/blapi/table:t_hitosara_oshiraseboard/mode:insert/", "json=" + PhpAccess.EncryptJsonString(json));
+					result = web.UploadString(Url + "table:t_hitosara_oshiraseboard/mode:insert/", "json=" + PhpAccess.EncryptJsonString(json));
 				}
 				catch (Exception ex)
 				{
@@ -410,7 +410,7 @@ namespace ValriTia
 
 				try
 				{
-					result = web.UploadString("https://api.example/blapi/table:t_hitosara_oshiraseboard/mode:update/", "json=" + PhpAccess.EncryptJsonString(json));
+					result = web.UploadString(Url + "table:t_hitosara_oshiraseboard/mode:update/", "json=" + PhpAccess.EncryptJsonString(json));
 				}
 				catch (Exception ex)
 				{
@@ -458,7 +458,7 @@ namespace ValriTia
 
 				try
 				{
-					result = web.UploadString("https://api.example/blapi/table:t_hitosara_oshiraseboard/mode:delete/", "json=" + PhpAccess.EncryptJsonString(json));
+					result = web.UploadString(Url + "table:t_hitosara_oshiraseboard/mode:delete/", "json=" + PhpAccess.EncryptJsonString(json));
 				}
 				catch (Exception ex)
 				{
@@ -512,7 +512,7 @@ namespace ValriTia
 					{
 						// This find request sends an empty "json=" body with no Content-Type
 						// header and no encryption, unlike the select, insert and update requests.
-						result = web.UploadString("https://api.example/blapi/table:t_hotpepper_message/mode:find/limit:5000/page:" + page.ToString() + "/", "json=");
+						result = web.UploadString(Url + "table:t_hotpepper_message/mode:find/limit:5000/page:" + page.ToString() + "/", "json=");
 
 						// "1011" comes back unencrypted, so it must be tested before
 						// DecryptJsonString. Passing it to the decryption step would not give the
@@ -687,7 +687,7 @@ namespace ValriTia
 
 				try
 				{
-					result = web.UploadString("https://api.example/blapi/table:t_hotpepper_message/mode:select/", "json=" + PhpAccess.EncryptJsonString(json));
+					result = web.UploadString(Url + "table:t_hotpepper_message/mode:select/", "json=" + PhpAccess.EncryptJsonString(json));
 
 					result = DecryptJsonString(result);
 
@@ -845,7 +845,7 @@ namespace ValriTia
 
 				try
 				{
-					result = web.UploadString("https://api.example/blapi/table:t_hotpepper_message/mode:select/", "json=" + PhpAccess.EncryptJsonString(json));
+					result = web.UploadString(Url + "table:t_hotpepper_message/mode:select/", "json=" + PhpAccess.EncryptJsonString(json));
 
 					result = DecryptJsonString(result);
 
@@ -1006,7 +1006,7 @@ namespace ValriTia
 
 				try
 				{
-					result = web.UploadString("https://api.example/blapi/table:t_hotpepper_message/mode:select_multi/", "json=" + PhpAccess.EncryptJsonString(json));
+					result = web.UploadString(Url + "table:t_hotpepper_message/mode:select_multi/", "json=" + PhpAccess.EncryptJsonString(json));
 
 					result = DecryptJsonString(result);
 				}
@@ -1079,7 +1079,7 @@ namespace ValriTia
 
 				try
 				{
-					result = web.UploadString("https://api.example/blapi/table:t_hotpepper_message/mode:insert/", "json=" + PhpAccess.EncryptJsonString(json));
+					result = web.UploadString(Url + "table:t_hotpepper_message/mode:insert/", "json=" + PhpAccess.EncryptJsonString(json));
 
 				}
 				catch (Exception ex)
@@ -1141,7 +1141,7 @@ namespace ValriTia
 
 				try
 				{
-					result = web.UploadString("https://api.example/blapi/table:t_hotpepper_message/mode:update/", "json=" + PhpAccess.EncryptJsonString(json));
+					result = web.UploadString(Url + "table:t_hotpepper_message/mode:update/", "json=" + PhpAccess.EncryptJsonString(json));
 				}
 				catch (Exception ex)
 				{

@@ -11,12 +11,16 @@ namespace ValriTia
 {
     public static partial class PhpAccess
     {
-        private const string UrlRoot = @"https://cp.service.example/";
+        /// <summary>
+        /// The API's root address; the setting ApiUrlRoot in the program's .config points it
+        /// elsewhere (e.g. the stand-in on 127.0.0.1), otherwise this default is used.
+        /// </summary>
+        private static string UrlRoot { get { return System.Configuration.ConfigurationManager.AppSettings["ApiUrlRoot"] ?? @"https://cp.service.example/"; } }
         /// <summary>
         /// Every request appends "table:&lt;name&gt;/mode:&lt;verb&gt;/" to Url, so Url must keep
         /// its trailing slash, e.g. the select path ends in blapi/table:m_customer/mode:select/.
         /// </summary>
-        private const string Url = @"https://cp.service.example/blapi/";
+        private static string Url { get { return UrlRoot + "blapi/"; } }
 
         public const string ImgUrlBase = @"https://cp.service.example/";
 

@@ -1,0 +1,9 @@
+namespace ValriTia
+{
+    /// <summary>
+    /// テンプレート用エンティティの目印となるインターフェース
+    /// </summary>
+    public interface ITemplate
+    {
+    }
+}
