@@ -39,9 +39,9 @@ namespace ValriTia
             // Login posts to proUrl, while the pages after login are read from Url. The session
             // cookie is therefore copied onto Url's domain during login.
             this.Seq = "Gn01";
-            this.Url = "https://manage.gnavi.co.jp/";
-            this.proUrl = "https://pro.gnavi.co.jp/";
-            this.adminUrl = "https://admin.gnavi.co.jp/";
+            this.Url = System.Configuration.ConfigurationManager.AppSettings["MediaSiteUrlRoot"] ?? "https://manage.gnavi.co.jp/";
+            this.proUrl = System.Configuration.ConfigurationManager.AppSettings["MediaSiteUrlRoot"] ?? "https://pro.gnavi.co.jp/";
+            this.adminUrl = System.Configuration.ConfigurationManager.AppSettings["MediaSiteUrlRoot"] ?? "https://admin.gnavi.co.jp/";
 
             // パブリック変数格納
             this.LoginId = prmId;
@@ -229,7 +229,7 @@ namespace ValriTia
                         string[] path = cookieArr[2].Split('=');
                         string pathValue = path[1];
 
-                        gnaviCookie = new Cookie(headerKey, headerValue, expiresValue, pathValue);
+                        gnaviCookie = new Cookie(headerKey, headerValue, pathValue);
                         // The cookie is registered for Url, not proUrl, so the later pages on the
                         // manage host send it.
                         this.Cwc.CookieContainer.Add(new Uri(this.Url), gnaviCookie);

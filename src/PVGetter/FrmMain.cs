@@ -444,7 +444,7 @@ namespace PVGetter
         /// <param name="arg">引数</param>
         private void BgwTimerCheck_DoWork(object sender, DoWorkEventArgs arg)
         {
-            Log.Output(Log.LogKindInfo, "PVGetter起動");
+            Log.Output(Log.LogKindInfo, "PVGetter起動", "");
             // バージョンファイルをアップロードする
             UploadVersionFile();
             // スケジュールファイルをダウンロードする
@@ -655,7 +655,7 @@ namespace PVGetter
                     {
                         string logName = Define.LogFileNameBase.Replace(".xml", i.ToString() + ".xml");
 
-                        string logPath = Define.LogFolderPath + "\\" + logName;
+                        string logPath = System.IO.Path.Combine(Define.LogFolderPath, logName);
                         string tmpFilePath = uploadPath + tmpStr;
                         string logFilePath = uploadPath + logName;
                         if (System.IO.File.Exists(logPath))
@@ -894,7 +894,7 @@ namespace PVGetter
             bool result = true;
             try
             {
-                string applicationFileName = Define.ApplicationFileName;
+                string applicationFileName = System.IO.Path.GetFileName(Define.ApplicationFileName);
                 string applicationFilePath = FtpAccess.FtpAppPVFolderPath + applicationFileName;
                 string assemblyFilePath = System.Reflection.Assembly.GetExecutingAssembly().Location;
                 using (FtpAccess ftpAccess = new FtpAccess())
@@ -936,7 +936,7 @@ namespace PVGetter
                             if (result)
                             {
                                 // 再起動する
-                                Log.Output(Log.LogKindInfo, "アプリケーション再起動");
+                                Log.Output(Log.LogKindInfo, "アプリケーション再起動", "");
                                 workStatus = StatusClosing;
                                 System.Diagnostics.Process.Start(Define.ApplicationFileName, "/up " + System.Diagnostics.Process.GetCurrentProcess().Id);
                                 Close();
@@ -1003,7 +1003,7 @@ namespace PVGetter
                 break;
             }
 
-            Log.Output(Log.LogKindInfo, "手動で終了されました");
+            Log.Output(Log.LogKindInfo, "手動で終了されました", "");
         }
 
         /// <summary>

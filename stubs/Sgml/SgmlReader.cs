@@ -4,6 +4,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Xml;
 using HtmlAgilityPack;
 
@@ -45,7 +46,7 @@ namespace Sgml
                     html.OptionOutputAsXml = true;
                     html.OptionFixNestedTags = true;
                     html.OptionAutoCloseOnEnd = true;
-                    html.Load(InputStream ?? new StringReader(""));
+                    html.LoadHtml(CloseOptions((InputStream ?? new StringReader("")).ReadToEnd()));
                     HtmlNode root = html.DocumentNode.SelectSingleNode("//html");
 
                     StringBuilder xml = new StringBuilder();
@@ -69,6 +70,17 @@ namespace Sgml
                 }
                 return inner;
             }
+        }
+
+        /// <summary>
+        /// Ends an option left open before the next option, optgroup or the select's end tag, as
+        /// the HTML DTD allows. HtmlAgilityPack would otherwise nest the rest of the page in it.
+        /// </summary>
+        private static string CloseOptions(string prmHtml)
+        {
+            return Regex.Replace(prmHtml,
+                @"(<option\b[^>]*>)((?:(?!</?option\b|</?select\b|</?optgroup\b).)*)(?=<option\b|</select\b|</?optgroup\b)",
+                "$1$2</option>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
         }
 
         private string FoldCase(string prmName)
@@ -100,7 +112,9 @@ namespace Sgml
                         }
                         try
                         {
-                            prmWriter.WriteAttributeString(attributeName, HtmlEntity.DeEntitize(attribute.Value ?? ""));
+                            // a minimized attribute such as <input checked> has its name as value
+                            string attributeValue = attribute.QuoteType == AttributeValueQuote.WithoutValue ? attribute.OriginalName : HtmlEntity.DeEntitize(attribute.Value ?? "");
+                            prmWriter.WriteAttributeString(attributeName, attributeValue);
                         }
                         catch (XmlException)
                         {

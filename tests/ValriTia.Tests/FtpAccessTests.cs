@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Xml.Serialization;
+using PVGetter;
+using ValriTia;
+using Xunit;
+
+namespace ValriTia.Tests
+{
+    /// <summary>
+    /// The tests below replace CommonDefine.DairitenIdList, which other tests read, so they run alone.
+    /// </summary>
+    [CollectionDefinition("FTP server", DisableParallelization = true)]
+    public class FtpServerCollection
+    {
+    }
+
+    /// <summary>
+    /// FtpAccess and PVGetter's FTP jobs against the FTP server on 127.0.0.1:2121, whose root
+    /// folder lies on this disk.
+    /// </summary>
+    [Collection("FTP server")]
+    public class FtpAccessTests
+    {
+        private const string FtpRoot = "/tmp/pvgetter-run/ftp";
+
+        private static string ServerPath(string prmFtpPath)
+        {
+            return FtpRoot + prmFtpPath;
+        }
+
+        private static void Call(FrmMain prmForm, string prmMethod, params object[] prmArgs)
+        {
+            typeof(FrmMain).GetMethod(prmMethod, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(prmForm, prmArgs);
+        }
+
+        private static FrmMain NewForm()
+        {
+            foreach (string folder in Define.DirList)
+            {
+                Directory.CreateDirectory(folder);
+            }
+            FrmMain form = new FrmMain();
+            IntPtr handle = form.Handle;
+            return form;
+        }
+
+        [Fact]
+        public void GetDairitenIdList_ReadsTheServersAgencyIdsWhichCheckLeavesOut()
+        {
+            string[] serverIds = File.ReadAllLines(ServerPath("/common/DairitenIdList.txt"));
+            List<string> saved = CommonDefine.DairitenIdList;
+            try
+            {
+                using (FtpAccess ftpAccess = new FtpAccess())
+                {
+                    ftpAccess.GetDairitenIdList();
+                }
+                Assert.Equal(serverIds, CommonDefine.DairitenIdList);
+                Assert.False(Check.IsValidId(serverIds[0], "secret"));
+            }
+            finally
+            {
+                CommonDefine.DairitenIdList = saved;
+            }
+        }
+
+        [Fact]
+        public void UploadLogFile_PutsTheLogFilesOnTheServerUnderTheirNames()
+        {
+            string logName = Define.LogFileNameBase.Replace(".xml", (Log.Generation - 1).ToString() + ".xml");
+            string localPath = Path.Combine(Define.LogFolderPath, logName);
+            string text = "<ArrayOfLogData>" + Guid.NewGuid() + "</ArrayOfLogData>";
+            using (FrmMain form = NewForm())
+            {
+                string saved = File.Exists(localPath) ? File.ReadAllText(localPath) : null;
+                File.WriteAllText(localPath, text);
+                try
+                {
+                    Call(form, "UploadLogFile");
+                }
+                finally
+                {
+                    if (saved == null) File.Delete(localPath); else File.WriteAllText(localPath, saved);
+                }
+            }
+            Assert.Equal(text, File.ReadAllText(ServerPath(FtpAccess.FtpLogPVFolderPath + logName)));
+            Assert.False(File.Exists(ServerPath(FtpAccess.FtpLogPVFolderPath + "tmp")));
+        }
+
+        [Fact]
+        public void UploadVersionFile_PutsTheProgramsFileVersionOnTheServer()
+        {
+            string serverPath = ServerPath(FtpAccess.FtpAppPVFolderPath + Define.VersionFileName);
+            if (File.Exists(serverPath)) File.Delete(serverPath);
+            using (FrmMain form = NewForm())
+            {
+                Call(form, "UploadVersionFile");
+            }
+            ValriTia.Version version;
+            using (FileStream fs = File.OpenRead(serverPath))
+            {
+                version = (ValriTia.Version)new XmlSerializer(typeof(ValriTia.Version)).Deserialize(fs);
+            }
+            Assert.Equal(FileVersionInfo.GetVersionInfo(typeof(FrmMain).Assembly.Location).FileVersion, version.FileVersion);
+            Assert.False(String.IsNullOrEmpty(version.FileVersion));
+        }
+
+        [Fact]
+        public void DownloadUpScheduleFile_VersionUpWaitsForTheTimeOfAnotherVersion()
+        {
+            string schedulePath = ServerPath(FtpAccess.FtpAppPVFolderPath + Define.UpScheduleFileName);
+            string oldFile = Define.ApplicationFileName.Replace(".exe", ".old");
+            DateTime now = DateTime.Now;
+            Directory.CreateDirectory(Path.GetDirectoryName(schedulePath));
+            string saved = File.Exists(schedulePath) ? File.ReadAllText(schedulePath) : null;
+            try
+            {
+                using (FrmMain form = NewForm())
+                {
+                    // another version whose time has not come, then this version whose time has come:
+                    // the program stays as it is both times
+                    UpSchedule[] schedules = {
+                        new UpSchedule { Version = "9.9.9.9", ExecutionDate = now.AddDays(1) },
+                        new UpSchedule { Version = FileVersionInfo.GetVersionInfo(typeof(FrmMain).Assembly.Location).FileVersion, ExecutionDate = now.AddDays(-1) } };
+                    foreach (UpSchedule schedule in schedules)
+                    {
+                        using (FileStream fs = File.Create(schedulePath))
+                        {
+                            new XmlSerializer(typeof(UpSchedule)).Serialize(fs, schedule);
+                        }
+                        Call(form, "DownloadUpScheduleFile");
+                        UpSchedule upSchedule = UpScheduleFileAccess.GetUpScheduleFromXml(Define.UpScheduleSavePath);
+                        Assert.Equal(schedule.Version, upSchedule.Version);
+                        Assert.Equal(schedule.ExecutionDate, upSchedule.ExecutionDate);
+
+                        Call(form, "VersionUp", now);
+                        Assert.True(File.Exists(Define.ApplicationFileName));
+                        Assert.False(File.Exists(oldFile));
+                    }
+                }
+            }
+            finally
+            {
+                if (saved == null) File.Delete(schedulePath); else File.WriteAllText(schedulePath, saved);
+                File.Delete(Define.UpScheduleSavePath);
+            }
+        }
+    }
+}

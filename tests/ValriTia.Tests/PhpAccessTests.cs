@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ValriTia;
+using Xunit;
+
+namespace ValriTia.Tests
+{
+    /// <summary>
+    /// The tests below check Log.LogQueue, which PVGetter's log writer drains, so they run alone.
+    /// </summary>
+    [CollectionDefinition("Backend API", DisableParallelization = true)]
+    public class BackendApiCollection
+    {
+    }
+
+    /// <summary>
+    /// PhpAccess against the backend stand-in on 127.0.0.1:18080 (ApiUrlRoot in App.config),
+    /// which stubs/start.sh starts with stubs/Backend/seed.json.
+    /// </summary>
+    [Collection("Backend API")]
+    public class PhpAccessTests
+    {
+        /// <summary>
+        /// A shop ID that neither the seed nor another test uses.
+        /// </summary>
+        private static long NewShopId()
+        {
+            return 900000000L + new Random(Guid.NewGuid().GetHashCode()).Next(100000000);
+        }
+
+        private static PageViewEntity PageView(long prmShopId, string prmPvTime, int prmCount)
+        {
+            DateTime today = DateTime.Today;
+            return new PageViewEntity { ShopID = prmShopId, PvTime = prmPvTime, PvTimeCount = prmCount, RegistDate = today, UpdateDate = today };
+        }
+
+        [Fact]
+        public void PageViews_AreWrittenReadBackUpdatedAndDeleted()
+        {
+            long shopId = NewShopId();
+            PhpAccess.InsertPageView(PageView(shopId, "00:00", 5));
+            PhpAccess.InsertPageView(PageView(shopId, "01:00", 7));
+
+            List<PageViewEntity> read = PhpAccess.SelectPageView(shopId);
+            Assert.Equal(new[] { "00:00=5", "01:00=7" }, read.Select(p => p.PvTime + "=" + p.PvTimeCount).OrderBy(s => s));
+            Assert.Contains(PhpAccess.FindPageView(), p => p.ShopID == shopId && p.PvTime == "01:00");
+
+            PhpAccess.UpdatePageView(PageView(shopId, "00:00", 12));
+            read = PhpAccess.SelectPageView(shopId);
+            Assert.Equal(new[] { "00:00=12", "01:00=7" }, read.Select(p => p.PvTime + "=" + p.PvTimeCount).OrderBy(s => s));
+
+            Assert.True(PhpAccess.DeletePageView(shopId));
+            Assert.Empty(PhpAccess.SelectPageView(shopId));
+        }
+
+        [Fact]
+        public void BadRow_IsLeftOutAndLogged()
+        {
+            long shopId = NewShopId();
+            PhpAccess.InsertPageView(PageView(shopId, "03:00", 4));
+            // pv_time is required: a row without it is bad
+            PhpAccess.InsertPageView(PageView(shopId, "", 9));
+            try
+            {
+                Log.LogQueue.Clear();
+                List<PageViewEntity> read = PhpAccess.SelectPageView(shopId);
+                LogData[] logged = Log.LogQueue.ToArray().Cast<LogData>().ToArray();
+
+                Assert.Equal("03:00", read.Single().PvTime);
+                Assert.Contains(logged, l => l.Title == "データエラー" && l.Detail.Contains("timeが空です") && l.Detail.Contains("ShopID[" + shopId + "]"));
+            }
+            finally
+            {
+                PhpAccess.DeletePageView(shopId);
+            }
+        }
+
+        [Fact]
+        public void FindCustomerMaster_ReadsEveryPageUntilThePageOverReply()
+        {
+            // FindCustomerMaster reads 1000 rows a page: 1001 more rows make a second page
+            string prefix = "BIDPAGE" + NewShopId() + "-";
+            List<string> ids = Enumerable.Range(0, 1001).Select(i => prefix + i).ToList();
+            try
+            {
+                foreach (string id in ids)
+                {
+                    Assert.True(PhpAccess.InsertCustomerMaster(new CustomerMasterEntity { BelmeniaID = id, BelmeniaPassword = "pw" }));
+                }
+                Log.LogQueue.Clear();
+
+                List<CustomerMasterEntity> found = PhpAccess.FindCustomerMaster();
+
+                Assert.Equal(ids, found.Where(c => c.BelmeniaID.StartsWith(prefix)).Select(c => c.BelmeniaID));
+                Assert.Contains(found, c => c.BelmeniaID == "BID0001");
+                Assert.Empty(Log.LogQueue);
+            }
+            finally
+            {
+                foreach (string id in ids)
+                {
+                    PhpAccess.DeleteCustomerMaster(id);
+                }
+            }
+        }
+
+        [Fact]
+        public void ZeroDate_BecomesNullDate()
+        {
+            // seed: BID0001 has order_date 2024-03-15 and the other dates "0000-00-00 00:00:00"
+            CustomerMasterEntity customer = PhpAccess.SelectCustomerMaster("BID0001");
+            Assert.Equal(new DateTime(2024, 3, 15), customer.OrderDate);
+            Assert.Equal(CommonDefine.NullDate, customer.KakuninDate);
+            Assert.Equal(CommonDefine.NullDate, customer.DeleteDate);
+            Assert.Equal(CommonDefine.NullDate, PhpAccess.SelectShopMaster(1001L).DelScheduleDate);
+        }
+    }
+}
