@@ -44,12 +44,12 @@ namespace ValriTia
         public static List<ProxyMasterEntity> ProxyList = new List<ProxyMasterEntity>();
 
         /// <summary>
-        /// ぐるなび用プロキシリスト
+        /// 媒体用プロキシリスト
         /// </summary>
         public static List<ProxyMasterEntity> ProxyGurunaviList = new List<ProxyMasterEntity>();
 
         /// <summary>
-        /// ヒトサラ用プロキシリスト
+        /// 媒体用プロキシリスト（2）
         /// </summary>
         public static List<ProxyMasterEntity> ProxyHitosaraList = new List<ProxyMasterEntity>();
 

@@ -25,7 +25,8 @@ namespace ValriTia.Tests
     /// <summary>
     /// PVGetter's main window against the backend stand-in on 127.0.0.1:18080, whose seed
     /// (stubs/Backend/seed.json) holds the valid shops 1001-1004 (1004 with LoginCheck "2"), 1005
-    /// with a frozen password and 1006 with no BID in its ID. The window runs on an STA thread
+    /// with a frozen password, 1006 with no BID in its ID and 1007 whose ID is on the FTP server's
+    /// agency list. The window runs on an STA thread
     /// under Xvfb; its collection round and log writer are held back, so only the job under test
     /// runs.
     /// </summary>
@@ -166,6 +167,7 @@ namespace ValriTia.Tests
                     Assert.Superset(new HashSet<long> { 1001, 1002, 1003, 1004 }, new HashSet<long>(ids));
                     Assert.DoesNotContain(1005L, ids); // frozen password
                     Assert.DoesNotContain(1006L, ids); // no BID in the ID
+                    // agency IDs read from the FTP server at start (the seed's 1007)
                     foreach (ShopMasterEntity shop in PhpAccess.FindShopMaster().Where(s => CommonDefine.DairitenIdList.Contains(s.BelmeniaID)))
                     {
                         Assert.DoesNotContain(shop.ShopID, ids);

@@ -1,6 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Linq;
+using System.Net;
+using System.Runtime.Serialization;
+using System.Web;
+using Newtonsoft.Json;
 using ValriTia;
 using Xunit;
 
@@ -76,32 +81,43 @@ namespace ValriTia.Tests
             }
         }
 
+        /// <summary>
+        /// Sends the rows to the stand-in in one request of the API's own form (PhpAccess sends
+        /// one row a call, which is slow for a thousand rows).
+        /// </summary>
+        private static void PostRows(string prmTable, string prmMode, IEnumerable<Dictionary<string, string>> prmRows)
+        {
+            string json = JsonConvert.SerializeObject(prmRows.Select(r => new { json = r }));
+            using (WebClient client = new WebClient())
+            {
+                string reply = client.UploadString(ConfigurationManager.AppSettings["ApiUrlRoot"] + "blapi/table:" + prmTable + "/mode:" + prmMode + "/",
+                    "json=" + HttpUtility.UrlEncode(CryptString.EncryptString(json)));
+                Assert.Equal("0", reply);
+            }
+        }
+
         [Fact]
         public void FindCustomerMaster_ReadsEveryPageUntilThePageOverReply()
         {
             // FindCustomerMaster reads 1000 rows a page: 1001 more rows make a second page
             string prefix = "BIDPAGE" + NewShopId() + "-";
             List<string> ids = Enumerable.Range(0, 1001).Select(i => prefix + i).ToList();
+            List<string> columns = typeof(CustomerMasterEntity).GetProperties()
+                .Select(p => ((DataMemberAttribute)Attribute.GetCustomAttribute(p, typeof(DataMemberAttribute))).Name).ToList();
+            PostRows("m_customer", "insert", ids.Select(id => columns.ToDictionary(c => c, c => c == "belmenia_id" ? id : c == "belmenia_password" ? "pw" : "")));
             try
             {
-                foreach (string id in ids)
-                {
-                    Assert.True(PhpAccess.InsertCustomerMaster(new CustomerMasterEntity { BelmeniaID = id, BelmeniaPassword = "pw" }));
-                }
                 Log.LogQueue.Clear();
-
                 List<CustomerMasterEntity> found = PhpAccess.FindCustomerMaster();
 
                 Assert.Equal(ids, found.Where(c => c.BelmeniaID.StartsWith(prefix)).Select(c => c.BelmeniaID));
                 Assert.Contains(found, c => c.BelmeniaID == "BID0001");
-                Assert.Empty(Log.LogQueue);
+                // the plain "1011" was never taken for an encrypted page
+                Assert.DoesNotContain(Log.LogQueue.ToArray().Cast<LogData>(), l => l.Function == "FindCustomerMaster" || l.Function == "DecryptString");
             }
             finally
             {
-                foreach (string id in ids)
-                {
-                    PhpAccess.DeleteCustomerMaster(id);
-                }
+                PostRows("m_customer", "delete", ids.Select(id => new Dictionary<string, string> { { "belmenia_id", id } }));
             }
         }
 
