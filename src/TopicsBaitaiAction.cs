@@ -39,9 +39,11 @@ namespace ValriTia
             // Login posts to proUrl, while the pages after login are read from Url. The session
             // cookie is therefore copied onto Url's domain during login.
             this.Seq = "Gn01";
-            this.Url = System.Configuration.ConfigurationManager.AppSettings["MediaSiteUrlRoot"] ?? "https://manage.gnavi.co.jp/";
-            this.proUrl = System.Configuration.ConfigurationManager.AppSettings["MediaSiteUrlRoot"] ?? "https://pro.gnavi.co.jp/";
-            this.adminUrl = System.Configuration.ConfigurationManager.AppSettings["MediaSiteUrlRoot"] ?? "https://admin.gnavi.co.jp/";
+            // The setting MediaSiteUrlRoot points all three at one other site (e.g. the stand-in).
+            string urlRoot = System.Configuration.ConfigurationManager.AppSettings["MediaSiteUrlRoot"];
+            this.Url = urlRoot ?? "https://manage.gnavi.co.jp/";
+            this.proUrl = urlRoot ?? "https://pro.gnavi.co.jp/";
+            this.adminUrl = urlRoot ?? "https://admin.gnavi.co.jp/";
 
             // パブリック変数格納
             this.LoginId = prmId;
