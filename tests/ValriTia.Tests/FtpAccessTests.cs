@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using System.Xml.Serialization;
 using PVGetter;
 using ValriTia;
@@ -30,11 +29,6 @@ namespace ValriTia.Tests
         private static string ServerPath(string prmFtpPath)
         {
             return FtpRoot + prmFtpPath;
-        }
-
-        private static void Call(FrmMain prmForm, string prmMethod, params object[] prmArgs)
-        {
-            typeof(FrmMain).GetMethod(prmMethod, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(prmForm, prmArgs);
         }
 
         private static FrmMain NewForm()
@@ -80,7 +74,7 @@ namespace ValriTia.Tests
                 File.WriteAllText(localPath, text);
                 try
                 {
-                    Call(form, "UploadLogFile");
+                    PVGetterTests.Call(form, "UploadLogFile");
                 }
                 finally
                 {
@@ -98,7 +92,7 @@ namespace ValriTia.Tests
             if (File.Exists(serverPath)) File.Delete(serverPath);
             using (FrmMain form = NewForm())
             {
-                Call(form, "UploadVersionFile");
+                PVGetterTests.Call(form, "UploadVersionFile");
             }
             ValriTia.Version version;
             using (FileStream fs = File.OpenRead(serverPath))
@@ -132,12 +126,12 @@ namespace ValriTia.Tests
                         {
                             new XmlSerializer(typeof(UpSchedule)).Serialize(fs, schedule);
                         }
-                        Call(form, "DownloadUpScheduleFile");
+                        PVGetterTests.Call(form, "DownloadUpScheduleFile");
                         UpSchedule upSchedule = UpScheduleFileAccess.GetUpScheduleFromXml(Define.UpScheduleSavePath);
                         Assert.Equal(schedule.Version, upSchedule.Version);
                         Assert.Equal(schedule.ExecutionDate, upSchedule.ExecutionDate);
 
-                        Call(form, "VersionUp", now);
+                        PVGetterTests.Call(form, "VersionUp", now);
                         Assert.True(File.Exists(Define.ApplicationFileName));
                         Assert.False(File.Exists(oldFile));
                     }

@@ -64,7 +64,10 @@ namespace ValriTia.Tests
             prmObject.GetType().GetField(prmField, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(prmObject, prmValue);
         }
 
-        private static void Call(object prmObject, string prmMethod, params object[] prmArgs)
+        /// <summary>
+        /// Calls a private method of a form, as its events would.
+        /// </summary>
+        internal static void Call(object prmObject, string prmMethod, params object[] prmArgs)
         {
             prmObject.GetType().GetMethod(prmMethod, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(prmObject, prmArgs);
         }

@@ -16,7 +16,7 @@ namespace ValriTia.Tests
         [Fact]
         public void GetPV_UpdatesTheHoursAlreadyStoredAndInsertsTheOthers()
         {
-            long shopId = 800000000L + new Random(Guid.NewGuid().GetHashCode()).Next(100000000);
+            long shopId = PhpAccessTests.NewShopId();
             DateTime firstDay = new DateTime(2024, 4, 1);
             PhpAccess.InsertPageView(new PageViewEntity { ShopID = shopId, PvTime = "12:00", PvTimeCount = 999, RegistDate = firstDay, UpdateDate = firstDay });
             try

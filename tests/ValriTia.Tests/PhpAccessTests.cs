@@ -29,7 +29,7 @@ namespace ValriTia.Tests
         /// <summary>
         /// A shop ID that neither the seed nor another test uses.
         /// </summary>
-        private static long NewShopId()
+        internal static long NewShopId()
         {
             return 900000000L + new Random(Guid.NewGuid().GetHashCode()).Next(100000000);
         }
