@@ -130,8 +130,7 @@ namespace PVGetter
         private void Main_Load(object sender, EventArgs e)
         {
             // 初期化
-            System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Ssl3 |
-                System.Net.SecurityProtocolType.Tls | System.Net.SecurityProtocolType.Tls11 |
+            System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls | System.Net.SecurityProtocolType.Tls11 |
                 System.Net.SecurityProtocolType.Tls12;
  
             // 必要なフォルダ確保
@@ -481,6 +480,7 @@ namespace PVGetter
                     }
                     ReloadShopList();
                 }
+                ChangeStatus(StatusWaiting);
 
                 // ログファイルをアップロードする
                 Thread thread = new Thread(() => { UploadLogFile(); });
@@ -596,7 +596,7 @@ namespace PVGetter
             {
                 if (workStatus != StatusClosing)
                 {
-                    if (workStatus == StatusWaiting)
+                    if (workStatus == StatusWaiting && prmSecond == 0)
                     {
                         // 待機中
                         Settings settings = SettingsFileAccess.GetSettingsFromXml();
@@ -762,7 +762,12 @@ namespace PVGetter
         /// <param name="e">引数</param>
         private void BtnLogView_Click(object sender, EventArgs e)
         {
-            FrmLogDialog form = new FrmLogDialog(new List<List<LogData>>(Log.WholeLogList));
+            List<List<LogData>> wholeLogList;
+            lock (Log.WholeLogList)
+            {
+                wholeLogList = new List<List<LogData>>(Log.WholeLogList);
+            }
+            FrmLogDialog form = new FrmLogDialog(wholeLogList);
             form.ShowDialog();
             form.Dispose();
         }
@@ -775,10 +780,13 @@ namespace PVGetter
         private void BgwLogWrite_DoWork(object sender, DoWorkEventArgs arg)
         {
             Log.LogQueue.Clear();
-            Log.WholeLogList.Clear();
-            for (int i = 0; i < Log.Generation; i++)
+            lock (Log.WholeLogList)
             {
-                Log.WholeLogList.Add(LogFileAccess.GetLogFromXml(Define.LogSavePath.Replace(".xml", i.ToString() + ".xml")));
+                Log.WholeLogList.Clear();
+                for (int i = 0; i < Log.Generation; i++)
+                {
+                    Log.WholeLogList.Add(LogFileAccess.GetLogFromXml(Define.LogSavePath.Replace(".xml", i.ToString() + ".xml")));
+                }
             }
 
             while (true)
@@ -801,10 +809,13 @@ namespace PVGetter
                             }
 
                             LogFileAccess.SetLogToXml(logDataList, Define.LogSavePath.Replace(".xml", "0.xml"));
-                            Log.WholeLogList.Clear();
-                            for (int i = 0; i < Log.Generation; i++)
+                            lock (Log.WholeLogList)
                             {
-                                Log.WholeLogList.Add(LogFileAccess.GetLogFromXml(Define.LogSavePath.Replace(".xml", i.ToString() + ".xml")));
+                                Log.WholeLogList.Clear();
+                                for (int i = 0; i < Log.Generation; i++)
+                                {
+                                    Log.WholeLogList.Add(LogFileAccess.GetLogFromXml(Define.LogSavePath.Replace(".xml", i.ToString() + ".xml")));
+                                }
                             }
                         }
                         catch(Exception e)
@@ -933,13 +944,20 @@ namespace PVGetter
                             FileAccess.DeleteFileSync(oldFile);
                             System.IO.File.Move(Define.ApplicationFileName, oldFile);
                             result = DownloadExeFile();
+                            // スケジュールのバージョンでないファイルは起動しない
+                            if (result && System.Diagnostics.FileVersionInfo.GetVersionInfo(Define.ApplicationFileName).FileVersion != upSchedule.Version)
+                            {
+                                Log.Output(Log.LogKindError, "バージョンアップ処理時にエラー発生", "ダウンロードしたファイルのバージョンがスケジュールと異なります");
+                                FileAccess.DeleteFileSync(Define.ApplicationFileName);
+                                result = false;
+                            }
                             if (result)
                             {
                                 // 再起動する
                                 Log.Output(Log.LogKindInfo, "アプリケーション再起動", "");
                                 workStatus = StatusClosing;
                                 System.Diagnostics.Process.Start(Define.ApplicationFileName, "/up " + System.Diagnostics.Process.GetCurrentProcess().Id);
-                                Close();
+                                this.Invoke(new MethodInvoker(Close));
                             }
                         }
                         catch(Exception e)

@@ -104,22 +104,28 @@ namespace ValriTia.Tests
         }
 
         [Fact]
-        public void DownloadUpScheduleFile_VersionUpWaitsForTheTimeOfAnotherVersion()
+        public void DownloadUpScheduleFile_VersionUpWaitsForTheTimeOfAnotherVersionAndStartsNoFileOfAnotherVersion()
         {
             string schedulePath = ServerPath(FtpAccess.FtpAppPVFolderPath + Define.UpScheduleFileName);
+            string serverExePath = ServerPath(FtpAccess.FtpAppPVFolderPath + Path.GetFileName(Define.ApplicationFileName));
             string oldFile = Define.ApplicationFileName.Replace(".exe", ".old");
+            byte[] program = File.ReadAllBytes(Define.ApplicationFileName);
             DateTime now = DateTime.Now;
             Directory.CreateDirectory(Path.GetDirectoryName(schedulePath));
             string saved = File.Exists(schedulePath) ? File.ReadAllText(schedulePath) : null;
+            // the server's file is not of the version that the schedule names
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/Backend/bin/Debug/net48/BackendStub.exe"), serverExePath, true);
             try
             {
                 using (FrmMain form = NewForm())
                 {
-                    // another version whose time has not come, then this version whose time has come:
-                    // the program stays as it is both times
+                    // another version whose time has not come, then this version whose time has come,
+                    // then another version whose time has come but whose file on the server is of
+                    // another version: the program stays as it is each time
                     UpSchedule[] schedules = {
                         new UpSchedule { Version = "9.9.9.9", ExecutionDate = now.AddDays(1) },
-                        new UpSchedule { Version = FileVersionInfo.GetVersionInfo(typeof(FrmMain).Assembly.Location).FileVersion, ExecutionDate = now.AddDays(-1) } };
+                        new UpSchedule { Version = FileVersionInfo.GetVersionInfo(typeof(FrmMain).Assembly.Location).FileVersion, ExecutionDate = now.AddDays(-1) },
+                        new UpSchedule { Version = "9.9.9.9", ExecutionDate = now.AddDays(-1) } };
                     foreach (UpSchedule schedule in schedules)
                     {
                         using (FileStream fs = File.Create(schedulePath))
@@ -132,13 +138,20 @@ namespace ValriTia.Tests
                         Assert.Equal(schedule.ExecutionDate, upSchedule.ExecutionDate);
 
                         PVGetterTests.Call(form, "VersionUp", now);
-                        Assert.True(File.Exists(Define.ApplicationFileName));
+                        Assert.Equal(program, File.ReadAllBytes(Define.ApplicationFileName));
                         Assert.False(File.Exists(oldFile));
+                        Assert.False(form.IsDisposed);
                     }
                 }
             }
             finally
             {
+                File.Delete(serverExePath);
+                if (File.Exists(oldFile))
+                {
+                    File.Delete(Define.ApplicationFileName);
+                    File.Move(oldFile, Define.ApplicationFileName);
+                }
                 if (saved == null) File.Delete(schedulePath); else File.WriteAllText(schedulePath, saved);
                 File.Delete(Define.UpScheduleSavePath);
             }

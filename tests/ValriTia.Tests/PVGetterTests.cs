@@ -184,6 +184,8 @@ namespace ValriTia.Tests
                     Assert.NotEqual(Color.Red, rows.Single(r => (long)r.Cells["No"].Value == 1001).DefaultCellStyle.ForeColor);
 
                     Assert.Equal("最終収集日：" + rows.Max(LastUpdate).ToShortDateString(), Get<Label>(form, "LblLastUpdate").Text);
+                    // SSL 3.0 is not offered
+                    Assert.False(System.Net.ServicePointManager.SecurityProtocol.HasFlag(System.Net.SecurityProtocolType.Ssl3));
                 }
             });
         }
