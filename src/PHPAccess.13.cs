@@ -758,10 +758,11 @@ namespace ValriTia
                     }
                 }
 
-                // If all five attempts for a page threw, paging stops. Rows gathered from earlier
-                // pages are still returned.
+                // If all five attempts for a page threw, paging stops and the failure is logged
+                // below. Rows gathered from earlier pages are still returned.
                 if (!fetched)
                 {
+                    success = false;
                     break;
                 }
 
@@ -771,14 +772,14 @@ namespace ValriTia
                     // far are returned.
                     if (response == "1011")
                     {
+                        success = true;
                         break;
                     }
                     JavaScriptSerializer OutsideJsonSerializer = new JavaScriptSerializer();
 
                     List<Dictionary<string, object>> tmpList = OutsideJsonSerializer.Deserialize<List<Dictionary<string, object>>>(response);
                     // success is set once any page has deserialized, even if that page holds no
-                    // rows. After that, a later failed page does not trigger the failure log
-                    // below.
+                    // rows. A later page that fails all five attempts sets it back to false.
                     success = true;
                     if (tmpList.Count > 0)
                     {

@@ -54,7 +54,8 @@ namespace ValriTia
             for (var pageIndex = 1; pageIndex <= 5; pageIndex++)
             {
                 // リトライ
-                for (var retryIndex = 0; retryIndex < 5; retryIndex++)
+                var retryIndex = 0;
+                for (; retryIndex < 5; retryIndex++)
                 {
                     using var webClient = GetWebClient();
 
@@ -73,18 +74,20 @@ namespace ValriTia
                     catch (Exception ex) { response = ex.ToString(); continue; }
                 }
 
-                // After 5 failed tries the response holds exception text, not "". Exception text
-                // is not "1011", so it goes on to the deserializer.
+                // After 5 failed tries the response holds exception text. Paging stops, the fetch
+                // counts as failed, and the rows read so far are returned.
+                if (retryIndex == 5) { result = false; break; }
+
                 if (response != "")
                 {
                     // The page loop stops at the first "1011". A page that comes back short does
                     // not stop it, so the loop can make all 5 requests even when page 1 already
                     // held everything.
-                    if (response == "1011") { break; }
+                    if (response == "1011") { result = true; break; }
                     var jsSerializer = new System.Web.Script.Serialization.JavaScriptSerializer();
                     var dicList = jsSerializer.Deserialize<List<Dictionary<string, object>>>(response);
                     // Set as soon as any page comes back as a list, even an empty one, so "全件取得失敗"
-                    // is logged only when no page could be read.
+                    // is logged only when no page could be read or a page failed all 5 tries.
                     result = true;
                     if (dicList.Count > 0)
                     {
@@ -389,7 +392,8 @@ namespace ValriTia
             for (var pageIndex = 1; pageIndex <= 50; pageIndex++)
             {
                 // リトライ
-                for (var retryIndex = 0; retryIndex < 5; retryIndex++)
+                var retryIndex = 0;
+                for (; retryIndex < 5; retryIndex++)
                 {
                     using var webClient = GetWebClient();
 
@@ -405,9 +409,11 @@ namespace ValriTia
                     catch (Exception ex) { response = ex.ToString(); continue; }
                 }
 
+                if (retryIndex == 5) { result = false; break; }
+
                 if (response != "")
                 {
-                    if (response == "1011") { break; }
+                    if (response == "1011") { result = true; break; }
                     var jsSerializer = new System.Web.Script.Serialization.JavaScriptSerializer();
                     var dicList = jsSerializer.Deserialize<List<Dictionary<string, object>>>(response);
                     result = true;
@@ -745,7 +751,8 @@ namespace ValriTia
             for (var pageIndex = 1; pageIndex <= 50; pageIndex++)
             {
                 // リトライ
-                for (var retryIndex = 0; retryIndex < 5; retryIndex++)
+                var retryIndex = 0;
+                for (; retryIndex < 5; retryIndex++)
                 {
                     json = "[{\"json\":{\"theme_id\":\"" + prmThemeId.ToString() + "\"}}]";
                     using var webClient = GetWebClient();
@@ -767,9 +774,11 @@ namespace ValriTia
                     catch (Exception ex) { response = ex.ToString(); continue; }
                 }
 
+                if (retryIndex == 5) { result = false; break; }
+
                 if (response != "")
                 {
-                    if (response == "1011") { break; }
+                    if (response == "1011") { result = true; break; }
                     var jsSerializer = new System.Web.Script.Serialization.JavaScriptSerializer();
                     var dicList = jsSerializer.Deserialize<List<Dictionary<string, object>>>(response);
                     result = true;
@@ -834,8 +843,8 @@ namespace ValriTia
 
             if (!result)
             {
-                // Logs only when no page could be read. The json shown is the filter sent on the
-                // last try.
+                // Logs when no page could be read or a page failed all 5 tries. The json shown is
+                // the filter sent on the last try.
                 Log.Output(Log.LogKindError, "取得失敗", "json:\r\n" + json + "\r\nResponse:\r\n" + response);
             }
 

@@ -901,7 +901,8 @@ namespace ValriTia
             // 250000 rows, and rows past that are never requested.
             for (int wkPage = 1; wkPage <= 25; wkPage++)
             {
-                for (int i = 0; i < 5; i++)
+                int i = 0;
+                for (; i < 5; i++)
                 {
                     using (WebClient wkWC = PhpAccess.GetWebClient())
                     {
@@ -922,12 +923,18 @@ namespace ValriTia
                         catch (Exception ex)
                         {
                             // After an exception wkResult holds the exception text. If all five
-                            // attempts throw, that text reaches the empty-check below as a
-                            // non-empty value.
+                            // attempts throw, paging stops below and that text is logged as a
+                            // failure, with the rows read so far returned.
                             wkResult = ex.ToString();
                             continue;
                         }
                     }
+                }
+
+                if (i == 5)
+                {
+                    wkIsOK = false;
+                    break;
                 }
 
                 if (wkResult != "")
@@ -936,13 +943,14 @@ namespace ValriTia
                     // undecrypted reply.
                     if (wkResult == "1011")
                     {
+                        wkIsOK = true;
                         break;
                     }
 
                     JavaScriptSerializer serializer = new JavaScriptSerializer();
                     var _lstWebAccount = serializer.Deserialize<List<Dictionary<string, object>>>(wkResult);
-                    // wkIsOK becomes true once any page parses. Only a run in which no page parsed
-                    // is logged as a failure.
+                    // wkIsOK becomes true once any page parses. A run in which no page parsed, or
+                    // a page failed all five attempts, is logged as a failure.
                     wkIsOK = true;
                     if (_lstWebAccount.Count > 0)
                     {

@@ -1127,21 +1127,27 @@ namespace ValriTia
 
                     start++;
                 }
-                // After five failed attempts, tmpResponse holds exception text. That text is not
-                // "1011", so it goes on to deserialization.
+                // After five failed attempts, tmpResponse holds exception text. Paging stops and
+                // that text is logged below, with the rows read so far returned.
+                if (start == 5)
+                {
+                    result = false;
+                    break;
+                }
                 if (tmpResponse != "")
                 {
                     if (tmpResponse == "1011")
                     {
                         // Leaving the page loop here keeps every row collected from earlier pages.
+                        result = true;
                         break;
                     }
                     else
                     {
                         JavaScriptSerializer json = new JavaScriptSerializer();
                         List<Dictionary<string, object>> tmpData = json.Deserialize<List<Dictionary<string, object>>>(tmpResponse);
-                        // result becomes true once any page deserializes. A later failure
-                        // therefore does not produce the final failure log.
+                        // result becomes true once any page deserializes. A later page that
+                        // fails all five attempts sets it back to false.
                         result = true;
                         if (tmpData.Count > 0)
                         {
@@ -1219,7 +1225,8 @@ namespace ValriTia
                     }
                 }
             }
-            // This log entry is written only when no page was ever read.
+            // This log entry is written when no page was ever read or a page failed all five
+            // attempts.
             if (result == false)
             {
                 // リトライの上限まで達したらログ出力して終了

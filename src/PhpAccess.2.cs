@@ -48,7 +48,8 @@ namespace ValriTia
             for (int loop = 1; loop <= 10; loop++)
             {
                 //リトライ5回
-                for (int i = 0; i < 5; i++)
+                int i = 0;
+                for (; i < 5; i++)
                 {
                     using (WebClient client = GetWebClient())
                     {
@@ -72,7 +73,7 @@ namespace ValriTia
                         catch (Exception ex)
                         {
                             // The exception text is kept in json so it can be written to the
-                            // failure log if no page ever succeeds.
+                            // failure log if all five tries for a page fail.
                             json = ex.ToString();
                             continue;
                         }
@@ -86,6 +87,13 @@ namespace ValriTia
                     }
                 }
 
+                // All five tries failed: paging stops and the rows read so far are returned.
+                if (i == 5)
+                {
+                    isSucceed = false;
+                    break;
+                }
+
                 //取得成功
                 if (json != "")
                 {
@@ -93,6 +101,7 @@ namespace ValriTia
                     {//データ無し
                         // The first page that answers "1011" ends paging, because every later page
                         // would also be past the end of the data.
+                        isSucceed = true;
                         break;
                     }
 
@@ -101,8 +110,9 @@ namespace ValriTia
                     // skipped. A value that is not a JSON string throws InvalidCastException.
                     JavaScriptSerializer ser = new JavaScriptSerializer();
                     List<Dictionary<string, object>> deserializedList = ser.Deserialize<List<Dictionary<string, object>>>(json);
-                    // isSucceed becomes true once any page parses, even a page with no rows. The
-                    // failure log below is written only when no page parsed at all.
+                    // isSucceed becomes true once any page parses, even a page with no rows, or
+                    // answers "1011". The failure log below is written only when no page was read
+                    // at all or a page failed all five tries.
                     isSucceed = true;
 
                     //取得レコードがあったらDictionaryからデータを取り出す    
@@ -281,8 +291,8 @@ namespace ValriTia
                 }
             }
 
-            // When no page parsed, json holds the last response or exception text, and that text
-            // is logged for diagnosis.
+            // When no page was read or a page failed all five tries, json holds the last response
+            // or exception text, and that text is logged for diagnosis.
             if (!isSucceed)
             {
                 Log.Output(Log.LogKindError, "全件取得失敗", json, false);

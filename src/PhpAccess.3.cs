@@ -240,8 +240,8 @@ namespace ValriTia
         /// <returns>テーマ情報一覧</returns>
         public static List<ThemeMasterEntity> FindThemeMaster()
         {
-            // success becomes true as soon as any page is deserialized. A failure on a later page
-            // then goes unlogged.
+            // success becomes true as soon as any page is deserialized. A page that fails all five
+            // attempts sets it back to false and ends paging.
             bool success = false;
             string result = "";
 
@@ -253,7 +253,8 @@ namespace ValriTia
             {
                 // Up to five attempts are made per page. The inner break ends the attempts for
                 // this page only; the page loop goes on.
-                for (int i = 0; i < 5; i++)
+                int i = 0;
+                for (; i < 5; i++)
                 {
                     //URLにデータ送信
                     using (var web = GetWebClient())
@@ -286,6 +287,14 @@ namespace ValriTia
                     }
                 }
 
+                // All five attempts failed: the exception text is logged below and the rows read
+                // so far are returned.
+                if (i == 5)
+                {
+                    success = false;
+                    break;
+                }
+
                 //json解析
                 if (result != "")
                 {
@@ -293,6 +302,7 @@ namespace ValriTia
                     // returns it.
                     if (result == "1011")
                     {
+                        success = true;
                         break;
                     }
 

@@ -27,10 +27,10 @@ namespace ValriTia
             // full read at 3,000,000 timers, and any rows past page 300 are never fetched.
             for (int i = 1; i <= 300; i++)
             {
-                // Each page gets up to 5 attempts. A reply or an exception on the last attempt
-                // leaves its text in errMsg, which the code after this loop then treats as the
-                // page body.
-                for (int retry = 0; retry < 5; retry++)
+                // Each page gets up to 5 attempts. A reply leaves its text in errMsg, which the
+                // code after this loop then treats as the page body.
+                int retry = 0;
+                for (; retry < 5; retry++)
                 {
                     using (System.Net.WebClient client = GetWebClient())
                     {
@@ -64,22 +64,29 @@ namespace ValriTia
                         }
                     }
                 }
+                // After 5 failures paging stops, the exception text is logged below and the rows
+                // read so far are returned.
+                if (retry == 5)
+                {
+                    ret = false;
+                    break;
+                }
                 // An empty errMsg, whether from an empty reply or an empty decrypted result, skips
                 // the page without ending paging, so the loop goes on to the next page number.
                 if (!string.IsNullOrEmpty(errMsg))
                 {
-                    // Paging stops only at "1011" or after page 300.
+                    // Paging stops only at "1011", after 5 failed attempts or after page 300.
                     if (errMsg == "1011")
                     {
+                        ret = true;
                         break;
                     }
                     JavaScriptSerializer js = new JavaScriptSerializer();
-                    // Any non-empty errMsg is parsed as a JSON array of objects, including
-                    // exception text left by five failed attempts, so a page that never succeeded
-                    // reaches the deserializer as it is.
+                    // Any non-empty errMsg is parsed as a JSON array of objects.
                     List<Dictionary<string, object>> tlists = js.Deserialize<List<Dictionary<string, object>>>(errMsg);
-                    // ret becomes true once any page yields a body, even an empty array, so the
-                    // final failure log is written only when no page produced data at all.
+                    // ret becomes true once any page yields a body, even an empty array, or
+                    // "1011", so the final failure log is written only when no page was read at
+                    // all or a page failed all 5 attempts.
                     ret = true;
                     if (tlists.Count > 0)
                     {
@@ -207,8 +214,8 @@ namespace ValriTia
                     }
                 }
             }
-            // Only the last errMsg is logged, so after many pages this shows the final page's
-            // reply rather than the one that failed.
+            // Only the last errMsg is logged. After a page failed all 5 attempts it holds that
+            // page's exception text.
             if (!ret)
             {
                 Log.Output(Log.LogKindError, "全件取得失敗", errMsg, false);
@@ -703,7 +710,8 @@ namespace ValriTia
             List<TimeRankTimerEntity> result = new List<TimeRankTimerEntity>();
             for (int i = 1; i <= 300; i++)
             {
-                for (int retry = 0; retry < 5; retry++)
+                int retry = 0;
+                for (; retry < 5; retry++)
                 {
                     using (System.Net.WebClient client = GetWebClient())
                     {
@@ -726,18 +734,26 @@ namespace ValriTia
                         }
                     }
                 }
+                // After 5 failures paging stops, the exception text is logged below and the rows
+                // read so far are returned.
+                if (retry == 5)
+                {
+                    ret = false;
+                    break;
+                }
                 // An empty errMsg skips the page and paging carries on with the next page number.
                 if (!string.IsNullOrEmpty(errMsg))
                 {
                     if (errMsg == "1011")
                     {
                         //取得の上限値に達した場合 
+                        ret = true;
                         break;
                     }
                     JavaScriptSerializer js = new JavaScriptSerializer();
                     List<Dictionary<string, object>> tlists = js.Deserialize<List<Dictionary<string, object>>>(errMsg);
-                    // Set as soon as any page produces a body, so the failure log below is written
-                    // only when no page returned data.
+                    // Set as soon as any page produces a body or "1011", so the failure log below
+                    // is written only when no page was read or a page failed all 5 attempts.
                     ret = true;
                     if (tlists.Count > 0)
                     {

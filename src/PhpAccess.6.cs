@@ -325,7 +325,8 @@ namespace ValriTia {
       // Fetches up to 25 pages of at most 10000 rows each. Paging stops early when the service
       // replies with exactly "1011". Rows from every page are added to one list.
       for(int page=1; page<=25; page++) {
-        for(int cnt=0; cnt<5; cnt++) {
+        int cnt=0;
+        for(; cnt<5; cnt++) {
           using (var wc = GetWebClient()) {
             try {
               recv = wc.UploadString(Url + "table:t_topics/mode:find/limit:10000/page:" + page + "/", "json=");
@@ -344,14 +345,21 @@ namespace ValriTia {
             }
           }
         }
+        // After five failed tries paging stops, the exception text is logged below and the rows
+        // read so far are returned.
+        if(cnt == 5) {
+          ret = false;
+          break;
+        }
         if(recv != "") {
           if(recv == "1011") {
+            ret = true;
             break;
           }
           var jsonS = new System.Web.Script.Serialization.JavaScriptSerializer();
           var dic = jsonS.Deserialize<List<Dictionary<string, object>>>(recv);
-          // This is set by any page that reaches parsing, so a later page that fails does not turn
-          // the overall result into a failure log.
+          // This is set by any page that reaches parsing. A later page that fails all five tries
+          // sets it back to false.
           ret = true;
           if(dic.Count > 0) {
             foreach(var elem in dic) {

@@ -28,7 +28,8 @@ namespace ValriTia
             for (int i = 1; i <= 250; i++)
             {
 
-                for (int j = 0; j < 5; j++)
+                int j = 0;
+                for (; j < 5; j++)
                 {
                     using (WebClient wc = GetWebClient())
                     {
@@ -49,23 +50,29 @@ namespace ValriTia
                         catch (Exception ex)
                         {
                             // When all five attempts throw, the text of the last exception stays
-                            // in response. The final failure log reports it.
+                            // in response. Paging stops and the final failure log reports it.
                             response = ex.ToString();
                         }
                     }
+                }
+                if (j == 5)
+                {
+                    lastResult = false;
+                    break;
                 }
                 if (response != "")
                 {
 
                     // Repeats the "1011" test so the page loop ends as well as the retry loop.
-                    if (response == "1011") break;
+                    if (response == "1011") { lastResult = true; break; }
 
                     JavaScriptSerializer js = new JavaScriptSerializer();
                     // Each row comes back as a key/value dictionary. The casts below need every
                     // listed key to be present with a string or null value.
                     List<Dictionary<string, object>> data = js.Deserialize<List<Dictionary<string, object>>>(response);
                     // Set as soon as any page deserializes, even an empty one. The failure log at
-                    // the end therefore fires only when no page was read at all.
+                    // the end therefore fires only when no page was read at all or a page failed
+                    // all five attempts.
                     lastResult = true;
 
                     if (data.Count > 0)
@@ -765,7 +772,8 @@ namespace ValriTia
             for (int i = 1; i <= 50; i++)
             {
 
-                for (int j = 0; j < 5; j++)
+                int j = 0;
+                for (; j < 5; j++)
                 {
                     using (WebClient wc = GetWebClient())
                     {
@@ -784,15 +792,20 @@ namespace ValriTia
                         }
                     }
                 }
+                if (j == 5)
+                {
+                    lastResult = false;
+                    break;
+                }
                 if (response != "")
                 {
 
-                    if (response == "1011") break;
+                    if (response == "1011") { lastResult = true; break; }
 
                     JavaScriptSerializer js = new JavaScriptSerializer();
                     List<Dictionary<string, object>> data = js.Deserialize<List<Dictionary<string, object>>>(response);
                     // As in FindTokusyu, reading any one page is enough to suppress the final
-                    // failure log.
+                    // failure log, unless a page fails all five attempts.
                     lastResult = true;
 
                     if (data.Count > 0)

@@ -614,7 +614,8 @@ namespace ValriTia
             {
                 // Each page gets up to five attempts. A successful upload breaks out at once, and
                 // an exception moves on to the next attempt.
-                for (int loopVar = 0; loopVar < 5; loopVar++)
+                int loopVar = 0;
+                for (; loopVar < 5; loopVar++)
                 {
                     using (var wc = GetWebClient())
                     {
@@ -639,17 +640,27 @@ namespace ValriTia
                         }
                     }
                 }
-                // If all five attempts throw, setValue holds the exception text and is not empty,
-                // so it goes on to deserialisation like a normal response.
+                // If all five attempts throw, setValue holds the exception text. Paging stops,
+                // that text is logged below and the rows read so far are returned.
+                if (loopVar == 5)
+                {
+                    isSuccess = false;
+                    break;
+                }
                 if (setValue != "")
                 {
                     //ページオーバーならここで抜ける
-                    if (setValue == CommonDefine.AccessReturnCode_PageOver) break;
+                    if (setValue == CommonDefine.AccessReturnCode_PageOver)
+                    {
+                        isSuccess = true;
+                        break;
+                    }
                     //成功したらそこでループを抜ける
                     var ser = new JavaScriptSerializer();
                     var jsonobj = ser.Deserialize<List<Dictionary<string, object>>>(setValue);
-                    // isSuccess is set as soon as any page deserialises, so the failure log below
-                    // only fires when no page was read at all.
+                    // isSuccess is set as soon as any page deserialises or the page-over code
+                    // comes, so the failure log below only fires when a page failed all five
+                    // attempts or no page was read at all.
                     isSuccess = true;
                     if (jsonobj.Count() > 0)
                     {

@@ -505,7 +505,8 @@ namespace ValriTia
 			{
 				// Each page gets up to five attempts. An exception moves on to the next attempt; a
 				// readable reply or the "1011" code ends the attempts for that page.
-				for (var i = 0; i < 5; i++)
+				var i = 0;
+				for (; i < 5; i++)
 				{
 					var web = GetWebClient();
 					try
@@ -538,6 +539,14 @@ namespace ValriTia
 					break;		// リトライ完了のためbreak
 				}
 
+				// All five attempts failed: paging stops, the exception text is logged below and
+				// the records read so far are returned.
+				if (i == 5)
+				{
+					check = false;
+					break;
+				}
+
 				// An empty result skips this page but not the pages after it. The loop goes on to
 				// the next page number.
 				if (result != "")
@@ -546,13 +555,14 @@ namespace ValriTia
 					// from earlier pages stay in the list.
 					if (result == "1011")		// 該当するレコードがありません
 					{
+						check = true;
 						break;
 					}
 					var jsonSerializer = new JavaScriptSerializer();
 
 					List<Dictionary<string, Object>> dynamicJson = jsonSerializer.Deserialize<List<Dictionary<string, Object>>>(result);
 					// check becomes true as soon as one page parses, so the final error log is
-					// written only if no page was ever read.
+					// written only if no page was ever read or a page failed all five attempts.
 					check = true;
 					if (dynamicJson.Count > 0)
 					{

@@ -59,7 +59,8 @@ namespace ValriTia
             {
                 // Retry loop: any reply that arrives ends it, and only an exception leads to
                 // another attempt.
-                for (int j = 0; j < 5; j++)
+                int j = 0;
+                for (; j < 5; j++)
                 {
                     using (WebClient client = GetWebClient())
                     {
@@ -90,20 +91,28 @@ namespace ValriTia
                     }
                 }
 
+                // All five attempts failed: paging stops, the failure is logged below and the rows
+                // read so far are returned.
+                if (j == 5)
+                {
+                    success = false;
+                    break;
+                }
+
                 // An empty reply skips this page, but paging goes on with the next page number.
                 if (html != "")
                 {
                     // This second check is needed because the break inside the retry loop only
                     // leaves that loop. This one stops paging, so no page after the first "1011"
                     // is requested.
-                    if (html == "1011") break;
+                    if (html == "1011") { success = true; break; }
                     var serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
                     // The reply must be a JSON array of objects. Each object becomes a dictionary
                     // keyed by column name.
                     var list = serializer.Deserialize<List<Dictionary<string, object>>>(html);
 
-                    // Once any page has been parsed this stays true. It alone decides whether
-                    // "全件取得失敗" is logged.
+                    // Once any page has been parsed this is true, until a page fails all five
+                    // attempts. It alone decides whether "全件取得失敗" is logged.
                     success = true;
 
                     if (list.Count > 0)
@@ -418,7 +427,8 @@ namespace ValriTia
                     }
                 }
             }
-            // Written only when no page was parsed. html then holds the last reply seen.
+            // Written only when no page was read or a page failed all five attempts. html then
+            // holds the last reply or exception text seen.
             if (!success)
             {
                 Log.Output(Log.LogKindError, "全件取得失敗", html, false);
@@ -933,7 +943,8 @@ namespace ValriTia
             List<UsedCustomerMasterEntity> custList = new List<UsedCustomerMasterEntity>();
             for (int i = 1; i <= 10; i++)
             {
-                for (int j = 0; j < 5; j++)
+                int j = 0;
+                for (; j < 5; j++)
                 {
                     using (WebClient client = GetWebClient())
                     {
@@ -959,9 +970,15 @@ namespace ValriTia
                     }
                 }
 
+                if (j == 5)
+                {
+                    success = false;
+                    break;
+                }
+
                 if (html != "")
                 {
-                    if (html == "1011") break;
+                    if (html == "1011") { success = true; break; }
                     var serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
                     var list = serializer.Deserialize<List<Dictionary<string, object>>>(html);
 

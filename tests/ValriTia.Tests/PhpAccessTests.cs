@@ -3,7 +3,10 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Runtime.Serialization;
+using System.Text;
+using System.Threading.Tasks;
 using System.Web;
 using Newtonsoft.Json;
 using ValriTia;
@@ -130,6 +133,52 @@ namespace ValriTia.Tests
             Assert.Equal(CommonDefine.NullDate, customer.KakuninDate);
             Assert.Equal(CommonDefine.NullDate, customer.DeleteDate);
             Assert.Equal(CommonDefine.NullDate, PhpAccess.SelectShopMaster(1001L).DelScheduleDate);
+        }
+
+        [Fact]
+        public void PageThatFailsEveryTry_EndsTheReadWithTheRowsSoFarAndIsLogged()
+        {
+            // a server that answers page 1 with one row and every other request with HTTP 500
+            var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            string row = "[{\"shop_id\":\"42\",\"content_id\":\"C1\",\"update_count\":\"3\",\"pv_time\":\"05:00\",\"pv_time_count\":\"3\",\"regist_date\":\"\",\"update_date\":\"\"}]";
+            Task.Run(() =>
+            {
+                while (true)
+                {
+                    HttpListenerContext context;
+                    try { context = listener.GetContext(); } catch (Exception) { return; }
+                    byte[] body = Encoding.UTF8.GetBytes(context.Request.RawUrl.Contains("/page:1/") ? CryptString.EncryptString(row) : "");
+                    context.Response.StatusCode = body.Length > 0 ? 200 : 500;
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }
+            });
+            // ApiUrlRoot points at that server for this test: Mono builds AppSettings anew on each
+            // read from the configuration it keeps
+            object system = typeof(ConfigurationManager).GetProperty("ConfigurationSystem", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            var config = (Configuration)system.GetType().GetProperty("Configuration", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(system);
+            KeyValueConfigurationElement apiRoot = config.AppSettings.Settings["ApiUrlRoot"];
+            string root = apiRoot.Value;
+            try
+            {
+                apiRoot.Value = "http://127.0.0.1:" + port + "/";
+                Log.LogQueue.Clear();
+
+                Assert.Equal(42L, PhpAccess.FindUpdateCount().Single().ShopID);
+                Assert.Equal("05:00", PhpAccess.FindPageView().Single().PvTime);
+                Assert.Equal(2, Log.LogQueue.ToArray().Cast<LogData>().Count(l => l.Title == "全件取得失敗"));
+            }
+            finally
+            {
+                apiRoot.Value = root;
+                listener.Stop();
+            }
         }
     }
 }
