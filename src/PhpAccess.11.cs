@@ -708,9 +708,6 @@ namespace ValriTia
                             else
                             {
                                 wkTimeRankState.Add(wkEntity);
-                                // The loop stops after the first valid row, so the returned list
-                                // holds at most one entity.
-                                break;
                             }
                         }
                     }

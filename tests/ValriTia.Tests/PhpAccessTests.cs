@@ -180,5 +180,24 @@ namespace ValriTia.Tests
                 listener.Stop();
             }
         }
+
+        [Fact]
+        public void SelectTimeRankStateByThemeId_ReturnsTheRowOfEveryShop()
+        {
+            long themeId = NewShopId();
+            long[] shopIds = { NewShopId(), NewShopId() };
+            foreach (long shopId in shopIds)
+            {
+                PhpAccess.InsertTimeRankState(new TimeRankStateEntity { ShopID = shopId, ContentID = "C1", ThemeID = themeId, RegistDate = DateTime.Today, UpdateDate = DateTime.Today });
+            }
+            try
+            {
+                Assert.Equal(shopIds.OrderBy(i => i), PhpAccess.SelectTimeRankStateByThemeId(themeId).Select(s => s.ShopID).OrderBy(i => i));
+            }
+            finally
+            {
+                Array.ForEach(shopIds, i => PhpAccess.DeleteTimeRankState(i));
+            }
+        }
     }
 }
