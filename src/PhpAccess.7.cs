@@ -150,7 +150,7 @@ namespace ValriTia
                             rslt.IconID = icon_id;
                             // The catch copy is also trimmed after decoding, unlike the other
                             // decoded fields.
-                            rslt.CatchCopy = HttpUtility.HtmlDecode(catchcopy).Trim();
+                            rslt.CatchCopy = HttpUtility.HtmlDecode(catchcopy ?? "").Trim();
                             rslt.MainImage = main_image;
                             rslt.PR = HttpUtility.HtmlDecode(pr);
                             rslt.ImageLeftSP = sp_image_left;
@@ -317,7 +317,7 @@ namespace ValriTia
                             }
                             rslt.TemplateName = template_name;
                             rslt.IconID = icon_id;
-                            rslt.CatchCopy = HttpUtility.HtmlDecode(catchcopy).Trim();
+                            rslt.CatchCopy = HttpUtility.HtmlDecode(catchcopy ?? "").Trim();
                             rslt.MainImage = main_image;
                             rslt.PR = HttpUtility.HtmlDecode(pr);
                             rslt.ImageLeftSP = sp_image_left;
@@ -475,7 +475,7 @@ namespace ValriTia
                             }
                             rslt.TemplateName = template_name;
                             rslt.IconID = icon_id;
-                            rslt.CatchCopy = HttpUtility.HtmlDecode(catchcopy).Trim();
+                            rslt.CatchCopy = HttpUtility.HtmlDecode(catchcopy ?? "").Trim();
                             rslt.MainImage = main_image;
                             rslt.PR = HttpUtility.HtmlDecode(pr);
                             rslt.ImageLeftSP = sp_image_left;
@@ -635,7 +635,7 @@ namespace ValriTia
 
                         elem.TemplateName = HttpUtility.HtmlDecode(elem.TemplateName);
                         // Trimmed after decoding, the same as in the other readers.
-                        elem.CatchCopy = HttpUtility.HtmlDecode(elem.CatchCopy).Trim();
+                        elem.CatchCopy = HttpUtility.HtmlDecode(elem.CatchCopy ?? "").Trim();
                         elem.PR = HttpUtility.HtmlDecode(elem.PR);
                         elem.CaptionLeftSP = HttpUtility.HtmlDecode(elem.CaptionLeftSP);
                         elem.CaptionCenterSP = HttpUtility.HtmlDecode(elem.CaptionCenterSP);

@@ -199,5 +199,23 @@ namespace ValriTia.Tests
                 Array.ForEach(shopIds, i => PhpAccess.DeleteTimeRankState(i));
             }
         }
+
+        [Fact]
+        public void NullCatchCopy_IsReadAsEmpty()
+        {
+            long shopId = NewShopId();
+            PhpAccess.InsertTokusyu(new TokusyuEntity { ShopID = shopId, SubContentID = "S1", TemplateID = 1, RegistDate = DateTime.Today, UpdateDate = DateTime.Today });
+            try
+            {
+                Assert.Equal("", PhpAccess.FindTokusyu().Single(t => t.ShopID == shopId).CatchCopy);
+                Assert.Equal("", PhpAccess.SelectTokusyu(shopId).Single().CatchCopy);
+                Assert.Equal("", PhpAccess.SelectTokusyu(shopId, "S1", 1).CatchCopy);
+                Assert.Equal("", PhpAccess.SelectMultiTokusyu(new List<TemplateRequestData> { new TemplateRequestData(shopId, "S1", 1) }).Single().CatchCopy);
+            }
+            finally
+            {
+                PhpAccess.DeleteTokusyu(shopId);
+            }
+        }
     }
 }
