@@ -28,7 +28,8 @@ namespace ValriTia
             for (int i = 1; i <= 250; i++)
             {
 
-                for (int j = 0; j < 5; j++)
+                int j = 0;
+                for (; j < 5; j++)
                 {
                     using (WebClient wc = GetWebClient())
                     {
@@ -49,23 +50,29 @@ namespace ValriTia
                         catch (Exception ex)
                         {
                             // When all five attempts throw, the text of the last exception stays
-                            // in response. The final failure log reports it.
+                            // in response. Paging stops and the final failure log reports it.
                             response = ex.ToString();
                         }
                     }
+                }
+                if (j == 5)
+                {
+                    lastResult = false;
+                    break;
                 }
                 if (response != "")
                 {
 
                     // Repeats the "1011" test so the page loop ends as well as the retry loop.
-                    if (response == "1011") break;
+                    if (response == "1011") { lastResult = true; break; }
 
                     JavaScriptSerializer js = new JavaScriptSerializer();
                     // Each row comes back as a key/value dictionary. The casts below need every
                     // listed key to be present with a string or null value.
                     List<Dictionary<string, object>> data = js.Deserialize<List<Dictionary<string, object>>>(response);
                     // Set as soon as any page deserializes, even an empty one. The failure log at
-                    // the end therefore fires only when no page was read at all.
+                    // the end therefore fires only when no page was read at all or a page failed
+                    // all five attempts.
                     lastResult = true;
 
                     if (data.Count > 0)
@@ -143,7 +150,7 @@ namespace ValriTia
                             rslt.IconID = icon_id;
                             // The catch copy is also trimmed after decoding, unlike the other
                             // decoded fields.
-                            rslt.CatchCopy = HttpUtility.HtmlDecode(catchcopy).Trim();
+                            rslt.CatchCopy = HttpUtility.HtmlDecode(catchcopy ?? "").Trim();
                             rslt.MainImage = main_image;
                             rslt.PR = HttpUtility.HtmlDecode(pr);
                             rslt.ImageLeftSP = sp_image_left;
@@ -310,7 +317,7 @@ namespace ValriTia
                             }
                             rslt.TemplateName = template_name;
                             rslt.IconID = icon_id;
-                            rslt.CatchCopy = HttpUtility.HtmlDecode(catchcopy).Trim();
+                            rslt.CatchCopy = HttpUtility.HtmlDecode(catchcopy ?? "").Trim();
                             rslt.MainImage = main_image;
                             rslt.PR = HttpUtility.HtmlDecode(pr);
                             rslt.ImageLeftSP = sp_image_left;
@@ -468,7 +475,7 @@ namespace ValriTia
                             }
                             rslt.TemplateName = template_name;
                             rslt.IconID = icon_id;
-                            rslt.CatchCopy = HttpUtility.HtmlDecode(catchcopy).Trim();
+                            rslt.CatchCopy = HttpUtility.HtmlDecode(catchcopy ?? "").Trim();
                             rslt.MainImage = main_image;
                             rslt.PR = HttpUtility.HtmlDecode(pr);
                             rslt.ImageLeftSP = sp_image_left;
@@ -628,7 +635,7 @@ namespace ValriTia
 
                         elem.TemplateName = HttpUtility.HtmlDecode(elem.TemplateName);
                         // Trimmed after decoding, the same as in the other readers.
-                        elem.CatchCopy = HttpUtility.HtmlDecode(elem.CatchCopy).Trim();
+                        elem.CatchCopy = HttpUtility.HtmlDecode(elem.CatchCopy ?? "").Trim();
                         elem.PR = HttpUtility.HtmlDecode(elem.PR);
                         elem.CaptionLeftSP = HttpUtility.HtmlDecode(elem.CaptionLeftSP);
                         elem.CaptionCenterSP = HttpUtility.HtmlDecode(elem.CaptionCenterSP);
@@ -765,7 +772,8 @@ namespace ValriTia
             for (int i = 1; i <= 50; i++)
             {
 
-                for (int j = 0; j < 5; j++)
+                int j = 0;
+                for (; j < 5; j++)
                 {
                     using (WebClient wc = GetWebClient())
                     {
@@ -784,15 +792,20 @@ namespace ValriTia
                         }
                     }
                 }
+                if (j == 5)
+                {
+                    lastResult = false;
+                    break;
+                }
                 if (response != "")
                 {
 
-                    if (response == "1011") break;
+                    if (response == "1011") { lastResult = true; break; }
 
                     JavaScriptSerializer js = new JavaScriptSerializer();
                     List<Dictionary<string, object>> data = js.Deserialize<List<Dictionary<string, object>>>(response);
                     // As in FindTokusyu, reading any one page is enough to suppress the final
-                    // failure log.
+                    // failure log, unless a page fails all five attempts.
                     lastResult = true;
 
                     if (data.Count > 0)
