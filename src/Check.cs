@@ -205,8 +205,8 @@ namespace ValriTia
             if (prmTextA != "" && prmTextB != "")
             {
                 // Each later conversion that matches overwrites matchPos and ret. The substring is
-                // taken from the original A at the converted position, which assumes the
-                // conversion kept its length.
+                // taken from the original A at the converted position; Narrow alone can change the
+                // length, so its position and length are counted back in characters of A.
                 pos = prmTextA.IndexOf(prmTextB);
                 if (pos >= 0)
                 {
@@ -224,8 +224,19 @@ namespace ValriTia
                 pos = Strings.StrConv(prmTextA, VbStrConv.Narrow).IndexOf(Strings.StrConv(prmTextB, VbStrConv.Narrow));
                 if (pos >= 0)
                 {
-                    matchPos = pos;
-                    ret = prmTextA.Substring(pos, prmTextB.Length);
+                    // A full-width voiced kana such as "ガ" becomes two characters, "ｶﾞ".
+                    int matchEnd = pos + Strings.StrConv(prmTextB, VbStrConv.Narrow).Length;
+                    matchPos = 0;
+                    while (Strings.StrConv(prmTextA.Substring(0, matchPos), VbStrConv.Narrow).Length < pos)
+                    {
+                        matchPos++;
+                    }
+                    int endPos = matchPos;
+                    while (Strings.StrConv(prmTextA.Substring(0, endPos), VbStrConv.Narrow).Length < matchEnd)
+                    {
+                        endPos++;
+                    }
+                    ret = prmTextA.Substring(matchPos, endPos - matchPos);
                 }
 
                 pos = Strings.StrConv(prmTextA, VbStrConv.Lowercase).IndexOf(Strings.StrConv(prmTextB, VbStrConv.Lowercase));
@@ -240,15 +251,15 @@ namespace ValriTia
             {
                 // The lengths compared are after space removal, so "a b" and "ab" count as a
                 // perfect match.
-                if (prmTextA.Length == prmTextB.Length)
+                if (prmTextA.Length == ret.Length)
                 {
-                    //エンティティAとエンティティBの文字数が一緒なら完全一致
+                    //エンティティAと一致した文字列の文字数が一緒なら完全一致
                     outMatchKind = CommonDefine.MatchKind.PerfectMatch;
                 }
                 else
                 {
                     // Backward match means the matched part ends exactly at the end of A.
-                    if (prmTextA.Substring(matchPos + prmTextB.Length).Length == 0)
+                    if (prmTextA.Substring(matchPos + ret.Length).Length == 0)
                     {
                         //エンティティBの文字が最後に付く場合はマッチした文字列で抜いた残りが0ならば後方一致
                         outMatchKind = CommonDefine.MatchKind.BackwardMatch;

@@ -41,6 +41,16 @@ namespace ValriTia.Tests
         }
 
         [Fact]
+        public void MatchString_GivesTheOriginalCharactersWhenTheWidthConversionChangesTheLength()
+        {
+            CommonDefine.MatchKind kind;
+            Assert.Equal("ガス", Check.MatchString("東京ガス", "ｶﾞｽ", out kind));
+            Assert.Equal(CommonDefine.MatchKind.BackwardMatch, kind);
+            Assert.Equal("ｶﾞｽ", Check.MatchString("ｶﾞｽ", "ガス", out kind));
+            Assert.Equal(CommonDefine.MatchKind.PerfectMatch, kind);
+        }
+
+        [Fact]
         public void IsMatch_And_IsPerfectMatch_IgnoreWidthCaseAndSpaces()
         {
             Assert.True(Check.IsMatch("ＡＢＣ 食堂", "ABC"));
