@@ -95,10 +95,11 @@ namespace ValriTia
             for (int i = 0; i < this.Count; i++)
             {
                 // With prmSeparate set to true, each value is sent as its own key=value pair, for
-                // example "a=1&a=2" instead of "a=1%2c2".
+                // example "a=1&a=2" instead of "a=1%2c2". A key added with a null value has no
+                // values and is sent once as "key=", as without prmSeparate.
                 if (prmSeparate)
                 {
-                    string[] valueArr = this.GetValues(i);
+                    string[] valueArr = this.GetValues(i) ?? new string[] { null };
 
                     foreach (string val in valueArr)
                     {

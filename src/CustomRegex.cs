@@ -112,7 +112,7 @@ namespace ValriTia
                     }
                     else
                     {
-                        reg = new Regex("'value='(?<2>.*?)'(?<1>.*?)name='" + prmNameField + "'", RegexOptions.IgnoreCase);
+                        reg = new Regex("value='(?<2>.*?)'(?<1>.*?)name='" + prmNameField + "'", RegexOptions.IgnoreCase);
                         m = reg.Match(prmInput);
                         if (m.Success == true)
                         {

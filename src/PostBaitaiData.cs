@@ -298,7 +298,7 @@ namespace ValriTia
             switch (prmSeparateType)
             {
                 case SeparateType.Comma:
-                    separateWord = ".";
+                    separateWord = ",";
                     break;
 
                 case SeparateType.Colon:
