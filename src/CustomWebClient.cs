@@ -4388,6 +4388,9 @@ namespace ValriTia
 						{
 							// ファイルデータを事前に書き込む
 							reqStream.Write(InputPostData_Byte, 0, InputPostData_Byte.Length);
+							// Files 2 and 3 exist: file 1's part is empty, and both middle blocks
+							// surround file 2.
+							reqStream.Write(Last_InputPostData_Byte_Middle, 0, Last_InputPostData_Byte_Middle.Length);
 
 							// ファイルデータをストリーム区切りで書き込む
 							byte[] buf = new byte[4096];
@@ -4407,9 +4410,6 @@ namespace ValriTia
 							}
 
 							// ファイルデータ送信後続けて送りたいデータを書き込む
-							reqStream.Write(Last_InputPostData_Byte_Middle, 0, Last_InputPostData_Byte_Middle.Length);
-							// Files 2 and 3 exist: file 1's part is empty, and both middle blocks
-							// surround file 2.
 							reqStream.Write(Last_InputPostData_Byte_Middle_2, 0, Last_InputPostData_Byte_Middle_2.Length);
 
 							// ファイルデータをストリーム区切りで書き込む
@@ -4666,9 +4666,8 @@ namespace ValriTia
 					}
 				}
 				imageTextBaitai.Append(enter);
-				// With a declared type, the two CRLFs below end the header and leave a blank line.
-				// The octet-stream branch adds one more CRLF, which serves as an empty body for a
-				// missing file.
+				// The two CRLFs below end the header and leave a blank line. For a missing file the
+				// octet-stream branch adds one more CRLF, which serves as its empty body.
 				if (imageExists && item.HasContentType())
 				{
 					imageTextBaitai.Append("Content-Type: ");
@@ -4677,7 +4676,10 @@ namespace ValriTia
 				else
 				{
 					imageTextBaitai.Append("Content-Type: application/octet-stream");
-					imageTextBaitai.Append(enter);
+					if (!imageExists)
+					{
+						imageTextBaitai.Append(enter);
+					}
 				}
 				imageTextBaitai.Append(enter);
 				imageTextBaitai.Append(enter);
@@ -4890,7 +4892,10 @@ namespace ValriTia
 				else
 				{
 					imageTextBaitai.Append("Content-Type: application/octet-stream");
-					imageTextBaitai.Append(enter);
+					if (!imageExists)
+					{
+						imageTextBaitai.Append(enter);
+					}
 				}
 				imageTextBaitai.Append(enter);
 				imageTextBaitai.Append(enter);
@@ -5063,22 +5068,20 @@ namespace ValriTia
 			foreach (ImageUrlDataItem item in prmFileList)
 			{
 				PostFileAndTextDataItem imageTextBaitai = new PostFileAndTextDataItem(item.FileDataName, prmEnc);
-				// The URL is stored as FilePath so the write loop knows to download and send image
-				// bytes for this part.
-				imageTextBaitai.FilePath = item.Url;
 
 				if (imageExists && imageCount > 0)
 				{
 					imageTextBaitai.Append(enter);
 				}
+				// From here on imageExists tells whether this item's own image was read.
+				imageExists = false;
 
 				try
 				{
 					if (item.Url != "")
 					{
 						// DownloadBmpEasy returns null on failure. The part then stays without
-						// content, but FilePath is still set, so the write loop tries the download
-						// again.
+						// content and without FilePath, so the write loop sends nothing for it.
 						System.Drawing.Bitmap imgC = DownloadBmpEasy(item.Url);
 						if (imgC != null)
 						{
@@ -5098,10 +5101,14 @@ namespace ValriTia
 									f = System.Drawing.Imaging.ImageFormat.Png;
 								}
 								imgC.Save(memImg, f);
+								imgC.Dispose();
 								// The measured length is stored on the item so it is added to
 								// fullLength just below.
 								item.Length = memImg.Length;
 								imageExists = true;
+								// The URL is stored as FilePath so the write loop knows to download
+								// and send image bytes for this part.
+								imageTextBaitai.FilePath = item.Url;
 							}
 						}
 					}
@@ -5141,7 +5148,10 @@ namespace ValriTia
 				else
 				{
 					imageTextBaitai.Append("Content-Type: application/octet-stream");
-					imageTextBaitai.Append(enter);
+					if (!imageExists)
+					{
+						imageTextBaitai.Append(enter);
+					}
 				}
 				imageTextBaitai.Append(enter);
 				imageTextBaitai.Append(enter);
@@ -5198,6 +5208,7 @@ namespace ValriTia
 									f = System.Drawing.Imaging.ImageFormat.Png;
 								}
 								imgC.Save(memImg, f);
+								imgC.Dispose();
 								// Rewinds after Save so that the read loop starts at the first
 								// encoded byte.
 								memImg.Position = 0;
@@ -5386,7 +5397,10 @@ namespace ValriTia
 				else
 				{
 					imageTextBaitai.Append("Content-Type: application/octet-stream");
-					imageTextBaitai.Append(enter);
+					if (!imageExists)
+					{
+						imageTextBaitai.Append(enter);
+					}
 				}
 				imageTextBaitai.Append(enter);
 				imageTextBaitai.Append(enter);
@@ -5472,10 +5486,14 @@ namespace ValriTia
 			try
 			{
 				// Goes through GetWebRequest, so the shared cookies and headers of this instance
-				// apply to the image request.
-				Stream urlStream = OpenRead(prmUrl);
-				bmp = new System.Drawing.Bitmap(urlStream);
-				urlStream.Close();
+				// apply to the image request. GDI+ reads a bitmap's stream again when it is saved,
+				// so the image is copied to a memory stream that stays open with the bitmap.
+				MemoryStream memStream = new MemoryStream();
+				using (Stream urlStream = OpenRead(prmUrl))
+				{
+					urlStream.CopyTo(memStream);
+				}
+				bmp = new System.Drawing.Bitmap(memStream);
 			}
 			catch
 			{
@@ -5496,8 +5514,8 @@ namespace ValriTia
 			Headers.Add("User-Agent", prmUserAgent);
 			Headers.Add("Content-Type", prmContentType);
 			AllowAutoRidirect = prmAllowAutoRedirect;
-			// stop counts groups, not items. So "&" is left out only after the last group, and a
-			// non-separate group's children are all joined with "&" unless that group is last.
+			// stop counts groups, not items. So "&" is left out only after the last pair of the
+			// last group; the children of a non-separate group are all joined with "&".
 			int stop = prmPostData.Count;
 			int now = 0;
 
@@ -5517,13 +5535,15 @@ namespace ValriTia
 				}
 				else
 				{
+					int child = 0;
 					foreach(PostBaitaiDataItem childDataItem in dataItem)
 					{
 						all.Append(System.Web.HttpUtility.UrlEncode(dataItem.DataName, prmEnc));
 						all.Append("=");
 						all.Append(System.Web.HttpUtility.UrlEncode(childDataItem.Value, prmEnc));
 
-						if (now < stop - 1)
+						child++;
+						if (now < stop - 1 || child < dataItem.Count)
 						{
 							all.Append("&");
 						}
@@ -5564,13 +5584,15 @@ namespace ValriTia
 				}
 				else
 				{
+					int child = 0;
 					foreach (PostBaitaiDataItem childDataItem in dataItem)
 					{
 						all.Append(System.Web.HttpUtility.UrlEncode(dataItem.DataName, prmEnc));
 						all.Append("=");
 						all.Append(System.Web.HttpUtility.UrlEncode(childDataItem.Value, prmEnc));
 
-						if (now < stop - 1)
+						child++;
+						if (now < stop - 1 || child < dataItem.Count)
 						{
 							all.Append("&");
 						}

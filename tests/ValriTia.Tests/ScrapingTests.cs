@@ -1,4 +1,12 @@
+using System;
+using System.Collections.Specialized;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using ValriTia;
 using Xunit;
@@ -13,6 +21,61 @@ namespace ValriTia.Tests
         private static string Pairs(CustomNameValueCollection prmForm)
         {
             return string.Join("&", prmForm.AllKeys.Select(key => key + "=" + prmForm[key]));
+        }
+
+        /// <summary>
+        /// Runs prmSend with the address of a server on a free port of 127.0.0.1 and gives back the
+        /// body of the first POST it gets, read as Latin-1. GET /image.png answers prmImage, any
+        /// other GET 404.
+        /// </summary>
+        private static string PostedBody(Action<string> prmSend, byte[] prmImage = null)
+        {
+            TcpListener freePort = new TcpListener(IPAddress.Loopback, 0);
+            freePort.Start();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)freePort.LocalEndpoint).Port + "/";
+            freePort.Stop();
+
+            using (HttpListener listener = new HttpListener())
+            {
+                listener.Prefixes.Add(url);
+                listener.Start();
+                TaskCompletionSource<string> body = new TaskCompletionSource<string>();
+                // Each request is answered on its own, since an upload can read images while its
+                // post is open.
+                Task.Run(() =>
+                {
+                    while (true)
+                    {
+                        HttpListenerContext context = listener.GetContext();
+                        Task.Run(() =>
+                        {
+                            if (context.Request.HttpMethod == "POST")
+                            {
+                                body.TrySetResult(new StreamReader(context.Request.InputStream, Encoding.GetEncoding("iso-8859-1")).ReadToEnd());
+                            }
+                            else if (context.Request.Url.AbsolutePath == "/image.png")
+                            {
+                                context.Response.OutputStream.Write(prmImage, 0, prmImage.Length);
+                            }
+                            else
+                            {
+                                context.Response.StatusCode = 404;
+                            }
+                            context.Response.Close();
+                        });
+                    }
+                });
+                prmSend(url);
+                return body.Task.Result;
+            }
+        }
+
+        /// <summary>
+        /// The multipart boundary, read from the first line of the body.
+        /// </summary>
+        private static string Boundary(string prmBody)
+        {
+            return prmBody.Substring(2, prmBody.IndexOf("\r\n") - 2);
         }
 
         [Fact]
@@ -79,6 +142,82 @@ namespace ValriTia.Tests
 
             Assert.Equal("mode=conf&notice=on&type=y1&topics_phrase=本文", Pairs(form));
             Assert.Empty(IBaitai.ScrapingFormInputSubmitValues(page, "missing.php"));
+        }
+
+        [Fact]
+        public void GetText_And_GetUrlEncodedString_ReadAndWritePlainFields()
+        {
+            Assert.Equal("x", CustomRegex.GetText("<input value='x' name='a'>", "a"));
+
+            CustomNameValueCollection form = new CustomNameValueCollection();
+            form.Add("a", "1");
+            form.Add("a", "2");
+            form.Add("empty", null);
+            Assert.Equal("a=1&a=2&empty=", form.GetUrlEncodedString(Encoding.UTF8, true));
+        }
+
+        [Fact]
+        public void UploadData_JoinsSeparatedValuesWithTheirSeparatorAndEveryPairWithAnAmpersand()
+        {
+            PostBaitaiData<PostBaitaiData<PostBaitaiDataItem>> data = new PostBaitaiData<PostBaitaiData<PostBaitaiDataItem>>("root");
+            PostBaitaiData<PostBaitaiDataItem> day = new PostBaitaiData<PostBaitaiDataItem>("day", new PostBaitaiDataItem("mon"), PostBaitaiData<PostBaitaiDataItem>.SeparateType.Comma);
+            day.Add(new PostBaitaiDataItem("tue"));
+            PostBaitaiData<PostBaitaiDataItem> kind = new PostBaitaiData<PostBaitaiDataItem>("kind", new PostBaitaiDataItem("a"));
+            kind.Add(new PostBaitaiDataItem("b"));
+            data.Add(day);
+            data.Add(kind);
+
+            string body = PostedBody(url => new CustomWebClient().UploadData(url, data, Encoding.UTF8, "test", "application/x-www-form-urlencoded", false));
+
+            Assert.Equal("day=mon%2ctue%2c&kind=a&kind=b", body);
+        }
+
+        [Fact]
+        public void UploadFiles_PutEachFilesBytesRightAfterItsOwnPartHeader()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "valritia-upload-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                File.WriteAllText(Path.Combine(dir, "a.txt"), "AAA");
+                File.WriteAllText(Path.Combine(dir, "c.txt"), "CCC");
+                string part = "--{b}\r\nContent-Disposition: form-data; name=\"{n}\"; filename=\"{f}\"\r\nContent-Type: {t}\r\n\r\n";
+
+                // file 1 missing, files 2 and 3 there
+                string body = PostedBody(url => new CustomWebClient().UploadthreeFileAndData(Path.Combine(dir, "none.txt"), "", Path.Combine(dir, "a.txt"), "", Path.Combine(dir, "c.txt"), "",
+                    url, new NameValueCollection(), Encoding.UTF8, "f1", "f2", "f3", "test", "text/plain", url, false));
+                Assert.Equal((part.Replace("{n}", "f1").Replace("{f}", "none.txt") + "\r\n" + part.Replace("{n}", "f2").Replace("{f}", "a.txt") + "AAA\r\n"
+                    + part.Replace("{n}", "f3").Replace("{f}", "c.txt") + "CCC\r\n--{b}--\r\n").Replace("{t}", "text/plain").Replace("{b}", Boundary(body)), body);
+
+                // a file without a content type
+                ImageData<ImageDataItem> files = new ImageData<ImageDataItem>();
+                files.Add(new ImageDataItem(Path.Combine(dir, "a.txt"), "img", "", ""));
+                body = PostedBody(url => new CustomWebClient().UploadFileAndData(files, url, new NameValueCollection(), Encoding.UTF8, "test", url, false));
+                Assert.Equal((part + "AAA\r\n--{b}--\r\n").Replace("{n}", "img").Replace("{f}", "a.txt").Replace("{t}", "application/octet-stream").Replace("{b}", Boundary(body)), body);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void UploadImageUrls_SendsAnImageThatCannotBeReadAsAnEmptyPart()
+        {
+            MemoryStream png = new MemoryStream();
+            using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(2, 2))
+            {
+                bmp.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            }
+
+            string body = PostedBody(url => new CustomWebClient().UploadFileAndData(new List<ImageUrlDataItem>
+                {
+                    new ImageUrlDataItem(url + "image.png", "img1", "", "image/png"),
+                    new ImageUrlDataItem(url + "missing.png", "img2", "", "image/png")
+                }, url, new NameValueCollection(), Encoding.UTF8, "test", url, false), png.ToArray());
+
+            Assert.StartsWith("--{b}\r\nContent-Disposition: form-data; name=\"img1\"; filename=\"image.png\"\r\nContent-Type: image/png\r\n\r\n\u0089PNG".Replace("{b}", Boundary(body)), body);
+            Assert.EndsWith("\r\n--{b}\r\nContent-Disposition: form-data; name=\"img2\"; filename=\"\"\r\nContent-Type: application/octet-stream\r\n\r\n\r\n--{b}--\r\n".Replace("{b}", Boundary(body)), body);
         }
 
         [Fact]
