@@ -134,11 +134,11 @@ namespace ValriTia
         /// ログインチェック処理（処理後にIBaitaiをDisposeする）
         /// </summary>
         /// <param name="prmIsProxy"></param>
-        /// <returns>エラーメッセージ(エラー無しの場合は空文字列)</returns>
+        /// <returns>LoginCheckの結果("0":成功)、例外時は"1000"</returns>
         public string LoginCheckDisposable(bool prmIsProxy = false)
         {
-            // Stays empty when LoginCheck throws, so callers cannot tell a logged exception from a
-            // clean check by the return value alone.
+            // When LoginCheck throws, the exception is logged and "1000" is returned, as for a
+            // failed login.
             string result = "";
             try
             {
@@ -147,6 +147,7 @@ namespace ValriTia
             catch (Exception e)
             {
                 Log.Output(Log.LogKindError, "ログインチェック処理失敗", e.ToString(), false);
+                result = "1000";
             }
             finally
             {

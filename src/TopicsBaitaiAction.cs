@@ -162,8 +162,8 @@ namespace ValriTia
         /// <returns></returns>
         public override string Login(bool prmIsProxy = false)
         {
-            // This holds whatever the last attempt downloaded. Callers treat an empty string as a
-            // communication failure.
+            // This holds the answer to the login post of the last attempt, or stays empty when
+            // every attempt failed. Callers treat an empty string as a communication failure.
             string sourceCode = "";
             string timeoutException = "";
             string exceptionMessage = "";
@@ -262,6 +262,8 @@ namespace ValriTia
                     {
                         exceptionMessage = ex.ToString();
                     }
+                    // A top page read before the failure is no answer to the login.
+                    sourceCode = "";
                     System.Threading.Thread.Sleep(1000);
                     continue;
                 }

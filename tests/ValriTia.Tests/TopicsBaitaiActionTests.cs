@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
+using System.Threading.Tasks;
 using Renci.SshNet;
 using ValriTia;
 using Xunit;
@@ -35,6 +39,62 @@ namespace ValriTia.Tests
             public string Change(string prmText)
             {
                 return this.ChangeSubStrEnd(prmText);
+            }
+        }
+
+        /// <summary>
+        /// A login check that fails as a network error does.
+        /// </summary>
+        private class Unreachable : TopicsBaitaiAction
+        {
+            public Unreachable() : base("id", "pass", "unreachable") { }
+
+            public override string LoginCheck(bool prmIsProxy = false)
+            {
+                throw new WebException("unreachable");
+            }
+        }
+
+        [Fact]
+        public void LoginCheckDisposable_WhenTheCheckThrowsGives1000()
+        {
+            Assert.Equal("1000", new Unreachable().LoginCheckDisposable());
+        }
+
+        [Fact]
+        public void LoginCheck_WhenEveryLoginPostFailsGives1000()
+        {
+            TcpListener freePort = new TcpListener(IPAddress.Loopback, 0);
+            freePort.Start();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)freePort.LocalEndpoint).Port + "/";
+            freePort.Stop();
+
+            using (HttpListener listener = new HttpListener())
+            {
+                listener.Prefixes.Add(url);
+                listener.Start();
+                // The top page opens; the login post fails with a server error, on all five attempts.
+                Task.Run(() =>
+                {
+                    while (true)
+                    {
+                        HttpListenerContext context = listener.GetContext();
+                        if (context.Request.HttpMethod == "POST")
+                        {
+                            context.Response.StatusCode = 500;
+                        }
+                        else
+                        {
+                            byte[] page = Encoding.UTF8.GetBytes("<html><body>top</body></html>");
+                            context.Response.OutputStream.Write(page, 0, page.Length);
+                        }
+                        context.Response.Close();
+                    }
+                });
+
+                TopicsBaitaiAction action = new TopicsBaitaiAction("shop001", "pass001", "test");
+                typeof(TopicsBaitaiAction).GetField("proUrl", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(action, url);
+                Assert.Equal("1000", action.LoginCheckDisposable());
             }
         }
 
