@@ -44,8 +44,9 @@ namespace ValriTia
                             break;
                         }
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        error = ex.ToString();
                         Thread.Sleep(1000);
                     }
                 }
@@ -93,11 +94,9 @@ namespace ValriTia
         {
             FileAccess.SetNoReadOnly(prmPath);
 
-            // The old file is deleted first, so writing starts from an empty file and no stale
-            // tail stays after shorter content.
-            FileAccess.DeleteFileSync(prmPath);
-
-            using (FileStream fs = new FileStream(prmPath, FileMode.OpenOrCreate))
+            // The list is written to a work file first. The old file is deleted and replaced only
+            // once the whole list is written, so a failed write keeps the stored entries.
+            using (FileStream fs = new FileStream(prmPath + ".tmp", FileMode.Create))
             {
                 try
                 {
@@ -106,6 +105,9 @@ namespace ValriTia
 
                     fs.Close();
 
+                    FileAccess.DeleteFileSync(prmPath);
+                    File.Move(prmPath + ".tmp", prmPath);
+
                     while (!File.Exists(prmPath))
                     {
 
@@ -113,6 +115,8 @@ namespace ValriTia
                 }
                 catch
                 {
+                    // The caller hears of the failure; the old file is still in place.
+                    throw;
                 }
             }
         }

@@ -73,6 +73,13 @@ namespace ValriTia.Tests
             // a shorter list replaces the file whole
             LogFileAccess.SetLogToXml(Entries("短い", 1), path);
             Assert.Equal("短い", LogFileAccess.GetLogFromXml(path).Single().Title);
+
+            // a list that cannot be written (half of a surrogate pair, as a cut text gives)
+            // throws and keeps the stored entries
+            List<LogData> bad = Entries("不正", 1);
+            bad[0].Detail = "😀".Substring(0, 1);
+            Assert.ThrowsAny<Exception>(() => LogFileAccess.SetLogToXml(bad, path));
+            Assert.Equal("短い", LogFileAccess.GetLogFromXml(path).Single().Title);
         }
     }
 }
