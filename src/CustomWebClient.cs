@@ -758,9 +758,9 @@ namespace ValriTia
 			{
 				if (prmSeparate)
 				{
-					// GetValues returns null for a key that was added with a null value, and
-					// values.Length then throws.
-					string[] values = prmPostDataNv.GetValues(i);
+					// GetValues returns null for a key that was added with a null value; that key
+					// is then sent once with an empty value, as without prmSeparate.
+					string[] values = prmPostDataNv.GetValues(i) ?? new string[] { null };
 					for (int j = 0; j < values.Length; j++)
 					{
 						// "---"に続いて、Boundaryの値と"\r\n"続き、２回目以降からは"\r\n"から続きます
@@ -860,7 +860,7 @@ namespace ValriTia
 			{
 				if (prmSeparate)
 				{
-					string[] values = prmPostDataNv.GetValues(i);
+					string[] values = prmPostDataNv.GetValues(i) ?? new string[] { null };
 					for (int j = 0; j < values.Length; j++)
 					{
 						// "---"に続いて、Boundaryの値と"\r\n"続き、２回目以降からは"\r\n"から続きます
@@ -2298,7 +2298,7 @@ namespace ValriTia
 			{
 				if (prmSeparate)
 				{
-					string[] values = prmPostDataNv.GetValues(i);
+					string[] values = prmPostDataNv.GetValues(i) ?? new string[] { null };
 					for (int j = 0; j < values.Length; j++)
 					{
 						// "---"に続いて、Boundaryの値と"\r\n"続き、２回目以降からは"\r\n"から続きます
@@ -3021,7 +3021,7 @@ namespace ValriTia
 			{
 				if (prmSeparate)
 				{
-					string[] values = prmPostDataNv.GetValues(i);
+					string[] values = prmPostDataNv.GetValues(i) ?? new string[] { null };
 					for (int j = 0; j < values.Length; j++)
 					{
 						// "---"に続いて、Boundaryの値と"\r\n"続き、２回目以降からは"\r\n"から続きます
@@ -3180,7 +3180,7 @@ namespace ValriTia
 			{
 				if (prmSeparate)
 				{
-					string[] values = prmPostDataNv.GetValues(i);
+					string[] values = prmPostDataNv.GetValues(i) ?? new string[] { null };
 					for (int j = 0; j < values.Length; j++)
 					{
 						// "---"に続いて、Boundaryの値と"\r\n"続き、２回目以降からは"\r\n"から続きます
@@ -3344,7 +3344,7 @@ namespace ValriTia
 			{
 				if (prmSeparate)
 				{
-					string[] values = prmPostDataNv.GetValues(i);
+					string[] values = prmPostDataNv.GetValues(i) ?? new string[] { null };
 					for (int j = 0; j < values.Length; j++)
 					{
 						// "---"に続いて、Boundaryの値と"\r\n"続き、２回目以降からは"\r\n"から続きます
@@ -3527,7 +3527,7 @@ namespace ValriTia
 			{
 				if (prmSeparate)
 				{
-					string[] values = prmPostDataNv.GetValues(i);
+					string[] values = prmPostDataNv.GetValues(i) ?? new string[] { null };
 					for (int j = 0; j < values.Length; j++)
 					{
 						// "---"に続いて、Boundaryの値と"\r\n"続き、２回目以降からは"\r\n"から続きます
@@ -3780,7 +3780,7 @@ namespace ValriTia
 			{
 				if (prmSeparate)
 				{
-					string[] values = prmPostDataNv.GetValues(i);
+					string[] values = prmPostDataNv.GetValues(i) ?? new string[] { null };
 					for (int j = 0; j < values.Length; j++)
 					{
 						// "---"に続いて、Boundaryの値と"\r\n"続き、２回目以降からは"\r\n"から続きます
@@ -4062,7 +4062,7 @@ namespace ValriTia
 			{
 				if (prmSeparate)
 				{
-					string[] values = prmPostDataNv.GetValues(i);
+					string[] values = prmPostDataNv.GetValues(i) ?? new string[] { null };
 					for (int j = 0; j < values.Length; j++)
 					{
 						// "---"に続いて、Boundaryの値と"\r\n"続き、２回目以降からは"\r\n"から続きます

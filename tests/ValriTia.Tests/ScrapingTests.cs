@@ -183,10 +183,10 @@ namespace ValriTia.Tests
                 File.WriteAllText(Path.Combine(dir, "c.txt"), "CCC");
                 string part = "--{b}\r\nContent-Disposition: form-data; name=\"{n}\"; filename=\"{f}\"\r\nContent-Type: {t}\r\n\r\n";
 
-                // file 1 missing, files 2 and 3 there
+                // file 1 missing, files 2 and 3 there; a field added with a null value
                 string body = PostedBody(url => new CustomWebClient().UploadthreeFileAndData(Path.Combine(dir, "none.txt"), "", Path.Combine(dir, "a.txt"), "", Path.Combine(dir, "c.txt"), "",
-                    url, new NameValueCollection(), Encoding.UTF8, "f1", "f2", "f3", "test", "text/plain", url, false));
-                Assert.Equal((part.Replace("{n}", "f1").Replace("{f}", "none.txt") + "\r\n" + part.Replace("{n}", "f2").Replace("{f}", "a.txt") + "AAA\r\n"
+                    url, new NameValueCollection { { "note", null } }, Encoding.UTF8, "f1", "f2", "f3", "test", "text/plain", url, true));
+                Assert.Equal(("--{b}\r\nContent-Disposition: form-data; name=\"note\"\r\n\r\n\r\n" + part.Replace("{n}", "f1").Replace("{f}", "none.txt") + "\r\n" + part.Replace("{n}", "f2").Replace("{f}", "a.txt") + "AAA\r\n"
                     + part.Replace("{n}", "f3").Replace("{f}", "c.txt") + "CCC\r\n--{b}--\r\n").Replace("{t}", "text/plain").Replace("{b}", Boundary(body)), body);
 
                 // a file without a content type
