@@ -6,7 +6,6 @@ using System.Net;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Text;
-using System.Threading.Tasks;
 using System.Web;
 using Newtonsoft.Json;
 using ValriTia;
@@ -139,26 +138,13 @@ namespace ValriTia.Tests
         public void PageThatFailsEveryTry_EndsTheReadWithTheRowsSoFarAndIsLogged()
         {
             // a server that answers page 1 with one row and every other request with HTTP 500
-            var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
             string row = "[{\"shop_id\":\"42\",\"content_id\":\"C1\",\"update_count\":\"3\",\"pv_time\":\"05:00\",\"pv_time_count\":\"3\",\"regist_date\":\"\",\"update_date\":\"\"}]";
-            Task.Run(() =>
+            HttpListener listener = ScrapingTests.Serve(context =>
             {
-                while (true)
-                {
-                    HttpListenerContext context;
-                    try { context = listener.GetContext(); } catch (Exception) { return; }
-                    byte[] body = Encoding.UTF8.GetBytes(context.Request.RawUrl.Contains("/page:1/") ? CryptString.EncryptString(row) : "");
-                    context.Response.StatusCode = body.Length > 0 ? 200 : 500;
-                    context.Response.OutputStream.Write(body, 0, body.Length);
-                    context.Response.Close();
-                }
-            });
+                byte[] body = Encoding.UTF8.GetBytes(context.Request.RawUrl.Contains("/page:1/") ? CryptString.EncryptString(row) : "");
+                context.Response.StatusCode = body.Length > 0 ? 200 : 500;
+                context.Response.OutputStream.Write(body, 0, body.Length);
+            }, out string url);
             // ApiUrlRoot points at that server for this test: Mono builds AppSettings anew on each
             // read from the configuration it keeps
             object system = typeof(ConfigurationManager).GetProperty("ConfigurationSystem", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
@@ -167,7 +153,7 @@ namespace ValriTia.Tests
             string root = apiRoot.Value;
             try
             {
-                apiRoot.Value = "http://127.0.0.1:" + port + "/";
+                apiRoot.Value = url;
                 Log.LogQueue.Clear();
 
                 Assert.Equal(42L, PhpAccess.FindUpdateCount().Single().ShopID);

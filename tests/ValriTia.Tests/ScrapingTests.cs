@@ -24,47 +24,59 @@ namespace ValriTia.Tests
         }
 
         /// <summary>
-        /// Runs prmSend with the address of a server on a free port of 127.0.0.1 and gives back the
-        /// body of the first POST it gets, read as Latin-1. GET /image.png answers prmImage, any
-        /// other GET 404.
+        /// Starts a server on a free port of 127.0.0.1, whose address prmUrl gives, that hands each
+        /// request to prmAnswer on its own (an upload can read images while its post is open) and
+        /// then closes the response. Stopping the listener ends it.
         /// </summary>
-        private static string PostedBody(Action<string> prmSend, byte[] prmImage = null)
+        internal static HttpListener Serve(Action<HttpListenerContext> prmAnswer, out string prmUrl)
         {
             TcpListener freePort = new TcpListener(IPAddress.Loopback, 0);
             freePort.Start();
-            string url = "http://127.0.0.1:" + ((IPEndPoint)freePort.LocalEndpoint).Port + "/";
+            prmUrl = "http://127.0.0.1:" + ((IPEndPoint)freePort.LocalEndpoint).Port + "/";
             freePort.Stop();
 
-            using (HttpListener listener = new HttpListener())
+            HttpListener listener = new HttpListener();
+            listener.Prefixes.Add(prmUrl);
+            listener.Start();
+            Task.Run(() =>
             {
-                listener.Prefixes.Add(url);
-                listener.Start();
-                TaskCompletionSource<string> body = new TaskCompletionSource<string>();
-                // Each request is answered on its own, since an upload can read images while its
-                // post is open.
-                Task.Run(() =>
+                while (true)
                 {
-                    while (true)
+                    HttpListenerContext context;
+                    try { context = listener.GetContext(); } catch (Exception) { return; }
+                    Task.Run(() =>
                     {
-                        HttpListenerContext context = listener.GetContext();
-                        Task.Run(() =>
-                        {
-                            if (context.Request.HttpMethod == "POST")
-                            {
-                                body.TrySetResult(new StreamReader(context.Request.InputStream, Encoding.GetEncoding("iso-8859-1")).ReadToEnd());
-                            }
-                            else if (context.Request.Url.AbsolutePath == "/image.png")
-                            {
-                                context.Response.OutputStream.Write(prmImage, 0, prmImage.Length);
-                            }
-                            else
-                            {
-                                context.Response.StatusCode = 404;
-                            }
-                            context.Response.Close();
-                        });
-                    }
-                });
+                        prmAnswer(context);
+                        context.Response.Close();
+                    });
+                }
+            });
+            return listener;
+        }
+
+        /// <summary>
+        /// Runs prmSend with the address of a server (Serve) and gives back the body of the first
+        /// POST it gets, read as Latin-1. GET /image.png answers prmImage, any other GET 404.
+        /// </summary>
+        private static string PostedBody(Action<string> prmSend, byte[] prmImage = null)
+        {
+            TaskCompletionSource<string> body = new TaskCompletionSource<string>();
+            using (HttpListener listener = Serve(context =>
+            {
+                if (context.Request.HttpMethod == "POST")
+                {
+                    body.TrySetResult(new StreamReader(context.Request.InputStream, Encoding.GetEncoding("iso-8859-1")).ReadToEnd());
+                }
+                else if (context.Request.Url.AbsolutePath == "/image.png")
+                {
+                    context.Response.OutputStream.Write(prmImage, 0, prmImage.Length);
+                }
+                else
+                {
+                    context.Response.StatusCode = 404;
+                }
+            }, out string url))
+            {
                 prmSend(url);
                 return body.Task.Result;
             }

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
-using System.Threading.Tasks;
 using Renci.SshNet;
 using ValriTia;
 using Xunit;
@@ -64,34 +62,20 @@ namespace ValriTia.Tests
         [Fact]
         public void LoginCheck_WhenEveryLoginPostFailsGives1000()
         {
-            TcpListener freePort = new TcpListener(IPAddress.Loopback, 0);
-            freePort.Start();
-            string url = "http://127.0.0.1:" + ((IPEndPoint)freePort.LocalEndpoint).Port + "/";
-            freePort.Stop();
-
-            using (HttpListener listener = new HttpListener())
+            // The top page opens; the login post fails with a server error, on all five attempts.
+            using (HttpListener listener = ScrapingTests.Serve(context =>
             {
-                listener.Prefixes.Add(url);
-                listener.Start();
-                // The top page opens; the login post fails with a server error, on all five attempts.
-                Task.Run(() =>
+                if (context.Request.HttpMethod == "POST")
                 {
-                    while (true)
-                    {
-                        HttpListenerContext context = listener.GetContext();
-                        if (context.Request.HttpMethod == "POST")
-                        {
-                            context.Response.StatusCode = 500;
-                        }
-                        else
-                        {
-                            byte[] page = Encoding.UTF8.GetBytes("<html><body>top</body></html>");
-                            context.Response.OutputStream.Write(page, 0, page.Length);
-                        }
-                        context.Response.Close();
-                    }
-                });
-
+                    context.Response.StatusCode = 500;
+                }
+                else
+                {
+                    byte[] page = Encoding.UTF8.GetBytes("<html><body>top</body></html>");
+                    context.Response.OutputStream.Write(page, 0, page.Length);
+                }
+            }, out string url))
+            {
                 TopicsBaitaiAction action = new TopicsBaitaiAction("shop001", "pass001", "test");
                 typeof(TopicsBaitaiAction).GetField("proUrl", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(action, url);
                 Assert.Equal("1000", action.LoginCheckDisposable());
