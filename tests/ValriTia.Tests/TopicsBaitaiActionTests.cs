@@ -180,10 +180,10 @@ namespace ValriTia.Tests
             const string dir = "/home/upload_user/gurunavi";
             Encoding shiftJis = Encoding.GetEncoding("shift_jis");
             // The newest month is named by today's date, the others by their month.
-            string[] months = { DateTime.Now.ToString("yyyyMMdd"), "202412", "202411" };
-            List<string> expected = months.SelectMany(m => new[] { "PC", "MOB", "SP", "SPA" }
+            Func<string, List<string>> expectedFor = today => new[] { today, "202412", "202411" }.SelectMany(m => new[] { "PC", "MOB", "SP", "SPA" }
                 .Select(d => "7000002_access_" + m + "_" + d + ".csv")
                 .Concat(new[] { "7000002_call_" + m + ".csv" })).OrderBy(n => n).ToList();
+            string before = DateTime.Now.ToString("yyyyMMdd");
 
             using (SftpClient sftp = new SftpClient("127.0.0.1", 2222, "upload_user", "upload_pass"))
             {
@@ -196,7 +196,10 @@ namespace ValriTia.Tests
                 TopicsBaitaiAction action = new TopicsBaitaiAction("shop002", "pass002", "test");
                 Assert.Equal("0", action.GetCsv(CommonDefine.CsvCompanyKind.IdeaRecord));
                 Assert.Equal("7000002", action.SiteShopId);
-                Assert.Equal(expected, sftp.ListDirectory(dir).Select(f => f.Name).Where(n => n.StartsWith("7000002_")).OrderBy(n => n));
+                List<string> names = sftp.ListDirectory(dir).Select(f => f.Name).Where(n => n.StartsWith("7000002_")).OrderBy(n => n).ToList();
+                // A run over midnight names the newest month by the day on which the upload began or ended.
+                string after = DateTime.Now.ToString("yyyyMMdd");
+                Assert.Equal(expectedFor(names.Contains("7000002_call_" + after + ".csv") ? after : before), names);
                 Assert.Equal("日付,PCアクセス数\r\n2024/12/01,152\r\n2024/12/02,316\r\n",
                     shiftJis.GetString(sftp.ReadAllBytes(dir + "/7000002_access_202412_PC.csv")));
                 Assert.Equal("日付,電話件数\r\n2024/11/01,6\r\n2024/11/02,6\r\n",
