@@ -1,6 +1,5 @@
 namespace ValriTia
 {
-    using ValriTia.Entity;
     using System;
     using System.Collections.Generic;
     using System.Net;
