@@ -21,13 +21,13 @@ namespace ValriTia
         public static List<TimerEntity> FindTimer()
         {
             bool ret = false;
-            string errMsg = "";
+            string response = "";
             List<TimerEntity> result = new List<TimerEntity>();
             // Pages are read from 1 up to at most 300; with a page limit of 10000 rows this caps a
             // full read at 3,000,000 timers, and any rows past page 300 are never fetched.
             for (int i = 1; i <= 300; i++)
             {
-                // Each page gets up to 5 attempts. A reply leaves its text in errMsg, which the
+                // Each page gets up to 5 attempts. A reply leaves its text in response, which the
                 // code after this loop then treats as the page body.
                 int retry = 0;
                 for (; retry < 5; retry++)
@@ -39,18 +39,18 @@ namespace ValriTia
                             // The find request sends an empty "json=" body and no Content-Type
                             // header, unlike the select, insert, update and delete calls, which
                             // send an encrypted payload as form data.
-                            errMsg = client.UploadString(Url + "table:t_timer/mode:find/limit:10000/page:" + i.ToString() + "/", "json=");
+                            response = client.UploadString(Url + "table:t_timer/mode:find/limit:10000/page:" + i.ToString() + "/", "json=");
                             // The reply "1011" is checked before decryption because it comes back
                             // as plain text; the comment on the matching check in
                             // FindTimeRankTimer marks it as the fetch limit being reached, which
                             // ends paging.
-                            if (errMsg == "1011")
+                            if (response == "1011")
                             {
                                 // This break only leaves the retry loop; the same "1011" test
                                 // after the loop is what stops paging.
                                 break;
                             }
-                            errMsg = DecryptJsonString(errMsg);
+                            response = DecryptJsonString(response);
                             // Success leaves the retry loop at once, so a page that decrypts is
                             // requested only once.
                             break;
@@ -59,8 +59,8 @@ namespace ValriTia
                         {
                             // There is no continue here, but the catch is the last statement in
                             // the loop, so the next attempt follows anyway; after 5 failures
-                            // errMsg holds the last exception text.
-                            errMsg = ex.ToString();
+                            // response holds the last exception text.
+                            response = ex.ToString();
                         }
                     }
                 }
@@ -71,19 +71,19 @@ namespace ValriTia
                     ret = false;
                     break;
                 }
-                // An empty errMsg, whether from an empty reply or an empty decrypted result, skips
-                // the page without ending paging, so the loop goes on to the next page number.
-                if (!string.IsNullOrEmpty(errMsg))
+                // An empty response, from an empty reply or an empty decrypted result, skips the
+                // page without ending paging, so the loop goes on to the next page number.
+                if (!string.IsNullOrEmpty(response))
                 {
                     // Paging stops only at "1011", after 5 failed attempts or after page 300.
-                    if (errMsg == "1011")
+                    if (response == "1011")
                     {
                         ret = true;
                         break;
                     }
                     JavaScriptSerializer js = new JavaScriptSerializer();
-                    // Any non-empty errMsg is parsed as a JSON array of objects.
-                    List<Dictionary<string, object>> tlists = js.Deserialize<List<Dictionary<string, object>>>(errMsg);
+                    // Any non-empty response is parsed as a JSON array of objects.
+                    List<Dictionary<string, object>> tlists = js.Deserialize<List<Dictionary<string, object>>>(response);
                     // ret becomes true once any page yields a body, even an empty array, or
                     // "1011", so the final failure log is written only when no page was read at
                     // all or a page failed all 5 attempts.
@@ -214,11 +214,11 @@ namespace ValriTia
                     }
                 }
             }
-            // Only the last errMsg is logged. After a page failed all 5 attempts it holds that
+            // Only the last response is logged. After a page failed all 5 attempts it holds that
             // page's exception text.
             if (!ret)
             {
-                Log.Output(Log.LogKindError, "全件取得失敗", errMsg, false);
+                Log.Output(Log.LogKindError, "全件取得失敗", response, false);
             }
             // Always returns a list, which may be empty; callers cannot tell a failed read apart
             // from a table with no timers except through the log.
@@ -234,7 +234,7 @@ namespace ValriTia
         public static List<TimerEntity> SelectTimer(long prmShopId, string prmContentId)
         {
             bool ret = false;
-            string errMsg = "";
+            string response = "";
             string json = "";
             List<TimerEntity> result = new List<TimerEntity>();
             // Up to 5 attempts. Only an exception moves on to the next attempt; any non-empty
@@ -251,23 +251,23 @@ namespace ValriTia
                     client.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        errMsg = client.UploadString(Url + "table:t_timer/mode:select/", "json=" + EncryptJsonString(json));
-                        errMsg = DecryptJsonString(errMsg);
+                        response = client.UploadString(Url + "table:t_timer/mode:select/", "json=" + EncryptJsonString(json));
+                        response = DecryptJsonString(response);
                     }
                     catch (Exception ex)
                     {
-                        errMsg = ex.ToString();
+                        response = ex.ToString();
                         continue;
                     }
                 }
                 // An empty decrypted reply sets neither ret nor break, so the request is sent
                 // again and, after 5 empty replies, is logged as a failure.
-                if (!string.IsNullOrEmpty(errMsg))
+                if (!string.IsNullOrEmpty(response))
                 {
                     JavaScriptSerializer js = new JavaScriptSerializer();
                     // A reply that is not a JSON array of objects throws here, outside the try
                     // block, so it leaves this method instead of being retried.
-                    List<Dictionary<string, object>> tlists = js.Deserialize<List<Dictionary<string, object>>>(errMsg);
+                    List<Dictionary<string, object>> tlists = js.Deserialize<List<Dictionary<string, object>>>(response);
                     if (tlists.Count > 0)
                     {
                         foreach (Dictionary<string, object> tlist in tlists)
@@ -385,7 +385,7 @@ namespace ValriTia
             {
                 // The log shows the plain request JSON, before encryption, together with the last
                 // reply or exception text.
-                Log.Output(Log.LogKindError, "取得失敗", "json:" + CommonDefine.STR_RETURN_CR_LF + json + CommonDefine.STR_RETURN_CR_LF + "Response:" + CommonDefine.STR_RETURN_CR_LF + errMsg, false);
+                Log.Output(Log.LogKindError, "取得失敗", "json:" + CommonDefine.STR_RETURN_CR_LF + json + CommonDefine.STR_RETURN_CR_LF + "Response:" + CommonDefine.STR_RETURN_CR_LF + response, false);
             }
             return result;
         }
@@ -400,7 +400,7 @@ namespace ValriTia
         public static TimerEntity SelectTimer(long prmShopId, string prmContentId, int prmTimerId)
         {
             bool ret = false;
-            string errMsg = "";
+            string response = "";
             string json = "";
             TimerEntity result = new TimerEntity();
             for (int retry = 0; retry < 5; retry++)
@@ -413,19 +413,19 @@ namespace ValriTia
                     client.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        errMsg = client.UploadString(Url + "table:t_timer/mode:select/", "json=" + EncryptJsonString(json));
-                        errMsg = DecryptJsonString(errMsg);
+                        response = client.UploadString(Url + "table:t_timer/mode:select/", "json=" + EncryptJsonString(json));
+                        response = DecryptJsonString(response);
                     }
                     catch (Exception ex)
                     {
-                        errMsg = ex.ToString();
+                        response = ex.ToString();
                         continue;
                     }
                 }
-                if (!string.IsNullOrEmpty(errMsg))
+                if (!string.IsNullOrEmpty(response))
                 {
                     JavaScriptSerializer js = new JavaScriptSerializer();
-                    List<Dictionary<string, object>> tlists = js.Deserialize<List<Dictionary<string, object>>>(errMsg);
+                    List<Dictionary<string, object>> tlists = js.Deserialize<List<Dictionary<string, object>>>(response);
                     // Invalid rows are logged and skipped, so a later valid row in the same reply
                     // can still be returned.
                     if (tlists.Count > 0)
@@ -543,7 +543,7 @@ namespace ValriTia
             }
             if (!ret)
             {
-                Log.Output(Log.LogKindError, "取得失敗", "json:" + CommonDefine.STR_RETURN_CR_LF + json + CommonDefine.STR_RETURN_CR_LF + "Response:" + CommonDefine.STR_RETURN_CR_LF + errMsg, false);
+                Log.Output(Log.LogKindError, "取得失敗", "json:" + CommonDefine.STR_RETURN_CR_LF + json + CommonDefine.STR_RETURN_CR_LF + "Response:" + CommonDefine.STR_RETURN_CR_LF + response, false);
             }
             return result;
         }
@@ -555,7 +555,7 @@ namespace ValriTia
         public static void UpdateTimer(TimerEntity prmTimer)
         {
             bool ret = false;
-            string errMsg = "";
+            string response = "";
             string json = "";
             for (int retry = 0; retry < 5; retry++)
             {
@@ -582,17 +582,17 @@ namespace ValriTia
                     try
                     {
                         // This reply is not decrypted; it is compared as plain text.
-                        errMsg = client.UploadString(Url + "table:t_timer/mode:update/", "json=" + EncryptJsonString(json));
+                        response = client.UploadString(Url + "table:t_timer/mode:update/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception ex)
                     {
-                        errMsg = ex.ToString();
+                        response = ex.ToString();
                         continue;
                     }
                 }
                 // Only the exact reply "0" counts as success. Any other text, such as an error
                 // code, uses up an attempt and leads to another send.
-                if (errMsg == "0")
+                if (response == "0")
                 {
                     ret = true;
                     break;
@@ -602,7 +602,7 @@ namespace ValriTia
             {
                 // The logged json is the plain request before encryption, so field values appear
                 // in the log as readable text.
-                Log.Output(Log.LogKindError, "更新失敗", "json:" + CommonDefine.STR_RETURN_CR_LF + json + CommonDefine.STR_RETURN_CR_LF + "Response:" + CommonDefine.STR_RETURN_CR_LF + errMsg, false);
+                Log.Output(Log.LogKindError, "更新失敗", "json:" + CommonDefine.STR_RETURN_CR_LF + json + CommonDefine.STR_RETURN_CR_LF + "Response:" + CommonDefine.STR_RETURN_CR_LF + response, false);
             }
         }
         
@@ -613,7 +613,7 @@ namespace ValriTia
         public static void InsertTimer(TimerEntity prmTimer)
         {
             bool ret = false;
-            string errMsg = "";
+            string response = "";
             string json = "";
             for (int retry = 0; retry < 5; retry++)
             {
@@ -630,15 +630,15 @@ namespace ValriTia
                     client.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        errMsg = client.UploadString(Url + "table:t_timer/mode:insert/", "json=" + EncryptJsonString(json));
+                        response = client.UploadString(Url + "table:t_timer/mode:insert/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception ex)
                     {
-                        errMsg = ex.ToString();
+                        response = ex.ToString();
                         continue;
                     }
                 }
-                if (errMsg == "0")
+                if (response == "0")
                 {
                     ret = true;
                     break;
@@ -648,7 +648,7 @@ namespace ValriTia
             {
                 // Failures are logged with the same title as UpdateTimer, so the logged json,
                 // which has no key object, is the only way to tell an insert apart from an update.
-                Log.Output(Log.LogKindError, "更新失敗", "json:" + CommonDefine.STR_RETURN_CR_LF + json + CommonDefine.STR_RETURN_CR_LF + "Response:" + CommonDefine.STR_RETURN_CR_LF + errMsg, false);
+                Log.Output(Log.LogKindError, "更新失敗", "json:" + CommonDefine.STR_RETURN_CR_LF + json + CommonDefine.STR_RETURN_CR_LF + "Response:" + CommonDefine.STR_RETURN_CR_LF + response, false);
             }
         }
 
@@ -659,7 +659,7 @@ namespace ValriTia
         public static bool DeleteTimer(long prmShopId)
         {
             bool ret = false;
-            string errMsg = "";
+            string response = "";
             string json = "";
             for (int retry = 0; retry < 5; retry++)
             {
@@ -669,17 +669,17 @@ namespace ValriTia
                     client.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        errMsg = client.UploadString(Url + "table:t_timer/mode:delete/", "json=" + EncryptJsonString(json));
+                        response = client.UploadString(Url + "table:t_timer/mode:delete/", "json=" + EncryptJsonString(json));
                     }
                     catch (Exception ex)
                     {
-                        errMsg = ex.ToString();
+                        response = ex.ToString();
                         continue;
                     }
                 }
                 // A non-"0" reply is retried. If an earlier attempt was applied but its reply was
                 // lost, the repeated delete simply targets the same shop again.
-                if (errMsg == "0")
+                if (response == "0")
                 {
                     ret = true;
                     break;
@@ -687,7 +687,7 @@ namespace ValriTia
             }
             if (!ret)
             {
-                Log.Output(Log.LogKindError, "削除失敗", "json:" + CommonDefine.STR_RETURN_CR_LF + json + CommonDefine.STR_RETURN_CR_LF + "Response:" + CommonDefine.STR_RETURN_CR_LF + errMsg, false);
+                Log.Output(Log.LogKindError, "削除失敗", "json:" + CommonDefine.STR_RETURN_CR_LF + json + CommonDefine.STR_RETURN_CR_LF + "Response:" + CommonDefine.STR_RETURN_CR_LF + response, false);
             }
             return ret;
         }
@@ -703,7 +703,7 @@ namespace ValriTia
         public static List<TimeRankTimerEntity> FindTimeRankTimer()
         {
             bool ret = false;
-            string errMsg = "";
+            string response = "";
             // No request body is built here, so json stays empty, and the failure log shows only
             // the reply.
             string json = "";
@@ -717,17 +717,17 @@ namespace ValriTia
                     {
                         try
                         {
-                            errMsg = client.UploadString(Url + "table:t_timerank_timer/mode:find/limit:10000/page:" + i.ToString() + "/", "json=");
-                            if (errMsg == "1011")
+                            response = client.UploadString(Url + "table:t_timerank_timer/mode:find/limit:10000/page:" + i.ToString() + "/", "json=");
+                            if (response == "1011")
                             {
                                 break;
                             }
-                            errMsg = DecryptJsonString(errMsg);
+                            response = DecryptJsonString(response);
                             break;
                         }
                         catch (Exception ex)
                         {
-                            errMsg = ex.ToString();
+                            response = ex.ToString();
                             // Unlike FindTimer this goes on explicitly, but the effect is the same
                             // because the catch ends the loop body.
                             continue;
@@ -741,17 +741,17 @@ namespace ValriTia
                     ret = false;
                     break;
                 }
-                // An empty errMsg skips the page and paging carries on with the next page number.
-                if (!string.IsNullOrEmpty(errMsg))
+                // An empty response skips the page and paging carries on with the next page number.
+                if (!string.IsNullOrEmpty(response))
                 {
-                    if (errMsg == "1011")
+                    if (response == "1011")
                     {
                         //取得の上限値に達した場合 
                         ret = true;
                         break;
                     }
                     JavaScriptSerializer js = new JavaScriptSerializer();
-                    List<Dictionary<string, object>> tlists = js.Deserialize<List<Dictionary<string, object>>>(errMsg);
+                    List<Dictionary<string, object>> tlists = js.Deserialize<List<Dictionary<string, object>>>(response);
                     // Set as soon as any page produces a body or "1011", so the failure log below
                     // is written only when no page was read or a page failed all 5 attempts.
                     ret = true;
@@ -876,7 +876,7 @@ namespace ValriTia
             }
             if (!ret)
             {
-                Log.Output(Log.LogKindError, "取得失敗", "json:" + CommonDefine.STR_RETURN_CR_LF + json + CommonDefine.STR_RETURN_CR_LF + "Response:" + CommonDefine.STR_RETURN_CR_LF + errMsg, false);
+                Log.Output(Log.LogKindError, "取得失敗", "json:" + CommonDefine.STR_RETURN_CR_LF + json + CommonDefine.STR_RETURN_CR_LF + "Response:" + CommonDefine.STR_RETURN_CR_LF + response, false);
             }
             return result;
         }
@@ -889,7 +889,7 @@ namespace ValriTia
         public static List<TimeRankTimerEntity> SelectTimeRankTimer(long prmShopId)
         {
             bool ret = false;
-            string errMsg = "";
+            string response = "";
             string json = "";
             List<TimeRankTimerEntity> result = new List<TimeRankTimerEntity>();
             for (int retry = 0; retry < 5; retry++)
@@ -900,22 +900,22 @@ namespace ValriTia
                     client.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        errMsg = client.UploadString(Url + "table:t_timerank_timer/mode:select/", "json=" + EncryptJsonString(json));
-                        errMsg = DecryptJsonString(errMsg);
+                        response = client.UploadString(Url + "table:t_timerank_timer/mode:select/", "json=" + EncryptJsonString(json));
+                        response = DecryptJsonString(response);
                     }
                     catch (Exception ex)
                     {
-                        errMsg = ex.ToString();
+                        response = ex.ToString();
                         continue;
                     }
                 }
                 // An empty reply is retried like a failure and is logged after 5 attempts. Any
                 // non-empty reply ends the loop after it has been parsed.
-                if (!string.IsNullOrEmpty(errMsg))
+                if (!string.IsNullOrEmpty(response))
                 {
                     JavaScriptSerializer js = new JavaScriptSerializer();
                     // A malformed reply throws here, outside the try block, and is not retried.
-                    List<Dictionary<string, object>> tlists = js.Deserialize<List<Dictionary<string, object>>>(errMsg);
+                    List<Dictionary<string, object>> tlists = js.Deserialize<List<Dictionary<string, object>>>(response);
                     if (tlists.Count > 0)
                     {
                         foreach (Dictionary<string, object> tlist in tlists)
@@ -1030,7 +1030,7 @@ namespace ValriTia
             }
             if (!ret)
             {
-                Log.Output(Log.LogKindError, "取得失敗", "json:" + CommonDefine.STR_RETURN_CR_LF + json + CommonDefine.STR_RETURN_CR_LF + "Response:" + CommonDefine.STR_RETURN_CR_LF + errMsg, false);
+                Log.Output(Log.LogKindError, "取得失敗", "json:" + CommonDefine.STR_RETURN_CR_LF + json + CommonDefine.STR_RETURN_CR_LF + "Response:" + CommonDefine.STR_RETURN_CR_LF + response, false);
             }
             return result;
         }
@@ -1045,7 +1045,7 @@ namespace ValriTia
         public static List<TimeRankTimerEntity> SelectTimeRankTimer(long prmShopId, long prmThemeId, string prmThemeType)
         {
             bool ret = false;
-            string errMsg = "";
+            string response = "";
             string json = "";
             List<TimeRankTimerEntity> result = new List<TimeRankTimerEntity>();
             for (int retry = 0; retry < 5; retry++)
@@ -1058,20 +1058,20 @@ namespace ValriTia
                     client.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        errMsg = client.UploadString(Url + "table:t_timerank_timer/mode:select/", "json=" + EncryptJsonString(json));
-                        errMsg = DecryptJsonString(errMsg);
+                        response = client.UploadString(Url + "table:t_timerank_timer/mode:select/", "json=" + EncryptJsonString(json));
+                        response = DecryptJsonString(response);
                     }
                     catch (Exception ex)
                     {
-                        errMsg = ex.ToString();
+                        response = ex.ToString();
                         continue;
                     }
                 }
-                if (!string.IsNullOrEmpty(errMsg))
+                if (!string.IsNullOrEmpty(response))
                 {
                     JavaScriptSerializer js = new JavaScriptSerializer();
                     // A reply that cannot be parsed throws to the caller instead of being retried.
-                    List<Dictionary<string, object>> tlists = js.Deserialize<List<Dictionary<string, object>>>(errMsg);
+                    List<Dictionary<string, object>> tlists = js.Deserialize<List<Dictionary<string, object>>>(response);
                     if (tlists.Count > 0)
                     {
                         foreach (Dictionary<string, object> tlist in tlists)
@@ -1186,7 +1186,7 @@ namespace ValriTia
             }
             if (!ret)
             {
-                Log.Output(Log.LogKindError, "取得失敗", "json:" + CommonDefine.STR_RETURN_CR_LF + json + CommonDefine.STR_RETURN_CR_LF + "Response:" + CommonDefine.STR_RETURN_CR_LF + errMsg, false);
+                Log.Output(Log.LogKindError, "取得失敗", "json:" + CommonDefine.STR_RETURN_CR_LF + json + CommonDefine.STR_RETURN_CR_LF + "Response:" + CommonDefine.STR_RETURN_CR_LF + response, false);
             }
             return result;
         }
