@@ -418,14 +418,13 @@ namespace ValriTia
         //// <summary>
         /// m_theme取得
         /// </summary>
-        /// <param name="prmShopId">テーマID</param>
+        /// <param name="prmThemeId">テーマID</param>
         /// <returns>テーマ情報(一件)</returns>
-        public static ThemeMasterEntity SelectThemeMaster(long prmShopId)
+        public static ThemeMasterEntity SelectThemeMaster(long prmThemeId)
         {
 
 
 
-            // The parameter is sent as theme_id, so the value passed must be a theme id.
             bool success = false;
             string result = "";
             string json = "";
@@ -439,7 +438,7 @@ namespace ValriTia
 
 
                 //Json生成
-                json = "[{\"json\":{\"theme_id\":\"" + prmShopId.ToString() + "\"}}]";
+                json = "[{\"json\":{\"theme_id\":\"" + prmThemeId.ToString() + "\"}}]";
 
                 //URLにデータ送信
                 using (var web = GetWebClient())
