@@ -178,7 +178,7 @@ namespace ValriTia
             return list;
         }
 
-        //// <summary>
+        /// <summary>
         /// m_group削除
         /// </summary>
         /// <param name="prmGroup">グループ情報</param>
@@ -415,7 +415,7 @@ namespace ValriTia
             return list;
         }
 
-        //// <summary>
+        /// <summary>
         /// m_theme取得
         /// </summary>
         /// <param name="prmThemeId">テーマID</param>
@@ -564,7 +564,7 @@ namespace ValriTia
             return ent;
         }
 
-        //// <summary>
+        /// <summary>
         /// m_theme更新
         /// </summary>
         /// <param name="prmTheme">テーマ情報</param>
@@ -630,7 +630,7 @@ namespace ValriTia
             }
         }
 
-        //// <summary>
+        /// <summary>
         /// m_theme挿入
         /// </summary>
         /// <param name="prmTheme">テーマ情報</param>
@@ -691,7 +691,7 @@ namespace ValriTia
             }
         }
 
-        //// <summary>
+        /// <summary>
         /// m_theme削除
         /// </summary>
         /// <param name="prmThemeId">削除するテーマID</param>
@@ -897,7 +897,7 @@ namespace ValriTia
             return list;
         }
 
-        //// <summary>
+        /// <summary>
         /// t_shop_theme(ThemeID指定)取得
         /// </summary>
         /// <param name="prmThemeId">テーマID</param>
@@ -1046,7 +1046,7 @@ namespace ValriTia
             return list;
         }
 
-        //// <summary>
+        /// <summary>
         /// t_shop_theme取得
         /// </summary>
         /// <param name="prmShopId">店舗ID</param>
@@ -1194,7 +1194,7 @@ namespace ValriTia
             return list;
         }
 
-        //// <summary>
+        /// <summary>
         /// t_shop_theme更新
         /// </summary>
         /// <param name="prmShopTheme">更新するショップテーマ情報</param>
@@ -1255,7 +1255,7 @@ namespace ValriTia
                 Log.Output(Log.LogKindError, "更新失敗", "json:" + "\r\n" + json + "\r\n" + "Response:" + "\r\n" + result, false);
             }
         }
-        //// <summary>
+        /// <summary>
         /// t_shop_theme挿入
         /// </summary>
         /// <param name="prmShopTheme">挿入するショップテーマ情報</param>
@@ -1315,7 +1315,7 @@ namespace ValriTia
             }
         }
 
-        //// <summary>
+        /// <summary>
         /// t_shop_theme削除
         /// </summary>
         /// <param name="prmShopId">削除する店舗ID</param>
