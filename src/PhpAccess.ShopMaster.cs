@@ -946,10 +946,10 @@ namespace ValriTia
             {
                 // The entity is serialized again on every attempt. The result is the same each
                 // time because prmShop is not changed here.
-                DataContractJsonSerializer settings = new DataContractJsonSerializer(typeof(ShopMasterEntity));
+                DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(ShopMasterEntity));
                 using (MemoryStream ms = new MemoryStream())
                 {
-                    settings.WriteObject(ms, prmShop);
+                    serializer.WriteObject(ms, prmShop);
                     // DataContractJsonSerializer writes DateTime values in its own "\/Date(...)\/"
                     // form. ConvertDateFormat runs next to rewrite them into the format the server
                     // expects.
