@@ -146,11 +146,11 @@ namespace ValriTia
                             // keep_tabelog_password is the only optional key here. When it is
                             // absent, the entity gets null. The single-shop select uses ""
                             // instead.
-                            string keepHtPassword = null;
+                            string keepTabelogPassword = null;
 
                             if (obj.ContainsKey("keep_tabelog_password"))
                             {
-                                keepHtPassword = (string)obj["keep_tabelog_password"];
+                                keepTabelogPassword = (string)obj["keep_tabelog_password"];
                             }
 
 
@@ -256,7 +256,7 @@ namespace ValriTia
 
                             chgEntity.AlwaysTimerank = alwaysTimerank;
 
-                            chgEntity.KeepTabelogPassword = keepHtPassword;
+                            chgEntity.KeepTabelogPassword = keepTabelogPassword;
 
                             //登録日
                             if (!string.IsNullOrEmpty(registDateStr))
@@ -381,11 +381,11 @@ namespace ValriTia
                             // Here a missing keep_tabelog_password becomes "", whereas the
                             // list-returning reads leave it null. Code comparing against null
                             // behaves differently depending on which read produced the entity.
-                            string keepHtPassword = "";
+                            string keepTabelogPassword = "";
 
                             if (obj.ContainsKey("keep_tabelog_password"))
                             {
-                                keepHtPassword = (string)obj["keep_tabelog_password"];
+                                keepTabelogPassword = (string)obj["keep_tabelog_password"];
                             }
 
                             string registDateStr = (string)obj["regist_date"];
@@ -472,7 +472,7 @@ namespace ValriTia
 
                             chgEntity.AlwaysTimerank = alwaysTimerank;
 
-                            chgEntity.KeepTabelogPassword = keepHtPassword;
+                            chgEntity.KeepTabelogPassword = keepTabelogPassword;
 
                             //登録日
                             if (!string.IsNullOrEmpty(registDateStr))
@@ -595,11 +595,11 @@ namespace ValriTia
                             string delScheduleDateStr = (string)obj["del_schedule_date"];
                             string alwaysTimerank = (string)obj["always_timerank"];
 
-                            string keepHtPassword = null;
+                            string keepTabelogPassword = null;
 
                             if (obj.ContainsKey("keep_tabelog_password"))
                             {
-                                keepHtPassword = (string)obj["keep_tabelog_password"];
+                                keepTabelogPassword = (string)obj["keep_tabelog_password"];
                             }
 
                             string registDateStr = (string)obj["regist_date"];
@@ -681,7 +681,7 @@ namespace ValriTia
 
                             chgEntity.AlwaysTimerank = alwaysTimerank;
 
-                            chgEntity.KeepTabelogPassword = keepHtPassword;
+                            chgEntity.KeepTabelogPassword = keepTabelogPassword;
 
                             //登録日
                             if (!string.IsNullOrEmpty(registDateStr))
@@ -801,11 +801,11 @@ namespace ValriTia
                             string delScheduleDateStr = (string)obj["del_schedule_date"];
                             string alwaysTimerank = (string)obj["always_timerank"];
 
-                            string keepHtPassword = null;
+                            string keepTabelogPassword = null;
 
                             if (obj.ContainsKey("keep_tabelog_password"))
                             {
-                                keepHtPassword = (string)obj["keep_tabelog_password"];
+                                keepTabelogPassword = (string)obj["keep_tabelog_password"];
                             }
 
                             string registDateStr = (string)obj["regist_date"];
@@ -887,7 +887,7 @@ namespace ValriTia
 
                             chgEntity.AlwaysTimerank = alwaysTimerank;
 
-                            chgEntity.KeepTabelogPassword = keepHtPassword;
+                            chgEntity.KeepTabelogPassword = keepTabelogPassword;
 
                             //登録日
                             if (!string.IsNullOrEmpty(registDateStr))
