@@ -245,9 +245,9 @@ namespace ValriTia
                             {
                                 // The initial value only matters for readability. TryParse
                                 // overwrites the out value even when it fails.
-                                DateTime startDt = CommonDefine.NullDate;
-                                if (DateTime.TryParse(delScheduleDateStr, out startDt))
-                                    chgEntity.DelScheduleDate = startDt;
+                                DateTime delDt = CommonDefine.NullDate;
+                                if (DateTime.TryParse(delScheduleDateStr, out delDt))
+                                    chgEntity.DelScheduleDate = delDt;
                                 else
                                     parseError.Append("del_schedule_dateエラー[" + delScheduleDateStr + "]\r\n");
                             }
@@ -461,9 +461,9 @@ namespace ValriTia
                             }
                             if (!string.IsNullOrEmpty(delScheduleDateStr) && delScheduleDateStr != "0000-00-00 00:00:00")
                             {
-                                DateTime startDt = CommonDefine.NullDate;
-                                if (DateTime.TryParse(delScheduleDateStr, out startDt))
-                                    chgEntity.DelScheduleDate = startDt;
+                                DateTime delDt = CommonDefine.NullDate;
+                                if (DateTime.TryParse(delScheduleDateStr, out delDt))
+                                    chgEntity.DelScheduleDate = delDt;
                                 else
                                     parseError.Append("del_schedule_dateエラー[" + delScheduleDateStr + "]\r\n");
                             }
@@ -670,9 +670,9 @@ namespace ValriTia
                             }
                             if (!string.IsNullOrEmpty(delScheduleDateStr) && delScheduleDateStr != "0000-00-00 00:00:00")
                             {
-                                DateTime startDt = CommonDefine.NullDate;
-                                if (DateTime.TryParse(delScheduleDateStr, out startDt))
-                                    chgEntity.DelScheduleDate = startDt;
+                                DateTime delDt = CommonDefine.NullDate;
+                                if (DateTime.TryParse(delScheduleDateStr, out delDt))
+                                    chgEntity.DelScheduleDate = delDt;
                                 else
                                     parseError.Append("del_schedule_dateエラー[" + delScheduleDateStr + "]\r\n");
                             }
@@ -876,9 +876,9 @@ namespace ValriTia
                             }
                             if (!string.IsNullOrEmpty(delScheduleDateStr) && delScheduleDateStr != "0000-00-00 00:00:00")
                             {
-                                DateTime startDt = CommonDefine.NullDate;
-                                if (DateTime.TryParse(delScheduleDateStr, out startDt))
-                                    chgEntity.DelScheduleDate = startDt;
+                                DateTime delDt = CommonDefine.NullDate;
+                                if (DateTime.TryParse(delScheduleDateStr, out delDt))
+                                    chgEntity.DelScheduleDate = delDt;
                                 else
                                     parseError.Append("del_schedule_dateエラー[" + delScheduleDateStr + "]\r\n");
                             }
