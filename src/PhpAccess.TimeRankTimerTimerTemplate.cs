@@ -776,7 +776,7 @@ namespace ValriTia
                             }
                             // Only the exact text "1" means valid. "0", "true", an empty string or
                             // null all give false.
-                            timerTemplate.Valid = (tempValid == "1" ? true : false);
+                            timerTemplate.Valid = (tempValid == "1");
                             // The time fields are copied without checks and may be null or empty.
                             timerTemplate.Time1 = tempTime1;
                             timerTemplate.Time2 = tempTime2;
