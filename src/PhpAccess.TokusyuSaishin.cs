@@ -384,7 +384,7 @@ namespace ValriTia
         {
             bool lastResult = false;
             string response = "";
-            TokusyuEntity Results = new TokusyuEntity();
+            TokusyuEntity Result = new TokusyuEntity();
             string json = "";
             for (int i = 0; i < 5; i++)
             {
@@ -516,7 +516,7 @@ namespace ValriTia
                             }
                             else
                             {
-                                Results = rslt;
+                                Result = rslt;
                                 // Stops at the first valid row. Any rows after it are neither read
                                 // nor logged.
                                 break;
@@ -533,7 +533,7 @@ namespace ValriTia
                 Log.Output(Log.LogKindError, "取得失敗", "json:\r\n" + json + "\r\nResponse:\r\n" + response, false);
             }
 
-            return Results;
+            return Result;
         }
 
         /// <summary>
