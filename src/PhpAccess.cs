@@ -13,7 +13,7 @@ namespace ValriTia
     {
         /// <summary>
         /// The API's root address; the setting ApiUrlRoot in the program's .config points it
-        /// elsewhere (e.g. the stand-in on 127.0.0.1), otherwise this default is used.
+        /// elsewhere (e.g. a test server on 127.0.0.1), otherwise this default is used.
         /// </summary>
         private static string UrlRoot { get { return System.Configuration.ConfigurationManager.AppSettings["ApiUrlRoot"] ?? @"https://cp.service.example/"; } }
         /// <summary>
