@@ -269,7 +269,7 @@ namespace ValriTia
                                             "json=");
                             // "1011" is checked before decryption so that it can stop paging. It
                             // reaches the check below unchanged.
-                            if (result == "1011")
+                            if (result == CommonDefine.AccessReturnCode_PageOver)
                             {
                                 break;
                             }
@@ -300,7 +300,7 @@ namespace ValriTia
                 {
                     // "1011" ends the page loop, so no further pages are requested once the server
                     // returns it.
-                    if (result == "1011")
+                    if (result == CommonDefine.AccessReturnCode_PageOver)
                     {
                         success = true;
                         break;

@@ -62,7 +62,7 @@ namespace ValriTia
                             // "1011" is the server's no-data answer. It is checked before
                             // decryption because it arrives as plain text, so it must not be
                             // passed to DecryptJsonString.
-                            if (json == "1011")
+                            if (json == CommonDefine.AccessReturnCode_PageOver)
                             {
                                 break;
                             }
@@ -97,7 +97,7 @@ namespace ValriTia
                 //取得成功
                 if (json != "")
                 {
-                    if (json == "1011")
+                    if (json == CommonDefine.AccessReturnCode_PageOver)
                     {//データ無し
                         // The first page that answers "1011" ends paging, because every later page
                         // would also be past the end of the data.

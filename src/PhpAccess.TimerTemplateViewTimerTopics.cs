@@ -332,7 +332,7 @@ namespace ValriTia {
               recv = wc.UploadString(Url + "table:t_topics/mode:find/limit:10000/page:" + page + "/", "json=");
               // The raw "1011" reply leaves the retry loop without decrypting, so the page loop
               // below can still see that code and stop.
-              if(recv == "1011") {
+              if(recv == CommonDefine.AccessReturnCode_PageOver) {
                 break;
               }
               recv = DecryptJsonString(recv);
@@ -352,7 +352,7 @@ namespace ValriTia {
           break;
         }
         if(recv != "") {
-          if(recv == "1011") {
+          if(recv == CommonDefine.AccessReturnCode_PageOver) {
             ret = true;
             break;
           }

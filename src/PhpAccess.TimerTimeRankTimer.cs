@@ -44,7 +44,7 @@ namespace ValriTia
                             // as plain text; the comment on the matching check in
                             // FindTimeRankTimer marks it as the fetch limit being reached, which
                             // ends paging.
-                            if (response == "1011")
+                            if (response == CommonDefine.AccessReturnCode_PageOver)
                             {
                                 // This break only leaves the retry loop; the same "1011" test
                                 // after the loop is what stops paging.
@@ -76,7 +76,7 @@ namespace ValriTia
                 if (!string.IsNullOrEmpty(response))
                 {
                     // Paging stops only at "1011", after 5 failed attempts or after page 300.
-                    if (response == "1011")
+                    if (response == CommonDefine.AccessReturnCode_PageOver)
                     {
                         ret = true;
                         break;
@@ -718,7 +718,7 @@ namespace ValriTia
                         try
                         {
                             response = client.UploadString(Url + "table:t_timerank_timer/mode:find/limit:10000/page:" + i.ToString() + "/", "json=");
-                            if (response == "1011")
+                            if (response == CommonDefine.AccessReturnCode_PageOver)
                             {
                                 break;
                             }
@@ -744,7 +744,7 @@ namespace ValriTia
                 // An empty response skips the page and paging carries on with the next page number.
                 if (!string.IsNullOrEmpty(response))
                 {
-                    if (response == "1011")
+                    if (response == CommonDefine.AccessReturnCode_PageOver)
                     {
                         //取得の上限値に達した場合 
                         ret = true;

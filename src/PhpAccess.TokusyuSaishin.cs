@@ -41,7 +41,7 @@ namespace ValriTia
                             // "1011" is compared before decryption because the code arrives
                             // unencrypted. This break only leaves the retry loop; the same check
                             // after it ends the paging.
-                            if (response == "1011") break;
+                            if (response == CommonDefine.AccessReturnCode_PageOver) break;
                             response = DecryptJsonString(response);
                             // A successful call leaves the retry loop at once, so later attempts
                             // run only after an exception.
@@ -64,7 +64,7 @@ namespace ValriTia
                 {
 
                     // Repeats the "1011" test so the page loop ends as well as the retry loop.
-                    if (response == "1011") { lastResult = true; break; }
+                    if (response == CommonDefine.AccessReturnCode_PageOver) { lastResult = true; break; }
 
                     JavaScriptSerializer js = new JavaScriptSerializer();
                     // Each row comes back as a key/value dictionary. The casts below need every
@@ -782,7 +782,7 @@ namespace ValriTia
                             // The same empty find body and unencrypted "1011" end code as in
                             // FindTokusyu.
                             response = wc.UploadString(Url + "table:t_saishin/mode:find/limit:5000/page:" + i + "/", "json=");
-                            if (response == "1011") break;
+                            if (response == CommonDefine.AccessReturnCode_PageOver) break;
                             response = DecryptJsonString(response);
                             break;
                         }
@@ -800,7 +800,7 @@ namespace ValriTia
                 if (response != "")
                 {
 
-                    if (response == "1011") { lastResult = true; break; }
+                    if (response == CommonDefine.AccessReturnCode_PageOver) { lastResult = true; break; }
 
                     JavaScriptSerializer js = new JavaScriptSerializer();
                     List<Dictionary<string, object>> data = js.Deserialize<List<Dictionary<string, object>>>(response);

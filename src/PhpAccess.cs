@@ -76,7 +76,7 @@ namespace ValriTia
                             // "1011" is compared before decryption because it arrives as plain
                             // text. Breaking here leaves html as "1011" so the page loop below can
                             // see it.
-                            if (html == "1011") break;
+                            if (html == CommonDefine.AccessReturnCode_PageOver) break;
 
                             html = DecryptJsonString(html);
                             break;
@@ -105,7 +105,7 @@ namespace ValriTia
                     // This second check is needed because the break inside the retry loop only
                     // leaves that loop. This one stops paging, so no page after the first "1011"
                     // is requested.
-                    if (html == "1011") { success = true; break; }
+                    if (html == CommonDefine.AccessReturnCode_PageOver) { success = true; break; }
                     var serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
                     // The reply must be a JSON array of objects. Each object becomes a dictionary
                     // keyed by column name.
@@ -957,7 +957,7 @@ namespace ValriTia
 
                             // "1011" ends paging here too, checked before decryption and again
                             // after the retry loop.
-                            if (html == "1011") break;
+                            if (html == CommonDefine.AccessReturnCode_PageOver) break;
 
                             html = DecryptJsonString(html);
                             break;
@@ -978,7 +978,7 @@ namespace ValriTia
 
                 if (html != "")
                 {
-                    if (html == "1011") { success = true; break; }
+                    if (html == CommonDefine.AccessReturnCode_PageOver) { success = true; break; }
                     var serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
                     var list = serializer.Deserialize<List<Dictionary<string, object>>>(html);
 
