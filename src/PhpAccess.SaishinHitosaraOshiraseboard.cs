@@ -45,9 +45,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        setValue = wc.UploadString(Url
-                            + "table:" + "t_saishin"
-                            + "/mode:" + "select" + "/",
+                        setValue = wc.UploadString(Url + "table:t_saishin/mode:select/",
                             "json=" + EncryptJsonString(sendJson));
                         setValue = DecryptJsonString(setValue);
                     }
@@ -232,9 +230,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        setValue = wc.UploadString(Url
-                            + "table:" + "t_saishin"
-                            + "/mode:" + "select" + "/",
+                        setValue = wc.UploadString(Url + "table:t_saishin/mode:select/",
                             "json=" + EncryptJsonString(sendJson));
                         setValue = DecryptJsonString(setValue);
                     }
@@ -405,9 +401,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        setValue = wc.UploadString(Url
-                            + "table:" + "t_saishin"
-                            + "/mode:" + "select_multi" + "/",
+                        setValue = wc.UploadString(Url + "table:t_saishin/mode:select_multi/",
                             "json=" + EncryptJsonString(sendJson));
                         setValue = DecryptJsonString(setValue);
                     }
@@ -435,7 +429,7 @@ namespace ValriTia
             }
             if (!isSuccess)
             {
-                Log.Output(Log.LogKindError, "取得失敗(" + "t_saishin" + ")", "json:" + Environment.NewLine + sendJson + Environment.NewLine + "Response:" + Environment.NewLine + setValue, false);
+                Log.Output(Log.LogKindError, "取得失敗(t_saishin)", "json:" + Environment.NewLine + sendJson + Environment.NewLine + "Response:" + Environment.NewLine + setValue, false);
             }
             return returnValue;
         }
@@ -468,9 +462,7 @@ namespace ValriTia
                     {
                         // The insert, update and delete responses are not decrypted. Only the
                         // plain string "0" counts as success.
-                        setValue = wc.UploadString(Url
-                            + "table:" + "t_saishin"
-                            + "/mode:" + "insert" + "/",
+                        setValue = wc.UploadString(Url + "table:t_saishin/mode:insert/",
                             "json=" + EncryptJsonString(sendJson));
                     }
                     catch (Exception e)
@@ -527,9 +519,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        setValue = wc.UploadString(Url
-                            + "table:" + "t_saishin"
-                            + "/mode:" + "update" + "/",
+                        setValue = wc.UploadString(Url + "table:t_saishin/mode:update/",
                             "json=" + EncryptJsonString(sendJson));
                     }
                     catch (Exception e)
@@ -568,9 +558,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        setValue = wc.UploadString(Url
-                            + "table:" + "t_saishin"
-                            + "/mode:" + "delete" + "/",
+                        setValue = wc.UploadString(Url + "table:t_saishin/mode:delete/",
                             "json=" + EncryptJsonString(sendJson));
                     }
                     catch (Exception e)
@@ -621,10 +609,7 @@ namespace ValriTia
                     {
                         try
                         {
-                            setValue = wc.UploadString(Url
-                                + "table:" + "t_hitosara_oshiraseboard"
-                                + "/mode:" + "find"
-                                + "/limit:" + 5000.ToString() + "/page:" + pageLoop.ToString() + "/", "json=");
+                            setValue = wc.UploadString(Url + "table:t_hitosara_oshiraseboard/mode:find/limit:5000/page:" + pageLoop.ToString() + "/", "json=");
                             // The page-over code is compared with the raw response before
                             // decryption, because that answer comes back unencrypted. The break
                             // leaves only the retry loop; the outer check below then ends the
@@ -831,9 +816,7 @@ namespace ValriTia
                     wc.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     try
                     {
-                        setValue = wc.UploadString(Url
-                            + "table:" + "t_hitosara_oshiraseboard"
-                            + "/mode:" + "select" + "/",
+                        setValue = wc.UploadString(Url + "table:t_hitosara_oshiraseboard/mode:select/",
                             "json=" + EncryptJsonString(sendJson));
                         setValue = DecryptJsonString(setValue);
                     }
