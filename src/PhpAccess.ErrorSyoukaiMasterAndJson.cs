@@ -644,7 +644,7 @@ namespace ValriTia {
                 // Only the exact text "name":null with no space is matched, so other formatting
                 // passes through unchanged.
                 retString = retString.Replace("\"" + strDateColomn + "\":null", "\"" + strDateColomn + "\":" + replace_nulldate);
-                retString = retString.Replace("\"" + strDateColomn + "\":\"0000-00-00 00:00:00\"", "\"" + strDateColomn + "\":" + replace_nulldate);
+                retString = retString.Replace("\"" + strDateColomn + "\":\"" + CommonDefine.NullDate_String + "\"", "\"" + strDateColomn + "\":" + replace_nulldate);
             }
 
             return retString;

@@ -164,7 +164,7 @@ namespace ValriTia
 								{
 									tmpEntity.HitosaraOshiraseboardStartDate = startDate;
 								}
-								else if (strStartDate != "0000-00-00 00:00:00")
+								else if (strStartDate != CommonDefine.NullDate_String)
 								{
 									errList.Append("start_dateエラー[" + strStartDate + "]" + Environment.NewLine);
 								}
@@ -176,7 +176,7 @@ namespace ValriTia
 								{
 									tmpEntity.HitosaraOshiraseboardEndDate = endDate;
 								}
-								else if (strEndDate != "0000-00-00 00:00:00")
+								else if (strEndDate != CommonDefine.NullDate_String)
 								{
 									errList.Append("end_dateエラー[" + strEndDate + "]" + Environment.NewLine);
 								}
@@ -518,7 +518,7 @@ namespace ValriTia
 						// "1011" comes back unencrypted, so it must be tested before
 						// DecryptJsonString. Passing it to the decryption step would not give the
 						// plain code back.
-						if (result == "1011")		// 該当するレコードがありません
+						if (result == CommonDefine.AccessReturnCode_PageOver)		// 該当するレコードがありません
 						{
 							break;
 						}
@@ -553,7 +553,7 @@ namespace ValriTia
 				{
 					// Reaching "1011" means there are no more pages, so paging stops here. Records
 					// from earlier pages stay in the list.
-					if (result == "1011")		// 該当するレコードがありません
+					if (result == CommonDefine.AccessReturnCode_PageOver)		// 該当するレコードがありません
 					{
 						check = true;
 						break;

@@ -740,7 +740,7 @@ namespace ValriTia
                             // "1011" is compared before decryption because this reply arrives as
                             // plain text. Passing it to DecryptJsonString would not give the
                             // marker that the page loop checks for.
-                            if (response == "1011")
+                            if (response == CommonDefine.AccessReturnCode_PageOver)
                             {
                                 fetched = true;
                                 break;
@@ -770,7 +770,7 @@ namespace ValriTia
                 {
                     // A "1011" reply is treated as the end of the pages, and the rows gathered so
                     // far are returned.
-                    if (response == "1011")
+                    if (response == CommonDefine.AccessReturnCode_PageOver)
                     {
                         success = true;
                         break;

@@ -1109,7 +1109,7 @@ namespace ValriTia
                             tmpResponse = wc.UploadString(Url + "table:t_log/mode:find/limit:5000/page:"+ page.ToString() +"/", "json=");
                             // A "1011" reply is not decrypted. It is kept as raw text so the check
                             // below can stop the paging.
-                            if (tmpResponse == "1011")
+                            if (tmpResponse == CommonDefine.AccessReturnCode_PageOver)
                             {
                                 break;
                             }
@@ -1136,7 +1136,7 @@ namespace ValriTia
                 }
                 if (tmpResponse != "")
                 {
-                    if (tmpResponse == "1011")
+                    if (tmpResponse == CommonDefine.AccessReturnCode_PageOver)
                     {
                         // Leaving the page loop here keeps every row collected from earlier pages.
                         result = true;

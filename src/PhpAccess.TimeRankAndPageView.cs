@@ -910,7 +910,7 @@ namespace ValriTia
                             wkResult = wkWC.UploadString(Url + "table:t_pageview/mode:find/limit:10000/page:" + wkPage + "/", "json=");
                             // A reply of exactly "1011" is not decrypted. It ends the retry loop
                             // here and the page loop below, so no later page is fetched.
-                            if (wkResult == "1011")
+                            if (wkResult == CommonDefine.AccessReturnCode_PageOver)
                             {
                                 break;
                             }
@@ -938,7 +938,7 @@ namespace ValriTia
                 {
                     // This check must come before deserializing, because "1011" is the raw,
                     // undecrypted reply.
-                    if (wkResult == "1011")
+                    if (wkResult == CommonDefine.AccessReturnCode_PageOver)
                     {
                         wkIsOK = true;
                         break;

@@ -66,7 +66,7 @@ namespace ValriTia
                         // "1011" is taken as "no more pages". The raw reply is compared before
                         // decryption because this code is not encrypted. The break ends the
                         // retries, and the check after the retry loop then ends paging.
-                        if (response == "1011") { break; }
+                        if (response == CommonDefine.AccessReturnCode_PageOver) { break; }
 
                         response = DecryptJsonString(response);
                         break;
@@ -83,7 +83,7 @@ namespace ValriTia
                     // The page loop stops at the first "1011". A page that comes back short does
                     // not stop it, so the loop can make all 5 requests even when page 1 already
                     // held everything.
-                    if (response == "1011") { result = true; break; }
+                    if (response == CommonDefine.AccessReturnCode_PageOver) { result = true; break; }
                     var jsSerializer = new System.Web.Script.Serialization.JavaScriptSerializer();
                     var dicList = jsSerializer.Deserialize<List<Dictionary<string, object>>>(response);
                     // Set as soon as any page comes back as a list, even an empty one, so "全件取得失敗"
@@ -401,7 +401,7 @@ namespace ValriTia
                     {
                         response = webClient.UploadString(Url + "table:t_timerank_schedule/mode:find/limit:1000/page:" + pageIndex.ToString() + "/", "json=");
 
-                        if (response == "1011") { break; }
+                        if (response == CommonDefine.AccessReturnCode_PageOver) { break; }
 
                         response = DecryptJsonString(response);
                         break;
@@ -413,7 +413,7 @@ namespace ValriTia
 
                 if (response != "")
                 {
-                    if (response == "1011") { result = true; break; }
+                    if (response == CommonDefine.AccessReturnCode_PageOver) { result = true; break; }
                     var jsSerializer = new System.Web.Script.Serialization.JavaScriptSerializer();
                     var dicList = jsSerializer.Deserialize<List<Dictionary<string, object>>>(response);
                     result = true;
@@ -449,7 +449,7 @@ namespace ValriTia
                             // The value "0000-00-00 00:00:00" is treated as empty and mapped to
                             // CommonDefine.NullDate instead of being parsed, because DateTime
                             // cannot represent it and it would otherwise count as a row error.
-                            if (!string.IsNullOrEmpty(scheduleDate) && scheduleDate != "0000-00-00 00:00:00")
+                            if (!string.IsNullOrEmpty(scheduleDate) && scheduleDate != CommonDefine.NullDate_String)
                             {
                                 var date = CommonDefine.NullDate;
                                 if (DateTime.TryParse(scheduleDate, out date)) { timeRank.ScheduleDate = date; }
@@ -459,7 +459,7 @@ namespace ValriTia
                             {
                                 timeRank.ScheduleDate = CommonDefine.NullDate;
                             }
-                            if (!string.IsNullOrEmpty(lastScheduleDate) && lastScheduleDate != "0000-00-00 00:00:00")
+                            if (!string.IsNullOrEmpty(lastScheduleDate) && lastScheduleDate != CommonDefine.NullDate_String)
                             {
                                 var date = CommonDefine.NullDate;
                                 if (DateTime.TryParse(lastScheduleDate, out date)) { timeRank.LastScheduleDate = date; }
@@ -571,7 +571,7 @@ namespace ValriTia
                                 if (int.TryParse(serverId, out num)) { row.ServerID = num; }
                                 else { errorMessage.Append("server_idエラー[" + serverId + "]\r\n"); }
                             }
-                            if (!string.IsNullOrEmpty(scheduleDate) && scheduleDate != "0000-00-00 00:00:00")
+                            if (!string.IsNullOrEmpty(scheduleDate) && scheduleDate != CommonDefine.NullDate_String)
                             {
                                 var date = CommonDefine.NullDate;
                                 if (DateTime.TryParse(scheduleDate, out date)) { row.ScheduleDate = date; }
@@ -581,7 +581,7 @@ namespace ValriTia
                             {
                                 row.ScheduleDate = CommonDefine.NullDate;
                             }
-                            if (!string.IsNullOrEmpty(lastScheduleDate) && lastScheduleDate != "0000-00-00 00:00:00")
+                            if (!string.IsNullOrEmpty(lastScheduleDate) && lastScheduleDate != CommonDefine.NullDate_String)
                             {
                                 var date = CommonDefine.NullDate;
                                 if (DateTime.TryParse(lastScheduleDate, out date)) { row.LastScheduleDate = date; }
@@ -762,7 +762,7 @@ namespace ValriTia
                     {
                         response = webClient.UploadString(Url + "table:t_timerank/mode:select/limit:10000/page:" + pageIndex.ToString() + "/", "json=" + EncryptJsonString(json));
 
-                        if (response == "1011")
+                        if (response == CommonDefine.AccessReturnCode_PageOver)
                         {
                             break;
                         }
@@ -778,7 +778,7 @@ namespace ValriTia
 
                 if (response != "")
                 {
-                    if (response == "1011") { result = true; break; }
+                    if (response == CommonDefine.AccessReturnCode_PageOver) { result = true; break; }
                     var jsSerializer = new System.Web.Script.Serialization.JavaScriptSerializer();
                     var dicList = jsSerializer.Deserialize<List<Dictionary<string, object>>>(response);
                     result = true;
@@ -803,7 +803,7 @@ namespace ValriTia
                                 else { errorMessage.Append("theme_idエラー[" + themeId + "]\r\n"); }
                             }
                             else { errorMessage.Append("theme_idが空です\r\n"); }
-                            if (!string.IsNullOrEmpty(keyword) && keyword != "0000-00-00 00:00:00")
+                            if (!string.IsNullOrEmpty(keyword) && keyword != CommonDefine.NullDate_String)
                             {
                                 var date = CommonDefine.NullDate;
                                 if (DateTime.TryParse(keyword, out date)) { timeRank.WriteDate = date; }
