@@ -430,11 +430,11 @@ namespace ValriTia
                             var updateDate = (string)dic["update_date"];
 
                             var errorMessage = new StringBuilder();
-                            var timeRank = new TimeRankScheduleEntity();
+                            var schedule = new TimeRankScheduleEntity();
                             if (!string.IsNullOrEmpty(themeId))
                             {
                                 var num = 0L;
-                                if (long.TryParse(themeId, out num)) { timeRank.ThemeID = num; }
+                                if (long.TryParse(themeId, out num)) { schedule.ThemeID = num; }
                                 else { errorMessage.Append("theme_idエラー[" + themeId + "]\r\n"); }
                             }
                             else { errorMessage.Append("theme_idが空です\r\n"); }
@@ -443,7 +443,7 @@ namespace ValriTia
                             if (!string.IsNullOrEmpty(serverId))
                             {
                                 var num = 0;
-                                if (int.TryParse(serverId, out num)) { timeRank.ServerID = num; }
+                                if (int.TryParse(serverId, out num)) { schedule.ServerID = num; }
                                 else { errorMessage.Append("server_idエラー[" + serverId + "]\r\n"); }
                             }
                             // The value "0000-00-00 00:00:00" is treated as empty and mapped to
@@ -452,22 +452,22 @@ namespace ValriTia
                             if (!string.IsNullOrEmpty(scheduleDate) && scheduleDate != CommonDefine.NullDate_String)
                             {
                                 var date = CommonDefine.NullDate;
-                                if (DateTime.TryParse(scheduleDate, out date)) { timeRank.ScheduleDate = date; }
+                                if (DateTime.TryParse(scheduleDate, out date)) { schedule.ScheduleDate = date; }
                                 else { errorMessage.Append("schedule_dateエラー[" + scheduleDate + "]\r\n"); }
                             }
                             else
                             {
-                                timeRank.ScheduleDate = CommonDefine.NullDate;
+                                schedule.ScheduleDate = CommonDefine.NullDate;
                             }
                             if (!string.IsNullOrEmpty(lastScheduleDate) && lastScheduleDate != CommonDefine.NullDate_String)
                             {
                                 var date = CommonDefine.NullDate;
-                                if (DateTime.TryParse(lastScheduleDate, out date)) { timeRank.LastScheduleDate = date; }
+                                if (DateTime.TryParse(lastScheduleDate, out date)) { schedule.LastScheduleDate = date; }
                                 else { errorMessage.Append("last_schedule_dateエラー[" + lastScheduleDate + "]\r\n"); }
                             }
                             else
                             {
-                                timeRank.LastScheduleDate = CommonDefine.NullDate;
+                                schedule.LastScheduleDate = CommonDefine.NullDate;
                             }
 
                             // An empty between_day becomes 0 instead of being left unset. A value
@@ -475,23 +475,23 @@ namespace ValriTia
                             if (!string.IsNullOrEmpty(betweenDay))
                             {
                                 var num = 0;
-                                if (int.TryParse(betweenDay, out num)) { timeRank.BetweenDay = num; }
+                                if (int.TryParse(betweenDay, out num)) { schedule.BetweenDay = num; }
                                 else { errorMessage.Append("between_dayエラー[" + betweenDay + "]\r\n"); }
                             }
                             else
                             {
-                                timeRank.BetweenDay = 0;
+                                schedule.BetweenDay = 0;
                             }
                             if (!string.IsNullOrEmpty(registDate))
                             {
                                 var date = CommonDefine.NullDate;
-                                if (DateTime.TryParse(registDate, out date)) { timeRank.RegistDate = date; }
+                                if (DateTime.TryParse(registDate, out date)) { schedule.RegistDate = date; }
                                 else { errorMessage.Append("regist_dateエラー[" + registDate + "]\r\n"); }
                             }
                             if (!string.IsNullOrEmpty(updateDate))
                             {
                                 var date = CommonDefine.NullDate;
-                                if (DateTime.TryParse(updateDate, out date)) { timeRank.UpdateDate = date; }
+                                if (DateTime.TryParse(updateDate, out date)) { schedule.UpdateDate = date; }
                                 else { errorMessage.Append("update_dateエラー[" + updateDate + "]\r\n"); }
                             }
 
@@ -502,7 +502,7 @@ namespace ValriTia
                                 continue;
                             }
 
-                            resultList.Add(timeRank);
+                            resultList.Add(schedule);
                         }
                     }
                 }
@@ -525,7 +525,7 @@ namespace ValriTia
             var result = false;
             var response = "";
             var json = "";
-            var timeRank = new TimeRankScheduleEntity();
+            var schedule = new TimeRankScheduleEntity();
 
             for (var i = 0; i < 5; i++)
             {
@@ -622,7 +622,7 @@ namespace ValriTia
                             }
 
                             // 1件のみのデータ
-                            timeRank = row;
+                            schedule = row;
                             break;
                         }
                     }
@@ -636,7 +636,7 @@ namespace ValriTia
                 Log.Output(Log.LogKindError, "取得失敗", "json:\r\n" + json + "\r\nResponse:\r\n" + response);
             }
 
-            return timeRank;
+            return schedule;
         }
 
         public static void UpdateTimeRankSchedule(TimeRankScheduleEntity prmSchedule)
@@ -787,9 +787,7 @@ namespace ValriTia
                         foreach (var dic in dicList)
                         {
                             var themeId = (string)dic["theme_id"];
-                            // In this table the value named keyword actually holds write_date, and
-                            // it is parsed as the row's WriteDate.
-                            var keyword = (string)dic["write_date"];
+                            var writeDate = (string)dic["write_date"];
                             var type = (string)dic["theme_type"];
                             var registDate = (string)dic["regist_date"];
                             var updateDate = (string)dic["update_date"];
@@ -803,11 +801,11 @@ namespace ValriTia
                                 else { errorMessage.Append("theme_idエラー[" + themeId + "]\r\n"); }
                             }
                             else { errorMessage.Append("theme_idが空です\r\n"); }
-                            if (!string.IsNullOrEmpty(keyword) && keyword != CommonDefine.NullDate_String)
+                            if (!string.IsNullOrEmpty(writeDate) && writeDate != CommonDefine.NullDate_String)
                             {
                                 var date = CommonDefine.NullDate;
-                                if (DateTime.TryParse(keyword, out date)) { timeRank.WriteDate = date; }
-                                else { errorMessage.Append("write_dateエラー[" + keyword + "]\r\n"); }
+                                if (DateTime.TryParse(writeDate, out date)) { timeRank.WriteDate = date; }
+                                else { errorMessage.Append("write_dateエラー[" + writeDate + "]\r\n"); }
                             }
                             else
                             {
@@ -865,19 +863,18 @@ namespace ValriTia
             var timeRankList = SelectTimeRank(prmThemeId);
 
             // 指定した日のデータを抽出
-            var dt = prmDate;
             // Exclusive upper bound one day after prmDate, so a row is kept when prmDate <=
             // WriteDate < prmDate + 1 day. With prmDate at 2020-01-05 00:00 the window covers
             // every time on that day. If prmDate carries a time of day, the window runs 24 hours
             // from that time instead, so callers pass a date with time 00:00.
-            var dayBeforeDt = prmDate.AddDays(1);
+            var nextDay = prmDate.AddDays(1);
             foreach(var timeRank in timeRankList)
             {
                 // データの作成日を参照
                 var writeDate = timeRank.WriteDate;
 
                 // 指定した日であれば
-                if (DateTime.Compare(writeDate, dt) >= 0 && DateTime.Compare(writeDate,dayBeforeDt) < 0)
+                if (DateTime.Compare(writeDate, prmDate) >= 0 && DateTime.Compare(writeDate,nextDay) < 0)
                 {
                     result.Add(timeRank);
                 }
