@@ -186,10 +186,10 @@ namespace ValriTia
                 if (wkResult != "")
                 {
                     JavaScriptSerializer serializer = new JavaScriptSerializer();
-                    var _lstWebAccount = serializer.Deserialize<List<Dictionary<string, object>>>(wkResult);
-                    if (_lstWebAccount.Count > 0)
+                    var wkRowList = serializer.Deserialize<List<Dictionary<string, object>>>(wkResult);
+                    if (wkRowList.Count > 0)
                     {
-                        foreach (var item in _lstWebAccount)
+                        foreach (var item in wkRowList)
                         {
                             // The indexer and cast run outside the try block. A missing key throws
                             // KeyNotFoundException and a non-string value throws
@@ -450,10 +450,10 @@ namespace ValriTia
                 if (wkResult != "")
                 {
                     JavaScriptSerializer serializer = new JavaScriptSerializer();
-                    var _lstWebAccount = serializer.Deserialize<List<Dictionary<string, object>>>(wkResult);
-                    if (_lstWebAccount.Count > 0)
+                    var wkRowList = serializer.Deserialize<List<Dictionary<string, object>>>(wkResult);
+                    if (wkRowList.Count > 0)
                     {
-                        foreach (var item in _lstWebAccount)
+                        foreach (var item in wkRowList)
                         {
                             // The indexer and cast run outside the try block. A missing key or a
                             // non-string value throws out of the method instead of skipping the
@@ -581,7 +581,7 @@ namespace ValriTia
             bool wkIsOK = false;
             string wkResult = "";
             string wkJson = "";
-            List<TimeRankStateEntity> wkTimeRankState = new List<TimeRankStateEntity>();
+            List<TimeRankStateEntity> wkTimeRankStateList = new List<TimeRankStateEntity>();
             for (int i = 0; i < 5; i++)
             {
                 wkJson = "[{\"json\":{";
@@ -609,10 +609,10 @@ namespace ValriTia
                 if (wkResult != "")
                 {
                     JavaScriptSerializer serializer = new JavaScriptSerializer();
-                    var _lstWebAccount = serializer.Deserialize<List<Dictionary<string, object>>>(wkResult);
-                    if (_lstWebAccount.Count > 0)
+                    var wkRowList = serializer.Deserialize<List<Dictionary<string, object>>>(wkResult);
+                    if (wkRowList.Count > 0)
                     {
-                        foreach (var item in _lstWebAccount)
+                        foreach (var item in wkRowList)
                         {
                             // The indexer and cast run outside the try block. A missing key or a
                             // non-string value throws out of the method.
@@ -707,7 +707,7 @@ namespace ValriTia
                             }
                             else
                             {
-                                wkTimeRankState.Add(wkEntity);
+                                wkTimeRankStateList.Add(wkEntity);
                             }
                         }
                     }
@@ -720,7 +720,7 @@ namespace ValriTia
             {
                 Log.Output(Log.LogKindError, "取得失敗", "json:\r\n" + wkJson + "\r\nResponse:\r\n" + wkResult, false);
             }
-            return wkTimeRankState;
+            return wkTimeRankStateList;
         }
 
         /// <summary>
@@ -945,13 +945,13 @@ namespace ValriTia
                     }
 
                     JavaScriptSerializer serializer = new JavaScriptSerializer();
-                    var _lstWebAccount = serializer.Deserialize<List<Dictionary<string, object>>>(wkResult);
+                    var wkRowList = serializer.Deserialize<List<Dictionary<string, object>>>(wkResult);
                     // wkIsOK becomes true once any page parses. A run in which no page parsed, or
                     // a page failed all five attempts, is logged as a failure.
                     wkIsOK = true;
-                    if (_lstWebAccount.Count > 0)
+                    if (wkRowList.Count > 0)
                     {
-                        foreach (var item in _lstWebAccount)
+                        foreach (var item in wkRowList)
                         {
                             // The indexer and cast run outside the try block. A missing key or a
                             // non-string value throws out of the method and discards the rows
@@ -1086,10 +1086,10 @@ namespace ValriTia
                 if (wkResult != "")
                 {
                     JavaScriptSerializer serializer = new JavaScriptSerializer();
-                    var _lstWebAccount = serializer.Deserialize<List<Dictionary<string, object>>>(wkResult);
-                    if (_lstWebAccount.Count > 0)
+                    var wkRowList = serializer.Deserialize<List<Dictionary<string, object>>>(wkResult);
+                    if (wkRowList.Count > 0)
                     {
-                        foreach (var item in _lstWebAccount)
+                        foreach (var item in wkRowList)
                         {
                             // The indexer and cast run outside the try block. A missing key or a
                             // non-string value throws out of the method.
