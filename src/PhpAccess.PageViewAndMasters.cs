@@ -33,9 +33,9 @@ namespace ValriTia
             bool result = false;
             string tmpResponse = "";
             string tmpJson = "";
-            int start = 0;
+            int retryIndex = 0;
 
-            while (start < 5)
+            while (retryIndex < 5)
             {
                 DataContractJsonSerializer ser = new DataContractJsonSerializer(typeof(PageViewEntity));
                 using (MemoryStream ms = new MemoryStream())
@@ -71,7 +71,7 @@ namespace ValriTia
                     result = true;
                     break;
                 }
-                start++;
+                retryIndex++;
             }
 
             // The failure is only logged and the method returns normally. Callers cannot tell from
@@ -97,9 +97,9 @@ namespace ValriTia
             bool result = false;
             string tmpResponse = "";
             string tmpJson = "";
-            int start = 0;
+            int retryIndex = 0;
 
-            while (start < 5)
+            while (retryIndex < 5)
             {
                 DataContractJsonSerializer ser = new DataContractJsonSerializer(typeof(PageViewEntity));
                 using (MemoryStream ms = new MemoryStream())
@@ -129,7 +129,7 @@ namespace ValriTia
                     result = true;
                     break;
                 }
-                start++;
+                retryIndex++;
             }
 
             // A failure is only logged here as well, and the method returns no status.
@@ -156,9 +156,9 @@ namespace ValriTia
             bool result = false;
             string tmpResponse = "";
             string tmpJson = "";
-            int start = 0;
+            int retryIndex = 0;
 
-            while (start < 5)
+            while (retryIndex < 5)
             {
                 // The delete filters by shop_id alone, so every page-view row for that shop is
                 // removed in one call.
@@ -180,7 +180,7 @@ namespace ValriTia
                     result = true;
                     break;
                 }
-                start++;
+                retryIndex++;
             }
 
             if (result == false)
@@ -210,7 +210,7 @@ namespace ValriTia
             string tmpResponse = "";
             List<PrefMasterEntity> retData = new List<PrefMasterEntity>();
 
-            for (int start = 0; start < 5; start++)
+            for (int retryIndex = 0; retryIndex < 5; retryIndex++)
             {
                 using (var wc = GetWebClient())
                 {
@@ -233,10 +233,10 @@ namespace ValriTia
 
                 if (tmpResponse != "")
                 {
-                    JavaScriptSerializer json = new JavaScriptSerializer();
+                    JavaScriptSerializer serializer = new JavaScriptSerializer();
                     // The body must be a JSON array of objects. Each field is read below by a
                     // direct cast to string, so every listed key has to be present in each object.
-                    List<Dictionary<string, object>> tmpData = json.Deserialize<List<Dictionary<string, object>>>(tmpResponse);
+                    List<Dictionary<string, object>> tmpData = serializer.Deserialize<List<Dictionary<string, object>>>(tmpResponse);
                     // An empty array still counts as success. The call then returns an empty list
                     // without logging a failure.
                     if (tmpData.Count > 0)
@@ -338,9 +338,9 @@ namespace ValriTia
             bool result = false;
             string tmpResponse = "";
             string tmpJson = "";
-            int start = 0;
+            int retryIndex = 0;
 
-            while (start < 5)
+            while (retryIndex < 5)
             {
                 DataContractJsonSerializer ser = new DataContractJsonSerializer(typeof(PrefMasterEntity));
                 using (MemoryStream ms = new MemoryStream())
@@ -369,7 +369,7 @@ namespace ValriTia
                     result = true;
                     break;
                 }
-                start++;
+                retryIndex++;
             }
 
             if (result == false)
@@ -393,9 +393,9 @@ namespace ValriTia
             bool result = false;
             string tmpResponse = "";
             string tmpJson = "";
-            int start = 0;
+            int retryIndex = 0;
 
-            while (start < 5)
+            while (retryIndex < 5)
             {
                 DataContractJsonSerializer ser = new DataContractJsonSerializer(typeof(PrefMasterEntity));
                 using (MemoryStream ms = new MemoryStream())
@@ -424,7 +424,7 @@ namespace ValriTia
                     result = true;
                     break;
                 }
-                start++;
+                retryIndex++;
             }
 
             if (result == false)
@@ -450,7 +450,7 @@ namespace ValriTia
             string tmpResponse = "";
             List<ServerMasterEntity> retData = new List<ServerMasterEntity>();
 
-            for (int start = 0; start < 5; start++)
+            for (int retryIndex = 0; retryIndex < 5; retryIndex++)
             {
                 using (var wc = GetWebClient())
                 {
@@ -468,8 +468,8 @@ namespace ValriTia
 
                 if (tmpResponse != "")
                 {
-                    JavaScriptSerializer json = new JavaScriptSerializer();
-                    List<Dictionary<string, object>> tmpData = json.Deserialize<List<Dictionary<string, object>>>(tmpResponse);
+                    JavaScriptSerializer serializer = new JavaScriptSerializer();
+                    List<Dictionary<string, object>> tmpData = serializer.Deserialize<List<Dictionary<string, object>>>(tmpResponse);
                     if (tmpData.Count > 0)
                     {
                         foreach (Dictionary<string, object> resData in tmpData)
@@ -579,7 +579,7 @@ namespace ValriTia
 
             string tmpJson = "";
 
-            for (int start = 0; start < 5; start++)
+            for (int retryIndex = 0; retryIndex < 5; retryIndex++)
             {
                 // The id goes into the request as a JSON string, matching the form used by the
                 // delete call.
@@ -603,8 +603,8 @@ namespace ValriTia
                 }
                 if (tmpResponse != "")
                 {
-                    JavaScriptSerializer json = new JavaScriptSerializer();
-                    List<Dictionary<string, object>> tmpData = json.Deserialize<List<Dictionary<string, object>>>(tmpResponse);
+                    JavaScriptSerializer serializer = new JavaScriptSerializer();
+                    List<Dictionary<string, object>> tmpData = serializer.Deserialize<List<Dictionary<string, object>>>(tmpResponse);
                     if (tmpData.Count > 0)
                     {
                         foreach (Dictionary<string, object> resData in tmpData)
@@ -717,9 +717,9 @@ namespace ValriTia
             bool result = false;
             string tmpResponse = "";
             string tmpJson = "";
-            int start = 0;
+            int retryIndex = 0;
 
-            while (start < 5)
+            while (retryIndex < 5)
             {
                 DataContractJsonSerializer ser = new DataContractJsonSerializer(typeof(ServerMasterEntity));
                 using (MemoryStream ms = new MemoryStream())
@@ -746,7 +746,7 @@ namespace ValriTia
                     result = true;
                     break;
                 }
-                start++;
+                retryIndex++;
             }
 
             if (result == false)
@@ -770,9 +770,9 @@ namespace ValriTia
             bool result = false;
             string tmpResponse = "";
             string tmpJson = "";
-            int start = 0;
+            int retryIndex = 0;
 
-            while (start < 5)
+            while (retryIndex < 5)
             {
                 DataContractJsonSerializer ser = new DataContractJsonSerializer(typeof(ServerMasterEntity));
                 using (MemoryStream ms = new MemoryStream())
@@ -801,7 +801,7 @@ namespace ValriTia
                     result = true;
                     break;
                 }
-                start++;
+                retryIndex++;
             }
 
             if (result == false)
@@ -826,9 +826,9 @@ namespace ValriTia
             bool result = false;
             string tmpResponse = "";
             string tmpJson = "";
-            int start = 0;
+            int retryIndex = 0;
 
-            while (start < 5)
+            while (retryIndex < 5)
             {
                 // Delete by id sends no password, so the request may be logged on failure.
                 tmpJson = "[{\"json\":{\"server_id\":\"" + prmServerId.ToString() + "\"}}]";
@@ -849,7 +849,7 @@ namespace ValriTia
                     result = true;
                     break;
                 }
-                start++;
+                retryIndex++;
             }
 
             if (result == false)
@@ -979,7 +979,7 @@ namespace ValriTia
             string tmpResponse = "";
             List<YoubiMasterEntity> retData = new List<YoubiMasterEntity>();
 
-            for (int start = 0; start < 5; start++)
+            for (int retryIndex = 0; retryIndex < 5; retryIndex++)
             {
                 using (var wc = GetWebClient())
                 {
@@ -997,8 +997,8 @@ namespace ValriTia
 
                 if (tmpResponse != "")
                 {
-                    JavaScriptSerializer json = new JavaScriptSerializer();
-                    List<Dictionary<string, object>> tmpData = json.Deserialize<List<Dictionary<string, object>>>(tmpResponse);
+                    JavaScriptSerializer serializer = new JavaScriptSerializer();
+                    List<Dictionary<string, object>> tmpData = serializer.Deserialize<List<Dictionary<string, object>>>(tmpResponse);
                     if (tmpData.Count > 0)
                     {
                         foreach (Dictionary<string, object> resData in tmpData)
@@ -1096,11 +1096,11 @@ namespace ValriTia
             // Pages start at 1. The loop ends early when the service returns "1011".
             for (page = 1; page <= 500; page++)
             {
-                int start = 0;
+                int retryIndex = 0;
 
                 // Each page gets up to five attempts. The inner break leaves the retry loop as
                 // soon as a reply arrives without an exception.
-                while (start < 5)
+                while (retryIndex < 5)
                 {
                     using (var wc = GetWebClient())
                     {
@@ -1125,11 +1125,11 @@ namespace ValriTia
                         }
                     }
 
-                    start++;
+                    retryIndex++;
                 }
                 // After five failed attempts, tmpResponse holds exception text. Paging stops and
                 // that text is logged below, with the rows read so far returned.
-                if (start == 5)
+                if (retryIndex == 5)
                 {
                     result = false;
                     break;
@@ -1144,8 +1144,8 @@ namespace ValriTia
                     }
                     else
                     {
-                        JavaScriptSerializer json = new JavaScriptSerializer();
-                        List<Dictionary<string, object>> tmpData = json.Deserialize<List<Dictionary<string, object>>>(tmpResponse);
+                        JavaScriptSerializer serializer = new JavaScriptSerializer();
+                        List<Dictionary<string, object>> tmpData = serializer.Deserialize<List<Dictionary<string, object>>>(tmpResponse);
                         // result becomes true once any page deserializes. A later page that
                         // fails all five attempts sets it back to false.
                         result = true;
@@ -1170,12 +1170,12 @@ namespace ValriTia
                                 // Only a non-numeric value marks the row as bad.
                                 if (!string.IsNullOrEmpty(shopID))
                                 {
-                                    long tmpInt = 0;
+                                    long tmpLong = 0;
                                     // shop_id is parsed as long, the same type as the ShopID used
                                     // by DeletePageView.
-                                    if (long.TryParse(shopID, out tmpInt))
+                                    if (long.TryParse(shopID, out tmpLong))
                                     {
-                                        infoData.ShopID = tmpInt;
+                                        infoData.ShopID = tmpLong;
                                     }
                                     else
                                     {
