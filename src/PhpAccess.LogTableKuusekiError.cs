@@ -56,24 +56,24 @@ namespace ValriTia
                 // non-empty reply, even "[]", ends the retries as a success.
                 if (response != "")
                 {
-                    JavaScriptSerializer OutsideJsonSerializer = new JavaScriptSerializer();
+                    JavaScriptSerializer serializer = new JavaScriptSerializer();
                     // The reply must be a JSON array of objects. Anything else makes Deserialize
                     // throw, and since that happens outside the try, the exception leaves the
                     // method instead of being retried.
-                    List<Dictionary<string, object>> tmpList = OutsideJsonSerializer.Deserialize<List<Dictionary<string, object>>>(response);
+                    List<Dictionary<string, object>> tmpList = serializer.Deserialize<List<Dictionary<string, object>>>(response);
                     if (tmpList.Count > 0)
                     {
-                        foreach (Dictionary<string, object> tmpListOuter in tmpList)
+                        foreach (Dictionary<string, object> tmpRow in tmpList)
                         {
                             // Every row must carry all six keys, with string or null values. A
                             // missing key throws KeyNotFoundException and a number value throws
                             // InvalidCastException, and both leave the method.
-                            string tmpBelmeniaId = (string)tmpListOuter["belmenia_id"];
-                            string tmpShopId = (string)tmpListOuter["shop_id"];
-                            string tmpContentId = (string)tmpListOuter["content_id"];
-                            string tmpLogText = (string)tmpListOuter["log_text"];
-                            string tmpRegistDate = (string)tmpListOuter["regist_date"];
-                            string tmpUpdateDate = (string)tmpListOuter["update_date"];
+                            string tmpBelmeniaId = (string)tmpRow["belmenia_id"];
+                            string tmpShopId = (string)tmpRow["shop_id"];
+                            string tmpContentId = (string)tmpRow["content_id"];
+                            string tmpLogText = (string)tmpRow["log_text"];
+                            string tmpRegistDate = (string)tmpRow["regist_date"];
+                            string tmpUpdateDate = (string)tmpRow["update_date"];
 
                             // Problems from all fields are collected in this buffer first, so a
                             // single log entry lists every bad field in the row.
@@ -199,19 +199,19 @@ namespace ValriTia
 
                 if (response != "")
                 {
-                    JavaScriptSerializer OutsideJsonSerializer = new JavaScriptSerializer();
+                    JavaScriptSerializer serializer = new JavaScriptSerializer();
 
-                    List<Dictionary<string, object>> tmpList = OutsideJsonSerializer.Deserialize<List<Dictionary<string, object>>>(response);
+                    List<Dictionary<string, object>> tmpList = serializer.Deserialize<List<Dictionary<string, object>>>(response);
                     if (tmpList.Count > 0)
                     {
-                        foreach (Dictionary<string, object> tmpListOuter in tmpList)
+                        foreach (Dictionary<string, object> tmpRow in tmpList)
                         {
-                            string tmpBelmeniaId = (string)tmpListOuter["belmenia_id"];
-                            string tmpShopId = (string)tmpListOuter["shop_id"];
-                            string tmpContentId = (string)tmpListOuter["content_id"];
-                            string tmpLogText = (string)tmpListOuter["log_text"];
-                            string tmpRegistDate = (string)tmpListOuter["regist_date"];
-                            string tmpUpdateDate = (string)tmpListOuter["update_date"];
+                            string tmpBelmeniaId = (string)tmpRow["belmenia_id"];
+                            string tmpShopId = (string)tmpRow["shop_id"];
+                            string tmpContentId = (string)tmpRow["content_id"];
+                            string tmpLogText = (string)tmpRow["log_text"];
+                            string tmpRegistDate = (string)tmpRow["regist_date"];
+                            string tmpUpdateDate = (string)tmpRow["update_date"];
 
                             StringBuilder SkipOutput = new StringBuilder();
 
@@ -296,10 +296,10 @@ namespace ValriTia
             {
                 // The entity is serialized again on every attempt, so a change made to prmLog by
                 // another thread between attempts would be sent.
-                DataContractJsonSerializer obj = new DataContractJsonSerializer(typeof(LogTableEntity));
+                DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(LogTableEntity));
                 using (MemoryStream ms = new MemoryStream())
                 {
-                    obj.WriteObject(ms, prmLog);
+                    serializer.WriteObject(ms, prmLog);
                     json = Encoding.UTF8.GetString(ms.ToArray());
                 }
                 // ConvertDateFormat runs on the bare entity JSON before it is wrapped, so only the
@@ -381,19 +381,19 @@ namespace ValriTia
 
                 if (response != "")
                 {
-                    JavaScriptSerializer OutsideJsonSerializer = new JavaScriptSerializer();
+                    JavaScriptSerializer serializer = new JavaScriptSerializer();
 
-                    List<Dictionary<string, object>> tmpList = OutsideJsonSerializer.Deserialize<List<Dictionary<string, object>>>(response);
+                    List<Dictionary<string, object>> tmpList = serializer.Deserialize<List<Dictionary<string, object>>>(response);
                     if (tmpList.Count > 0)
                     {
-                        foreach (Dictionary<string, object> tmpListOuter in tmpList)
+                        foreach (Dictionary<string, object> tmpRow in tmpList)
                         {
-                            string tmpShopId = (string)tmpListOuter["shop_id"];
-                            string tmpContentId = (string)tmpListOuter["content_id"];
-                            string tmpTimerId = (string)tmpListOuter["timer_id"];
-                            string tmpKuusekiId = (string)tmpListOuter["kuuseki_id"];
-                            string tmpRegistDate = (string)tmpListOuter["regist_date"];
-                            string tmpUpdateDate = (string)tmpListOuter["update_date"];
+                            string tmpShopId = (string)tmpRow["shop_id"];
+                            string tmpContentId = (string)tmpRow["content_id"];
+                            string tmpTimerId = (string)tmpRow["timer_id"];
+                            string tmpKuusekiId = (string)tmpRow["kuuseki_id"];
+                            string tmpRegistDate = (string)tmpRow["regist_date"];
+                            string tmpUpdateDate = (string)tmpRow["update_date"];
 
                             StringBuilder SkipOutput = new StringBuilder();
 
@@ -510,19 +510,19 @@ namespace ValriTia
 
                 if (response != "")
                 {
-                    JavaScriptSerializer OutsideJsonSerializer = new JavaScriptSerializer();
+                    JavaScriptSerializer serializer = new JavaScriptSerializer();
 
-                    List<Dictionary<string, object>> tmpList = OutsideJsonSerializer.Deserialize<List<Dictionary<string, object>>>(response);
+                    List<Dictionary<string, object>> tmpList = serializer.Deserialize<List<Dictionary<string, object>>>(response);
                     if (tmpList.Count > 0)
                     {
-                        foreach (Dictionary<string, object> tmpListOuter in tmpList)
+                        foreach (Dictionary<string, object> tmpRow in tmpList)
                         {
-                            string tmpShopId = (string)tmpListOuter["shop_id"];
-                            string tmpContentId = (string)tmpListOuter["content_id"];
-                            string tmpTimerId = (string)tmpListOuter["timer_id"];
-                            string tmpKuusekiId = (string)tmpListOuter["kuuseki_id"];
-                            string tmpRegistDate = (string)tmpListOuter["regist_date"];
-                            string tmpUpdateDate = (string)tmpListOuter["update_date"];
+                            string tmpShopId = (string)tmpRow["shop_id"];
+                            string tmpContentId = (string)tmpRow["content_id"];
+                            string tmpTimerId = (string)tmpRow["timer_id"];
+                            string tmpKuusekiId = (string)tmpRow["kuuseki_id"];
+                            string tmpRegistDate = (string)tmpRow["regist_date"];
+                            string tmpUpdateDate = (string)tmpRow["update_date"];
 
                             StringBuilder SkipOutput = new StringBuilder();
 
@@ -616,10 +616,10 @@ namespace ValriTia
             {
                 //以下クエリをオブジェクトから変換する様に変更
 
-                DataContractJsonSerializer obj = new DataContractJsonSerializer(typeof(KuusekiEntity));
+                DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(KuusekiEntity));
                 using (MemoryStream ms = new MemoryStream())
                 {
-                    obj.WriteObject(ms, prmKuuseki);
+                    serializer.WriteObject(ms, prmKuuseki);
                     json = Encoding.UTF8.GetString(ms.ToArray());
                 }
                 json = ConvertDateFormat(json);
@@ -775,22 +775,22 @@ namespace ValriTia
                         success = true;
                         break;
                     }
-                    JavaScriptSerializer OutsideJsonSerializer = new JavaScriptSerializer();
+                    JavaScriptSerializer serializer = new JavaScriptSerializer();
 
-                    List<Dictionary<string, object>> tmpList = OutsideJsonSerializer.Deserialize<List<Dictionary<string, object>>>(response);
+                    List<Dictionary<string, object>> tmpList = serializer.Deserialize<List<Dictionary<string, object>>>(response);
                     // success is set once any page has deserialized, even if that page holds no
                     // rows. A later page that fails all five attempts sets it back to false.
                     success = true;
                     if (tmpList.Count > 0)
                     {
-                        foreach (Dictionary<string, object> tmpListOuter in tmpList)
+                        foreach (Dictionary<string, object> tmpRow in tmpList)
                         {
-                            string tmpShopId = (string)tmpListOuter["shop_id"];
-                            string tmpSubContentId = (string)tmpListOuter["sub_content_id"];
-                            string tmpTemplateId = (string)tmpListOuter["template_id"];
-                            string tmpErrCode = (string)tmpListOuter["error_code"];
-                            string tmpRegistDate = (string)tmpListOuter["regist_date"];
-                            string tmpUpdateDate = (string)tmpListOuter["update_date"];
+                            string tmpShopId = (string)tmpRow["shop_id"];
+                            string tmpSubContentId = (string)tmpRow["sub_content_id"];
+                            string tmpTemplateId = (string)tmpRow["template_id"];
+                            string tmpErrCode = (string)tmpRow["error_code"];
+                            string tmpRegistDate = (string)tmpRow["regist_date"];
+                            string tmpUpdateDate = (string)tmpRow["update_date"];
 
                             StringBuilder SkipOutput = new StringBuilder();
 
@@ -928,19 +928,19 @@ namespace ValriTia
 
                 if (response != "")
                 {
-                    JavaScriptSerializer OutsideJsonSerializer = new JavaScriptSerializer();
+                    JavaScriptSerializer serializer = new JavaScriptSerializer();
 
-                    List<Dictionary<string, object>> tmpList = OutsideJsonSerializer.Deserialize<List<Dictionary<string, object>>>(response);
+                    List<Dictionary<string, object>> tmpList = serializer.Deserialize<List<Dictionary<string, object>>>(response);
                     if (tmpList.Count > 0)
                     {
-                        foreach (Dictionary<string, object> tmpListOuter in tmpList)
+                        foreach (Dictionary<string, object> tmpRow in tmpList)
                         {
-                            string tmpShopId = (string)tmpListOuter["shop_id"];
-                            string tmpSubContentId = (string)tmpListOuter["sub_content_id"];
-                            string tmpTemplateId = (string)tmpListOuter["template_id"];
-                            string tmpErrCode = (string)tmpListOuter["error_code"];
-                            string tmpRegistDate = (string)tmpListOuter["regist_date"];
-                            string tmpUpdateDate = (string)tmpListOuter["update_date"];
+                            string tmpShopId = (string)tmpRow["shop_id"];
+                            string tmpSubContentId = (string)tmpRow["sub_content_id"];
+                            string tmpTemplateId = (string)tmpRow["template_id"];
+                            string tmpErrCode = (string)tmpRow["error_code"];
+                            string tmpRegistDate = (string)tmpRow["regist_date"];
+                            string tmpUpdateDate = (string)tmpRow["update_date"];
 
                             StringBuilder SkipOutput = new StringBuilder();
 
@@ -1074,19 +1074,19 @@ namespace ValriTia
 
                 if (response != "")
                 {
-                    JavaScriptSerializer OutsideJsonSerializer = new JavaScriptSerializer();
+                    JavaScriptSerializer serializer = new JavaScriptSerializer();
 
-                    List<Dictionary<string, object>> tmpList = OutsideJsonSerializer.Deserialize<List<Dictionary<string, object>>>(response);
+                    List<Dictionary<string, object>> tmpList = serializer.Deserialize<List<Dictionary<string, object>>>(response);
                     if (tmpList.Count > 0)
                     {
-                        foreach (Dictionary<string, object> tmpListOuter in tmpList)
+                        foreach (Dictionary<string, object> tmpRow in tmpList)
                         {
-                            string tmpShopId = (string)tmpListOuter["shop_id"];
-                            string tmpSubContentId = (string)tmpListOuter["sub_content_id"];
-                            string tmpTemplateId = (string)tmpListOuter["template_id"];
-                            string tmpErrCode = (string)tmpListOuter["error_code"];
-                            string tmpRegistDate = (string)tmpListOuter["regist_date"];
-                            string tmpUpdateDate = (string)tmpListOuter["update_date"];
+                            string tmpShopId = (string)tmpRow["shop_id"];
+                            string tmpSubContentId = (string)tmpRow["sub_content_id"];
+                            string tmpTemplateId = (string)tmpRow["template_id"];
+                            string tmpErrCode = (string)tmpRow["error_code"];
+                            string tmpRegistDate = (string)tmpRow["regist_date"];
+                            string tmpUpdateDate = (string)tmpRow["update_date"];
 
                             StringBuilder SkipOutput = new StringBuilder();
 
