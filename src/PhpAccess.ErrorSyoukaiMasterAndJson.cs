@@ -180,10 +180,10 @@ namespace ValriTia {
 
                 // The body is built again on every attempt, so each attempt sends the same JSON
                 // with a new encryption IV.
-                DataContractJsonSerializer serviceUserJson = new DataContractJsonSerializer(typeof(ErrorEntity));
+                DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(ErrorEntity));
 
                 using (MemoryStream writeMs = new MemoryStream()) {
-                    serviceUserJson.WriteObject(writeMs, prmError);
+                    serializer.WriteObject(writeMs, prmError);
                     param_json = Encoding.UTF8.GetString(writeMs.ToArray());
                 }
 
@@ -229,10 +229,10 @@ namespace ValriTia {
 
             for (int i = 0; i < 5; i++) {
 
-                DataContractJsonSerializer serviceUserJson = new DataContractJsonSerializer(typeof(ErrorEntity));
+                DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(ErrorEntity));
 
                 using (MemoryStream writeMs = new MemoryStream()) {
-                    serviceUserJson.WriteObject(writeMs, prmError);
+                    serializer.WriteObject(writeMs, prmError);
                     param_json = Encoding.UTF8.GetString(writeMs.ToArray());
                 }
 
@@ -587,8 +587,8 @@ namespace ValriTia {
                 if (datetimeValChg != null && datetimeValChg.Length == 2) {
                     DateTime dtt = new DateTime(1970, 1, 1); // Date(1200007800000+0900 のベース日付は'1970/1/1'
                     try {
-                        long unixTickStart = long.Parse(datetimeValChg[0]);
-                        dtt = dtt.AddMilliseconds(unixTickStart);
+                        long unixMilliseconds = long.Parse(datetimeValChg[0]);
+                        dtt = dtt.AddMilliseconds(unixMilliseconds);
                         // The +0900 suffix is not read; 9 hours is always added.
                         dtt = dtt.AddHours(9); // JSTなので +9h
 
@@ -656,12 +656,8 @@ namespace ValriTia {
         /// <param name="prmInput"></param>
         /// <returns></returns>
         private static string EncryptJsonString(string prmInput) {
-            string result = "";
-
             // Encrypt returns "" when it fails, so an empty encrypted body is then sent.
-            result = HttpUtility.UrlEncode(CryptString.EncryptString(prmInput));
-
-            return result;
+            return HttpUtility.UrlEncode(CryptString.EncryptString(prmInput));
         }
 
         /// <summary>
@@ -670,11 +666,7 @@ namespace ValriTia {
         /// <param name="prmInput"></param>
         /// <returns></returns>
         private static string DecryptJsonString(string prmInput) {
-            string result = "";
-
-            result = CryptString.DecryptString(prmInput);
-
-            return result;
+            return CryptString.DecryptString(prmInput);
         }
     }
 }
