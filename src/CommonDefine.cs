@@ -44,12 +44,12 @@ namespace ValriTia
         public static List<ProxyMasterEntity> ProxyList = new List<ProxyMasterEntity>();
 
         /// <summary>
-        /// 媒体用プロキシリスト
+        /// ぐるなび用プロキシリスト
         /// </summary>
         public static List<ProxyMasterEntity> ProxyGurunaviList = new List<ProxyMasterEntity>();
 
         /// <summary>
-        /// 媒体用プロキシリスト（2）
+        /// ヒトサラ用プロキシリスト
         /// </summary>
         public static List<ProxyMasterEntity> ProxyHitosaraList = new List<ProxyMasterEntity>();
 
