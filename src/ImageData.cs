@@ -32,8 +32,7 @@ namespace ValriTia
         /// <returns></returns>
         public IEnumerator<T> GetEnumerator()
         {
-            // The cast is needed because List<T>.GetEnumerator returns a struct enumerator.
-            return (IEnumerator<T>)imageDataList.GetEnumerator();
+            return imageDataList.GetEnumerator();
         }
 
         /// <summary>

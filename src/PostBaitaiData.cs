@@ -97,7 +97,7 @@ namespace ValriTia
         /// <returns></returns>
         public IEnumerator<T> GetEnumerator()
         {
-            return (IEnumerator<T>)dataList.GetEnumerator();
+            return dataList.GetEnumerator();
         }
 
         /// <summary>

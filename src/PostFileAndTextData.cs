@@ -25,7 +25,7 @@ namespace ValriTia
         /// <returns></returns>
         public IEnumerator<T> GetEnumerator()
         {
-            return (IEnumerator<T>)groupList.GetEnumerator();
+            return groupList.GetEnumerator();
         }
 
         /// <summary>
