@@ -231,9 +231,6 @@ namespace ValriTia
 		{
 			string result;
 
-			// The boundary is unused in the string-body overloads.
-			string boundary = Environment.TickCount.ToString();
-
 			HttpWebRequest wr = (HttpWebRequest)WebRequest.Create(prmUrl);
 			wr.CookieContainer = this.CookieContainer;
 			wr.Method = "POST";
@@ -307,8 +304,6 @@ namespace ValriTia
 		public string UploadStringEasy(string prmUrl, string prmMethod, string prmPostData, Encoding prmEnc, string prmUserAgent, string prmAccept, string prmContentType, CustomNameValueCollection prmHeadersNv)
 		{
 			string result;
-
-			string boundary = Environment.TickCount.ToString();
 
 			HttpWebRequest wr = (HttpWebRequest)WebRequest.Create(prmUrl);
 			wr.CookieContainer = this.CookieContainer;
