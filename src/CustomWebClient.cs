@@ -5272,8 +5272,7 @@ namespace ValriTia
 			// encoding.
 			string info = prmBasicId + ":" + prmBasicPassword;
 			Encoding enc = Encoding.ASCII;
-			byte[] bs = new byte[enc.GetByteCount(info)];
-			bs = enc.GetBytes(info);
+			byte[] bs = enc.GetBytes(info);
 			info = Convert.ToBase64String(bs);
 			Authorization a = new Authorization("Basic" + " " + info, true);
 			wr.Headers.Add("Authorization", a.Message);
