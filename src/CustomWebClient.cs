@@ -915,11 +915,11 @@ namespace ValriTia
 		/// </summary>
 		public string UploadFileAndData(string prmUrl, PostBaitaiData<PostBaitaiData<PostBaitaiDataItem>> prmPostData, Encoding prmEnc, string prmUserAgent, string prmReferer)
 		{
-			PostFileAndTextData<PostFileAndTextData<PostFileAndTextDataItem>> stats = new PostFileAndTextData<PostFileAndTextData<PostFileAndTextDataItem>>("root");
+			PostFileAndTextData<PostFileAndTextData<PostFileAndTextDataItem>> bodyGroups = new PostFileAndTextData<PostFileAndTextData<PostFileAndTextDataItem>>("root");
 			PostFileAndTextData<PostFileAndTextDataItem> start = new PostFileAndTextData<PostFileAndTextDataItem>("start");
 			PostFileAndTextData<PostFileAndTextDataItem> end = new PostFileAndTextData<PostFileAndTextDataItem>("end");
 
-			// Accumulates the exact byte count of every chunk queued in stats; it becomes
+			// Accumulates the exact byte count of every chunk queued in bodyGroups; it becomes
 			// ContentLength and must match what the write loop emits.
 			long fullLength = 0;
 
@@ -1015,13 +1015,13 @@ namespace ValriTia
 			// 送信を見越してContent-Lenghthをあらかじめセット
 			wr.ContentLength = fullLength;
 			// The write loop walks start and then end, in the order they are added here.
-			stats.Add(start);
-			stats.Add(end);
+			bodyGroups.Add(start);
+			bodyGroups.Add(end);
 
 			//リクエストストリームを返し、リモートへデータ送信使用にストリームを開く
 			using (System.IO.Stream reqStream = wr.GetRequestStream())
 			{
-				foreach (PostFileAndTextData<PostFileAndTextDataItem> parents in stats)
+				foreach (PostFileAndTextData<PostFileAndTextDataItem> parents in bodyGroups)
 				{
 					foreach (PostFileAndTextDataItem childs in parents)
 					{
@@ -4532,7 +4532,7 @@ namespace ValriTia
 		/// </summary>
 		public string UploadFileAndData(ImageData<ImageDataItem> prmFileList, string prmUrl, System.Collections.Specialized.NameValueCollection prmPostDataNv, Encoding prmEnc, string prmUserAgent, string prmReferer, bool prmSeparate)
 		{
-			PostFileAndTextData<PostFileAndTextData<PostFileAndTextDataItem>> stats = new PostFileAndTextData<PostFileAndTextData<PostFileAndTextDataItem>>("root");
+			PostFileAndTextData<PostFileAndTextData<PostFileAndTextDataItem>> bodyGroups = new PostFileAndTextData<PostFileAndTextData<PostFileAndTextDataItem>>("root");
 			PostFileAndTextData<PostFileAndTextDataItem> start = new PostFileAndTextData<PostFileAndTextDataItem>("start");
 			PostFileAndTextData<PostFileAndTextDataItem> images = new PostFileAndTextData<PostFileAndTextDataItem>("image");
 			PostFileAndTextData<PostFileAndTextDataItem> end = new PostFileAndTextData<PostFileAndTextDataItem>("end");
@@ -4703,9 +4703,9 @@ namespace ValriTia
 			end.Add(endTextBaitai);
 
 			wr.ContentLength = fullLength;
-			stats.Add(start);
-			stats.Add(images);
-			stats.Add(end);
+			bodyGroups.Add(start);
+			bodyGroups.Add(images);
+			bodyGroups.Add(end);
 
 			byte[] buf = new byte[4096];
 			int readSize = 0;
@@ -4713,7 +4713,7 @@ namespace ValriTia
 			using (System.IO.Stream reqStream = wr.GetRequestStream())
 			{
 				// 文字列として送信
-				foreach (PostFileAndTextData<PostFileAndTextDataItem> parents in stats)
+				foreach (PostFileAndTextData<PostFileAndTextDataItem> parents in bodyGroups)
 				{
 					foreach (PostFileAndTextDataItem childs in parents)
 					{
@@ -4755,7 +4755,7 @@ namespace ValriTia
 
 		public string UploadFileAndData(ImageData<ImageDataItem> prmFileList, string prmUrl, PostBaitaiData<PostBaitaiData<PostBaitaiDataItem>> prmPostData, Encoding prmEnc, string prmUserAgent, string prmReferer)
 		{
-			PostFileAndTextData<PostFileAndTextData<PostFileAndTextDataItem>> stats = new PostFileAndTextData<PostFileAndTextData<PostFileAndTextDataItem>>("root");
+			PostFileAndTextData<PostFileAndTextData<PostFileAndTextDataItem>> bodyGroups = new PostFileAndTextData<PostFileAndTextData<PostFileAndTextDataItem>>("root");
 			PostFileAndTextData<PostFileAndTextDataItem> start = new PostFileAndTextData<PostFileAndTextDataItem>("start");
 			PostFileAndTextData<PostFileAndTextDataItem> images = new PostFileAndTextData<PostFileAndTextDataItem>("image");
 			PostFileAndTextData<PostFileAndTextDataItem> end = new PostFileAndTextData<PostFileAndTextDataItem>("end");
@@ -4916,9 +4916,9 @@ namespace ValriTia
 			end.Add(endTextBaitai);
 
 			wr.ContentLength = fullLength;
-			stats.Add(start);
-			stats.Add(images);
-			stats.Add(end);
+			bodyGroups.Add(start);
+			bodyGroups.Add(images);
+			bodyGroups.Add(end);
 
 			byte[] buf = new byte[4096];
 			int readSize = 0;
@@ -4926,7 +4926,7 @@ namespace ValriTia
 			using (System.IO.Stream reqStream = wr.GetRequestStream())
 			{
 				// 文字列として送信
-				foreach (PostFileAndTextData<PostFileAndTextDataItem> parents in stats)
+				foreach (PostFileAndTextData<PostFileAndTextDataItem> parents in bodyGroups)
 				{
 					foreach (PostFileAndTextDataItem childs in parents)
 					{
@@ -4973,7 +4973,7 @@ namespace ValriTia
 		/// </summary>
 		public string UploadFileAndData(List<ImageUrlDataItem> prmFileList, string prmUrl, System.Collections.Specialized.NameValueCollection prmPostDataNv, Encoding prmEnc, string prmUserAgent, string prmReferer, bool prmSeparate)
 		{
-			PostFileAndTextData<PostFileAndTextData<PostFileAndTextDataItem>> stats = new PostFileAndTextData<PostFileAndTextData<PostFileAndTextDataItem>>("root");
+			PostFileAndTextData<PostFileAndTextData<PostFileAndTextDataItem>> bodyGroups = new PostFileAndTextData<PostFileAndTextData<PostFileAndTextDataItem>>("root");
 			PostFileAndTextData<PostFileAndTextDataItem> start = new PostFileAndTextData<PostFileAndTextDataItem>("start");
 			PostFileAndTextData<PostFileAndTextDataItem> images = new PostFileAndTextData<PostFileAndTextDataItem>("image");
 			PostFileAndTextData<PostFileAndTextDataItem> end = new PostFileAndTextData<PostFileAndTextDataItem>("end");
@@ -5172,9 +5172,9 @@ namespace ValriTia
 			end.Add(endTextBaitai);
 
 			wr.ContentLength = fullLength;
-			stats.Add(start);
-			stats.Add(images);
-			stats.Add(end);
+			bodyGroups.Add(start);
+			bodyGroups.Add(images);
+			bodyGroups.Add(end);
 
 			byte[] buf = new byte[4096];
 			int readSize = 0;
@@ -5182,7 +5182,7 @@ namespace ValriTia
 			using (System.IO.Stream reqStream = wr.GetRequestStream())
 			{
 				// 文字列として送信
-				foreach (PostFileAndTextData<PostFileAndTextDataItem> parents in stats)
+				foreach (PostFileAndTextData<PostFileAndTextDataItem> parents in bodyGroups)
 				{
 					foreach (PostFileAndTextDataItem childs in parents)
 					{
@@ -5246,7 +5246,7 @@ namespace ValriTia
 		/// </summary>
 		public string UploadFileAndDataWithBasicAuth(ImageData<ImageDataItem> prmFileList, string prmUrl, System.Collections.Specialized.NameValueCollection prmPostDataNv, Encoding prmEnc, string prmUserAgent, string prmReferer, bool prmSeparate, string prmBasicUrl, string prmBasicId, string prmBasicPassword)
 		{
-			PostFileAndTextData<PostFileAndTextData<PostFileAndTextDataItem>> stats = new PostFileAndTextData<PostFileAndTextData<PostFileAndTextDataItem>>("root");
+			PostFileAndTextData<PostFileAndTextData<PostFileAndTextDataItem>> bodyGroups = new PostFileAndTextData<PostFileAndTextData<PostFileAndTextDataItem>>("root");
 			PostFileAndTextData<PostFileAndTextDataItem> start = new PostFileAndTextData<PostFileAndTextDataItem>("start");
 			PostFileAndTextData<PostFileAndTextDataItem> images = new PostFileAndTextData<PostFileAndTextDataItem>("image");
 			PostFileAndTextData<PostFileAndTextDataItem> end = new PostFileAndTextData<PostFileAndTextDataItem>("end");
@@ -5420,9 +5420,9 @@ namespace ValriTia
 			end.Add(endTextBaitai);
 
 			wr.ContentLength = fullLength;
-			stats.Add(start);
-			stats.Add(images);
-			stats.Add(end);
+			bodyGroups.Add(start);
+			bodyGroups.Add(images);
+			bodyGroups.Add(end);
 
 			byte[] buf = new byte[4096];
 			int readSize = 0;
@@ -5430,7 +5430,7 @@ namespace ValriTia
 			using (System.IO.Stream reqStream = wr.GetRequestStream())
 			{
 				// 文字列として送信
-				foreach (PostFileAndTextData<PostFileAndTextDataItem> parents in stats)
+				foreach (PostFileAndTextData<PostFileAndTextDataItem> parents in bodyGroups)
 				{
 					foreach (PostFileAndTextDataItem childs in parents)
 					{
