@@ -11,7 +11,7 @@ namespace ValriTia
 {
         // サマリ: 
         //     System.Collections.Specialized.NameValueCollection クラスの拡張クラスです。
-    /// <summary>Class for Post moving.</summary>
+    /// <summary>NameValueCollection with helpers that write its pairs as URL-encoded POST data.</summary>
     [DebuggerDisplay("Count = {Count}")][DebuggerTypeProxy(typeof(CustomNameValueCollection.NameValueCollectionDebugView))]
     public class CustomNameValueCollection : NameValueCollection
     {
