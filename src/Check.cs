@@ -19,31 +19,31 @@ namespace ValriTia
         {
             // Returns true only when the password is non-empty, does not start with ! or @, and
             // the ID is not a dairiten ID. A null prmPass throws at StartsWith.
-            bool isInvalid = true;
+            bool isValid = true;
 
             //パスワードが空の場合は取得しない（削除アカウント）
             if (prmPass == "")
             {
-                isInvalid = false;
+                isValid = false;
             }
 
             //パスワード先頭が！ or @の場合は取得しない（！・・・凍結アカウント、@・・・削除アカウント）
             if (prmPass.StartsWith("!"))
             {
-                isInvalid = false;
+                isValid = false;
             }
             if (prmPass.StartsWith("@"))
             {
-                isInvalid = false;
+                isValid = false;
             }
 
             //代理店IDの場合は取得しない
             if (IsDairitenId(prmId))
             {
-                isInvalid = false;
+                isValid = false;
             }
 
-            return isInvalid;
+            return isValid;
         }
 
         /// <summary>
