@@ -65,8 +65,7 @@ namespace ValriTia {
                 Log.Output(Log.LogKindError, "文字列暗号化時にエラー発生", e.ToString(), false);
             }
 
-            string returnStr = retStr;
-            return returnStr;
+            return retStr;
         }
 
         /// <summary>
@@ -122,8 +121,7 @@ namespace ValriTia {
                 Log.Output(Log.LogKindError, "文字列復号化時にエラー発生", e.ToString(), false);
             }
 
-            string returnStr = retStr;
-            return returnStr;
+            return retStr;
         }
     }
 }
