@@ -539,8 +539,8 @@ namespace ValriTia
             bool isTimeout = false;
 
             //予期せぬ例外判定
-            bool isWazuki = false;
-            string wazukiException = "";
+            bool isUnexpectedError = false;
+            string lastException = "";
 
             //  ポストリトライ系は最大5回リトライする。
             for (int i = 0; i < 5; i++)
@@ -783,7 +783,7 @@ namespace ValriTia
                     // Reaching this point means the attempt finished without an exception, so
                     // flags left by earlier failed attempts are cleared.
                     isTimeout = false;
-                    isWazuki = false;
+                    isUnexpectedError = false;
 
                     break;
 
@@ -797,10 +797,10 @@ namespace ValriTia
                     }
                     else
                     {
-                        isWazuki = true;
+                        isUnexpectedError = true;
                     }
 
-                    wazukiException = ex.ToString();
+                    lastException = ex.ToString();
 
                     Log.Output(Log.LogKindError, "[" + this.Name + "]POSTリトライ発生(ぐるなびTOPICS)", ex.ToString(), false);
                     System.Threading.Thread.Sleep(1000);
@@ -821,12 +821,12 @@ namespace ValriTia
 
             if (isTimeout)
             {
-                Log.Output(Log.LogKindError, "[" + this.Name + "]タイムアウト発生(ぐるなびTOPICS)", wazukiException, false);
+                Log.Output(Log.LogKindError, "[" + this.Name + "]タイムアウト発生(ぐるなびTOPICS)", lastException, false);
             }
 
-            if (isWazuki)
+            if (isUnexpectedError)
             {
-                Log.Output(Log.LogKindError, "[" + this.Name + "]POST予期せぬエラー(ぐるなびTOPICS)", wazukiException, false);
+                Log.Output(Log.LogKindError, "[" + this.Name + "]POST予期せぬエラー(ぐるなびTOPICS)", lastException, false);
             }
 
 
@@ -969,8 +969,8 @@ namespace ValriTia
             bool isTimeout = false;
 
             //予期せぬ例外判定
-            bool isWazuki = false;
-            string wazukiException = "";
+            bool isUnexpectedError = false;
+            string lastException = "";
 
             //  ポストリトライ系は最大5回リトライする。
             for (int i = 0; i < 5; i++)
@@ -1033,7 +1033,7 @@ namespace ValriTia
                     }
 
                     isTimeout = false;
-                    isWazuki = false;
+                    isUnexpectedError = false;
 
                     break;
 
@@ -1047,10 +1047,10 @@ namespace ValriTia
                     }
                     else
                     {
-                        isWazuki = true;
+                        isUnexpectedError = true;
                     }
 
-                    wazukiException = ex.ToString();
+                    lastException = ex.ToString();
 
                     System.Threading.Thread.Sleep(1000);
 
@@ -1068,12 +1068,12 @@ namespace ValriTia
 
             if (isTimeout)
             {
-                Log.Output(Log.LogKindError, "[" + this.Name + "]タイムアウト発生(ぐるなびGetCSV)", wazukiException, false);
+                Log.Output(Log.LogKindError, "[" + this.Name + "]タイムアウト発生(ぐるなびGetCSV)", lastException, false);
             }
 
-            if (isWazuki)
+            if (isUnexpectedError)
             {
-                Log.Output(Log.LogKindError, "[" + this.Name + "]予期せぬエラー(ぐるなびGetCSV)", wazukiException, false);
+                Log.Output(Log.LogKindError, "[" + this.Name + "]予期せぬエラー(ぐるなびGetCSV)", lastException, false);
             }
 
 
