@@ -39,7 +39,7 @@ namespace ValriTia
             // Login posts to proUrl, while the pages after login are read from Url. The session
             // cookie is therefore copied onto Url's domain during login.
             this.Seq = "Gn01";
-            // The setting MediaSiteUrlRoot points all three at one other site (e.g. the stand-in).
+            // The setting MediaSiteUrlRoot points all three at one other site (e.g. a test server).
             string urlRoot = System.Configuration.ConfigurationManager.AppSettings["MediaSiteUrlRoot"];
             this.Url = urlRoot ?? "https://manage.gnavi.co.jp/";
             this.proUrl = urlRoot ?? "https://pro.gnavi.co.jp/";
