@@ -298,12 +298,12 @@ namespace ValriTia
                 "画像おきばの空き容量がないためアップロードできません"};
             string strError = prmErrorText;
 
-            foreach (string sign in ignoreTextList)
+            foreach (string ignoreText in ignoreTextList)
             {
                 // Only the message followed by CRLF is removed, matching how CheckResult appends
                 // lines. Without the CRLF a partial phrase inside another message would also be
                 // cut.
-                strError = strError.Replace(sign + "\r\n", "");
+                strError = strError.Replace(ignoreText + "\r\n", "");
             }
             return strError;
         }
