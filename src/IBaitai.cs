@@ -426,15 +426,15 @@ namespace ValriTia
             System.Random random = new System.Random();
             // Next(n) yields 0..n-1, so the pause is 1..prmRangeSec whole seconds. For example, 3
             // gives 1000, 2000 or 3000 ms. Zero also gives 1000 ms, and a negative value throws.
-            int randomSec = (random.Next(prmRangeSec) + 1) * 1000;
-            System.Threading.Thread.Sleep(randomSec);
+            int randomMilliSec = (random.Next(prmRangeSec) + 1) * 1000;
+            System.Threading.Thread.Sleep(randomMilliSec);
         }
 
         /// <summary>
         /// ランダム秒スリープ
         /// </summary>
-        /// <param name="prmMinMilliSec">最小スリープ秒</param>
-        /// <param name="prmMaxMilliSec">最大スリープ秒</param>
+        /// <param name="prmMinMilliSec">最小スリープミリ秒</param>
+        /// <param name="prmMaxMilliSec">最大スリープミリ秒</param>
         /// <param name="prmSpan">スリープ刻み幅</param>
         protected void RandomSleep(int prmMinMilliSec, int prmMaxMilliSec, int prmSpan)
         {
@@ -443,8 +443,8 @@ namespace ValriTia
             // Both bounds are divided by the step, and the upper bound of Next is exclusive.
             // Example: min 1000, max 3000, span 500 picks 2..5, giving 1000, 1500, 2000 or 2500
             // ms, never 3000. When min equals max, min is returned. A zero span throws.
-            int randomSec = random.Next(prmMinMilliSec / prmSpan, prmMaxMilliSec / prmSpan) * prmSpan;
-            System.Threading.Thread.Sleep(randomSec);
+            int randomMilliSec = random.Next(prmMinMilliSec / prmSpan, prmMaxMilliSec / prmSpan) * prmSpan;
+            System.Threading.Thread.Sleep(randomMilliSec);
         }
         #endregion
         #region プロキシIP
