@@ -887,9 +887,9 @@ namespace ValriTia
             //
             // action属性が一致する最初のformのみを対象とする
             //
-            var ee = doc.Descendants(ns + "form").Where((e) => e.Attribute("action") != null && e.Attribute("action").Value == action).Take(1);
+            var forms = doc.Descendants(ns + "form").Where((e) => e.Attribute("action") != null && e.Attribute("action").Value == action).Take(1);
 
-            foreach (XElement elementCss in ee)
+            foreach (XElement form in forms)
             {
                 #region input
 
@@ -897,7 +897,7 @@ namespace ValriTia
 
                 // Each section below mirrors ScrapingInputSubmitValues but searches only inside
                 // the chosen form.
-                var inputText = elementCss.Descendants(ns + "input").Where((e) =>
+                var inputText = form.Descendants(ns + "input").Where((e) =>
                 e.Attribute("type") != null &&
                 e.Attribute("name") != null &&
                 (string.Compare(e.Attribute("type").Value, "text", true) == 0
@@ -928,7 +928,7 @@ namespace ValriTia
 
                 #region file
 
-                var inputFile = elementCss.Descendants(ns + "input").Where((e) =>
+                var inputFile = form.Descendants(ns + "input").Where((e) =>
                     e.Attribute("type") != null &&
                     e.Attribute("name") != null &&
                     e.Attribute("value") != null &&
@@ -954,7 +954,7 @@ namespace ValriTia
 
                 #region radio, checkbox
 
-                var inputRadioCheck = elementCss.Descendants(ns + "input").Where((e) =>
+                var inputRadioCheck = form.Descendants(ns + "input").Where((e) =>
                     e.Attribute("type") != null &&
                     e.Attribute("name") != null &&
                     e.Attribute("value") != null &&
@@ -985,7 +985,7 @@ namespace ValriTia
 
                 #region checkbox default
 
-                var inputCheckDefault = elementCss.Descendants(ns + "input").Where((e) =>
+                var inputCheckDefault = form.Descendants(ns + "input").Where((e) =>
                     e.Attribute("type") != null &&
                     e.Attribute("name") != null &&
                     e.Attribute("value") == null &&
@@ -1018,7 +1018,7 @@ namespace ValriTia
 
                 #region select
 
-                var inputSelect = elementCss.Descendants(ns + "select").Where((e) =>
+                var inputSelect = form.Descendants(ns + "select").Where((e) =>
                     e.Attribute("name") != null
                 );
 
@@ -1075,7 +1075,7 @@ namespace ValriTia
 
                 #region textarea
 
-                var inputTextarea = elementCss.Descendants(ns + "textarea").Where((e) => e.Attribute("name") != null);
+                var inputTextarea = form.Descendants(ns + "textarea").Where((e) => e.Attribute("name") != null);
 
                 foreach (XElement element in inputTextarea)
                 {
@@ -1096,7 +1096,7 @@ namespace ValriTia
 
                 #region button
 
-                var inputButton = elementCss.Descendants(ns + "button").Where((e) =>
+                var inputButton = form.Descendants(ns + "button").Where((e) =>
                 e.Attribute("type") != null &&
                 e.Attribute("name") != null &&
                 e.Attribute("value") != null &&
