@@ -23,7 +23,7 @@ namespace ValriTia
         /// <summary>
         /// ログイン処理
         /// </summary>
-        /// <returns>エラーメッセージ(エラー無しの場合は空文字列)</returns>
+        /// <returns>ログイン送信後のページのソース(通信失敗時は空文字列)</returns>
         public abstract string Login(bool prmIsProxy = false);
         /// <summary>
         /// ログアウト処理
@@ -32,7 +32,7 @@ namespace ValriTia
         /// <summary>
         /// ログインチェック処理
         /// </summary>
-        /// <returns>エラーメッセージ(エラー無しの場合は空文字列)</returns>
+        /// <returns>"0" : 成功 / "1000" : ログイン失敗</returns>
         public abstract string LoginCheck(bool prmIsProxy = false);
         /// <summary>
         /// 剰余回数取得処理
