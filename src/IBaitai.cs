@@ -7,7 +7,6 @@ using System.Net;
 using System.Text;
 using System.Web;
 using System.Xml.Linq;
-using static System.Collections.Specialized.NameValueCollection;
 
 namespace ValriTia
 {
