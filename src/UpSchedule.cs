@@ -6,7 +6,7 @@ namespace ValriTia
     public class UpSchedule
     {
         /// <summary>
-        /// Version and execution date of an update planned for the rental server.
+        /// Version of the update planned for the rental server.
         /// </summary>
         public string Version { get; set; }
         public DateTime ExecutionDate { get; set; }
