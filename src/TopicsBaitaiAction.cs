@@ -326,7 +326,7 @@ namespace ValriTia
                             result = "1000";
                             Log.Output(Log.LogKindError, "[" + this.Name + "]ログインエラー(ぐるなび)"
                                         , "ID:" + this.LoginId
-                                            + "\r\n\r\n" + resultSource.ToString(), false);
+                                            + "\r\n\r\n" + resultSource, false);
                         }
                     }
                 }
