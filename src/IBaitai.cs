@@ -7,7 +7,6 @@ using System.Net;
 using System.Text;
 using System.Web;
 using System.Xml.Linq;
-using static System.Collections.Specialized.NameValueCollection;
 
 namespace ValriTia
 {
@@ -23,7 +22,7 @@ namespace ValriTia
         /// <summary>
         /// ログイン処理
         /// </summary>
-        /// <returns>エラーメッセージ(エラー無しの場合は空文字列)</returns>
+        /// <returns>ログイン送信後のページのソース(通信失敗時は空文字列)</returns>
         public abstract string Login(bool prmIsProxy = false);
         /// <summary>
         /// ログアウト処理
@@ -32,7 +31,7 @@ namespace ValriTia
         /// <summary>
         /// ログインチェック処理
         /// </summary>
-        /// <returns>エラーメッセージ(エラー無しの場合は空文字列)</returns>
+        /// <returns>"0" : 成功 / "1000" : ログイン失敗</returns>
         public abstract string LoginCheck(bool prmIsProxy = false);
         /// <summary>
         /// 剰余回数取得処理
@@ -298,12 +297,12 @@ namespace ValriTia
                 "画像おきばの空き容量がないためアップロードできません"};
             string strError = prmErrorText;
 
-            foreach (string sign in ignoreTextList)
+            foreach (string ignoreText in ignoreTextList)
             {
                 // Only the message followed by CRLF is removed, matching how CheckResult appends
                 // lines. Without the CRLF a partial phrase inside another message would also be
                 // cut.
-                strError = strError.Replace(sign + "\r\n", "");
+                strError = strError.Replace(ignoreText + "\r\n", "");
             }
             return strError;
         }
@@ -426,15 +425,15 @@ namespace ValriTia
             System.Random random = new System.Random();
             // Next(n) yields 0..n-1, so the pause is 1..prmRangeSec whole seconds. For example, 3
             // gives 1000, 2000 or 3000 ms. Zero also gives 1000 ms, and a negative value throws.
-            int randomSec = (random.Next(prmRangeSec) + 1) * 1000;
-            System.Threading.Thread.Sleep(randomSec);
+            int randomMilliSec = (random.Next(prmRangeSec) + 1) * 1000;
+            System.Threading.Thread.Sleep(randomMilliSec);
         }
 
         /// <summary>
         /// ランダム秒スリープ
         /// </summary>
-        /// <param name="prmMinMilliSec">最小スリープ秒</param>
-        /// <param name="prmMaxMilliSec">最大スリープ秒</param>
+        /// <param name="prmMinMilliSec">最小スリープミリ秒</param>
+        /// <param name="prmMaxMilliSec">最大スリープミリ秒</param>
         /// <param name="prmSpan">スリープ刻み幅</param>
         protected void RandomSleep(int prmMinMilliSec, int prmMaxMilliSec, int prmSpan)
         {
@@ -443,8 +442,8 @@ namespace ValriTia
             // Both bounds are divided by the step, and the upper bound of Next is exclusive.
             // Example: min 1000, max 3000, span 500 picks 2..5, giving 1000, 1500, 2000 or 2500
             // ms, never 3000. When min equals max, min is returned. A zero span throws.
-            int randomSec = random.Next(prmMinMilliSec / prmSpan, prmMaxMilliSec / prmSpan) * prmSpan;
-            System.Threading.Thread.Sleep(randomSec);
+            int randomMilliSec = random.Next(prmMinMilliSec / prmSpan, prmMaxMilliSec / prmSpan) * prmSpan;
+            System.Threading.Thread.Sleep(randomMilliSec);
         }
         #endregion
         #region プロキシIP
@@ -887,9 +886,9 @@ namespace ValriTia
             //
             // action属性が一致する最初のformのみを対象とする
             //
-            var ee = doc.Descendants(ns + "form").Where((e) => e.Attribute("action") != null && e.Attribute("action").Value == action).Take(1);
+            var forms = doc.Descendants(ns + "form").Where((e) => e.Attribute("action") != null && e.Attribute("action").Value == action).Take(1);
 
-            foreach (XElement elementCss in ee)
+            foreach (XElement form in forms)
             {
                 #region input
 
@@ -897,7 +896,7 @@ namespace ValriTia
 
                 // Each section below mirrors ScrapingInputSubmitValues but searches only inside
                 // the chosen form.
-                var inputText = elementCss.Descendants(ns + "input").Where((e) =>
+                var inputText = form.Descendants(ns + "input").Where((e) =>
                 e.Attribute("type") != null &&
                 e.Attribute("name") != null &&
                 (string.Compare(e.Attribute("type").Value, "text", true) == 0
@@ -928,7 +927,7 @@ namespace ValriTia
 
                 #region file
 
-                var inputFile = elementCss.Descendants(ns + "input").Where((e) =>
+                var inputFile = form.Descendants(ns + "input").Where((e) =>
                     e.Attribute("type") != null &&
                     e.Attribute("name") != null &&
                     e.Attribute("value") != null &&
@@ -954,7 +953,7 @@ namespace ValriTia
 
                 #region radio, checkbox
 
-                var inputRadioCheck = elementCss.Descendants(ns + "input").Where((e) =>
+                var inputRadioCheck = form.Descendants(ns + "input").Where((e) =>
                     e.Attribute("type") != null &&
                     e.Attribute("name") != null &&
                     e.Attribute("value") != null &&
@@ -985,7 +984,7 @@ namespace ValriTia
 
                 #region checkbox default
 
-                var inputCheckDefault = elementCss.Descendants(ns + "input").Where((e) =>
+                var inputCheckDefault = form.Descendants(ns + "input").Where((e) =>
                     e.Attribute("type") != null &&
                     e.Attribute("name") != null &&
                     e.Attribute("value") == null &&
@@ -1018,7 +1017,7 @@ namespace ValriTia
 
                 #region select
 
-                var inputSelect = elementCss.Descendants(ns + "select").Where((e) =>
+                var inputSelect = form.Descendants(ns + "select").Where((e) =>
                     e.Attribute("name") != null
                 );
 
@@ -1075,7 +1074,7 @@ namespace ValriTia
 
                 #region textarea
 
-                var inputTextarea = elementCss.Descendants(ns + "textarea").Where((e) => e.Attribute("name") != null);
+                var inputTextarea = form.Descendants(ns + "textarea").Where((e) => e.Attribute("name") != null);
 
                 foreach (XElement element in inputTextarea)
                 {
@@ -1096,7 +1095,7 @@ namespace ValriTia
 
                 #region button
 
-                var inputButton = elementCss.Descendants(ns + "button").Where((e) =>
+                var inputButton = form.Descendants(ns + "button").Where((e) =>
                 e.Attribute("type") != null &&
                 e.Attribute("name") != null &&
                 e.Attribute("value") != null &&
