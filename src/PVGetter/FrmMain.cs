@@ -460,10 +460,10 @@ namespace PVGetter
                 // ツール設定取得
                 Settings settings = SettingsFileAccess.GetSettingsFromXml();
                 int span = settings.Interval;
-                int katakmNum = settings.ShopNum;
+                int shopNum = settings.ShopNum;
 
                 // 更新対象リスト取得
-                List<long> list = GetTargetList(katakmNum);
+                List<long> list = GetTargetList(shopNum);
 
                 // 取得開始
                 foreach (long shopId in list)
