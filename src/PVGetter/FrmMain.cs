@@ -860,12 +860,12 @@ namespace PVGetter
 
                         string verFileName = Define.VersionFileName;
                         string verFilePath = Define.VersionSavePath;
-                        string filePath = appDir + tmp;
-                        string logFilePath = appDir + verFileName;
-                        ftpAccess.DeleteFile(filePath);
-                        ftpAccess.UploadFileToFtp(verFilePath, filePath);
-                        ftpAccess.DeleteFile(logFilePath);
-                        ftpAccess.RenameFile(filePath, logFilePath);
+                        string tmpFilePath = appDir + tmp;
+                        string ftpVerFilePath = appDir + verFileName;
+                        ftpAccess.DeleteFile(tmpFilePath);
+                        ftpAccess.UploadFileToFtp(verFilePath, tmpFilePath);
+                        ftpAccess.DeleteFile(ftpVerFilePath);
+                        ftpAccess.RenameFile(tmpFilePath, ftpVerFilePath);
                     }
                 }));
             }
