@@ -37,10 +37,8 @@ namespace PVGetter
                 ValriTia.FileAccess.DeleteFileSync(Define.ApplicationFileName.Replace(".exe", ".old"));
             }
 
-            AppDomain currentDomain = default(AppDomain);
-            currentDomain = AppDomain.CurrentDomain;
             // Handler for unhandled exceptions.
-            currentDomain.UnhandledException += new UnhandledExceptionEventHandler(MyHandler);
+            AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(MyHandler);
 
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
