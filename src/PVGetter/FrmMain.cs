@@ -460,10 +460,10 @@ namespace PVGetter
                 // ツール設定取得
                 Settings settings = SettingsFileAccess.GetSettingsFromXml();
                 int span = settings.Interval;
-                int katakmNum = settings.ShopNum;
+                int shopNum = settings.ShopNum;
 
                 // 更新対象リスト取得
-                List<long> list = GetTargetList(katakmNum);
+                List<long> list = GetTargetList(shopNum);
 
                 // 取得開始
                 foreach (long shopId in list)
@@ -860,12 +860,12 @@ namespace PVGetter
 
                         string verFileName = Define.VersionFileName;
                         string verFilePath = Define.VersionSavePath;
-                        string filePath = appDir + tmp;
-                        string logFilePath = appDir + verFileName;
-                        ftpAccess.DeleteFile(filePath);
-                        ftpAccess.UploadFileToFtp(verFilePath, filePath);
-                        ftpAccess.DeleteFile(logFilePath);
-                        ftpAccess.RenameFile(filePath, logFilePath);
+                        string tmpFilePath = appDir + tmp;
+                        string ftpVerFilePath = appDir + verFileName;
+                        ftpAccess.DeleteFile(tmpFilePath);
+                        ftpAccess.UploadFileToFtp(verFilePath, tmpFilePath);
+                        ftpAccess.DeleteFile(ftpVerFilePath);
+                        ftpAccess.RenameFile(tmpFilePath, ftpVerFilePath);
                     }
                 }));
             }
